@@ -1,0 +1,15 @@
+using System;
+using UniRx;
+using Jalriren.Manager;
+
+namespace Jalriren.VO
+{
+	/// <summary>
+	/// Garden object attribute record keyed by code. Its values come from StatusVO.
+	/// </summary>
+	[Serializable]
+    public class GardenObjectAttributeMasterVO : StatusVO
+    {
+		public string code;
+    }
+}

@@ -1,0 +1,10 @@
+using Jalriren.VO;
+
+namespace Scenes.Clan
+{
+	public class ClanIndividualRankingListItemData
+	{
+		public RankingVO rankingVO;
+		public UnityEngine.Texture2D clanRankBgTexture;
+	}
+}

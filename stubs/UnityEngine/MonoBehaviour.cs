@@ -1,0 +1,92 @@
+// Stand-in for Unity's UnityEngine.Behaviour and MonoBehaviour: the script lifecycle (Awake and
+// OnEnable when added to an active object, Start before the first Update, Update, LateUpdate,
+// OnDisable, OnDestroy) and coroutines, driven by EngineLoop's frames.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Behaviour : Component
+	{
+		bool _enabled = true;
+		internal bool awoken, started, live;
+
+		public bool enabled {
+			get { return _enabled; }
+			set { if (_enabled == value) return; _enabled = value; RefreshState(); }
+		}
+		public bool isActiveAndEnabled { get { return live; } }
+
+		internal override void ResetForCopy(GameObject go) {
+			base.ResetForCopy(go);
+			awoken = started = live = false;
+		}
+
+		/// Runs Awake on the first activation of its object, then OnEnable/OnDisable as the
+		/// behaviour becomes live (object active in the hierarchy and behaviour enabled) or not.
+		internal void RefreshState() {
+			if (destroyed || gameObject == null) return;
+			bool active = gameObject.activeInHierarchy;
+			if (active && !awoken) {
+				awoken = true;
+				EngineLoop.Send(this, "Awake");
+				if (destroyed) return;
+			}
+			bool shouldBeLive = active && _enabled;
+			if (shouldBeLive && !live) {
+				live = true;
+				EngineLoop.Live(this, true);
+				EngineLoop.Send(this, "OnEnable");
+			} else if (!shouldBeLive && live) {
+				live = false;
+				EngineLoop.Live(this, false);
+				EngineLoop.Send(this, "OnDisable");
+				if (!active && this is MonoBehaviour mb) mb.StopAllCoroutines();
+			}
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+
+		public Coroutine StartCoroutine(IEnumerator routine) {
+			if (routine == null) throw new ArgumentNullException("routine");
+			if (!gameObject.activeInHierarchy) {
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				return null;
+			}
+			var c = new Coroutine(this, routine);
+			coroutines.Add(c);
+			EngineLoop.StartRoutine(c);
+			return c;
+		}
+		public Coroutine StartCoroutine(string methodName) {
+			var m = EngineLoop.FindMethod(GetType(), methodName, 0);
+			return StartCoroutine((IEnumerator)m.Invoke(this, null));
+		}
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
+		public void StopCoroutine(IEnumerator routine) {
+			foreach (var c in coroutines.ToArray()) if (c.routine == routine) c.Stop();
+		}
+		public void StopCoroutine(string methodName) {
+			foreach (var c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop();
+		}
+		public void StopAllCoroutines() {
+			foreach (var c in coroutines.ToArray()) c.Stop();
+		}
+
+		/// Calls a method of this behaviour by name after a delay, as Unity's Invoke does.
+		public void Invoke(string methodName, float time) {
+			StartCoroutine(InvokeLater(methodName, time));
+		}
+		IEnumerator InvokeLater(string methodName, float time) {
+			yield return new WaitForSeconds(time);
+			EngineLoop.FindMethod(GetType(), methodName, 0)?.Invoke(this, null);
+		}
+
+		public static void print(object message) { Debug.Log(message); }
+	}
+}

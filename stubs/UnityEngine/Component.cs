@@ -31,6 +31,7 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public Component[] GetComponentsInChildren(Type type) { return _gameObject.GetComponentsInChildren(type); }
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
 	}
 }

@@ -26,8 +26,7 @@ namespace UnityEngine
 
 		public static void RunFrame() {
 			Time.Advance(frameSeconds);
-			Action a;
-			while ((a = Next()) != null) Guard(a);
+			foreach (var a in TakePosted()) Guard(a);
 			foreach (var b in liveBehaviours.ToArray()) {
 				if (b.live && !b.started && !b.destroyed) {
 					b.started = true;
@@ -53,9 +52,15 @@ namespace UnityEngine
 		}
 
 		/// Runs an action on the main thread at the start of the next frame (for answers that
-		/// arrive on other threads).
+		/// arrive on other threads). What those actions post waits for the frame after.
 		internal static void Post(Action action) { lock (posted) posted.Enqueue(action); }
-		static Action Next() { lock (posted) return posted.Count > 0 ? posted.Dequeue() : null; }
+		static Action[] TakePosted() {
+			lock (posted) {
+				var batch = posted.ToArray();
+				posted.Clear();
+				return batch;
+			}
+		}
 
 		internal static void Register(GameObject go) { objects.Add(go); }
 		internal static List<GameObject> LiveObjects() { return objects.FindAll(o => !o.destroyed); }

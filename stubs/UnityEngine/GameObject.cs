@@ -17,13 +17,17 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components) : this(name, true) {
 			foreach (var t in components) AddComponent(t);
 		}
-		internal GameObject(string name, bool registerNow) {
+		/// An object outside the scene (inScene false) is an asset, such as a loaded prefab: it is
+		/// never found, active in the hierarchy or unloaded, and its behaviours never run.
+		internal GameObject(string name, bool inScene) {
 			this.name = name;
+			this.inScene = inScene;
 			_transform = new Transform();
 			_transform.Attach(this);
 			components.Add(_transform);
-			EngineLoop.Register(this);
+			if (inScene) EngineLoop.Register(this);
 		}
+		internal readonly bool inScene;
 
 		public Transform transform { get { return _transform; } }
 		public GameObject gameObject { get { return this; } }
@@ -32,7 +36,7 @@ namespace UnityEngine
 		public bool activeSelf { get { return activeSelfValue; } }
 		public bool activeInHierarchy {
 			get {
-				if (destroyed) return false;
+				if (destroyed || !inScene) return false;
 				for (var t = _transform; t != null; t = t.parent)
 					if (!t.gameObject.activeSelfValue) return false;
 				return true;
@@ -93,6 +97,9 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, includeInactive).ToArray(); }
+		public Component[] GetComponentsInChildren(Type type) {
+			return Collect<Component>(true, false).FindAll(type.IsInstanceOfType).ToArray();
+		}
 		public T GetComponentInParent<T>() {
 			for (var t = _transform; t != null; t = t.parent) {
 				if (!t.gameObject.activeInHierarchy) continue;
@@ -135,6 +142,9 @@ namespace UnityEngine
 			foreach (var go in EngineLoop.LiveObjects())
 				if (go.name == name && go.activeInHierarchy) return go;
 			return null;
+		}
+		public static GameObject[] FindGameObjectsWithTag(string tag) {
+			return EngineLoop.LiveObjects().FindAll(go => go.tag == tag && go.activeInHierarchy).ToArray();
 		}
 		public static GameObject FindWithTag(string tag) {
 			foreach (var go in EngineLoop.LiveObjects())

@@ -50,7 +50,13 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal List<Coroutine> coroutines = new List<Coroutine>();
+
+		/// A copy made by Instantiate runs none of the original's coroutines.
+		internal override void ResetForCopy(GameObject go) {
+			base.ResetForCopy(go);
+			coroutines = new List<Coroutine>();
+		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			if (routine == null) throw new ArgumentNullException("routine");

@@ -89,14 +89,18 @@ namespace UnityEngine
 			foreach (var pair in map) {
 				if (pair.Key is Component) RemapFields(pair.Value, map);
 			}
+			// The copies were built inactive so that nothing woke before the whole tree was there.
+			foreach (var pair in map)
+				if (pair.Key is GameObject g) ((GameObject)pair.Value).activeSelfValue = g.activeSelf;
 			if (parent != null) cloneGo.transform.SetParent(parent, worldPositionStays);
 			cloneGo.Activate(true);
 			return original is GameObject ? (Object)cloneGo : map[original];
 		}
 
 		static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map) {
-			var go = new GameObject(src.name, false);
-			go.activeSelfValue = src.activeSelf;
+			var go = new GameObject(src.name, true);
+			if (src.transform.GetType() != typeof(Transform)) go.AddComponent(src.transform.GetType());
+			go.activeSelfValue = false;
 			go.layer = src.layer;
 			go.tag = src.tag;
 			map[src] = go;
@@ -117,20 +121,27 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// Points the copy's references at the copies of the tree, and gives it its own arrays,
+		/// lists and dictionaries (Unity's copy never shares them with the original).
 		static void RemapFields(Object target, Dictionary<Object, Object> map) {
 			for (var type = target.GetType(); type != null && type != typeof(Component); type = type.BaseType) {
 				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					var v = f.GetValue(target);
 					if (v is Object o && map.TryGetValue(o, out var mapped)) f.SetValue(target, mapped);
-					else if (v is Array arr && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType())) {
+					else if (v is Array arr) {
 						var copy = (Array)arr.Clone();
 						for (int i = 0; i < copy.Length; i++)
 							if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var m)) copy.SetValue(m, i);
 						f.SetValue(target, copy);
 					}
-					else if (v is System.Collections.IList list && f.FieldType.IsGenericType && typeof(Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0])) {
-						var copy = (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+					else if (v is System.Collections.IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>)) {
+						var copy = (System.Collections.IList)Activator.CreateInstance(v.GetType());
 						foreach (var e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out var m) ? m : e);
+						f.SetValue(target, copy);
+					}
+					else if (v is System.Collections.IDictionary dict && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(Dictionary<,>)) {
+						var copy = (System.Collections.IDictionary)Activator.CreateInstance(v.GetType(), v.GetType().GetProperty("Comparer").GetValue(v));
+						foreach (System.Collections.DictionaryEntry e in dict) copy[e.Key] = e.Value is Object eo && map.TryGetValue(eo, out var m) ? m : e.Value;
 						f.SetValue(target, copy);
 					}
 				}

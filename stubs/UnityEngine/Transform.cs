@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		Transform _parent;
 		internal readonly List<Transform> Children = new List<Transform>();
-		public Vector3 localPosition { get; set; }
+		public virtual Vector3 localPosition { get; set; }
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
 
@@ -23,8 +23,8 @@ namespace UnityEngine
 
 		/// Takes the place of the transform a GameObject had (AddComponent of a RectTransform).
 		internal void TakeOver(Transform old) {
-			CopyLocalFrom(old);
 			_parent = old._parent;
+			CopyLocalFrom(old);
 			if (_parent != null) _parent.Children[_parent.Children.IndexOf(old)] = this;
 			foreach (var c in old.Children) { c._parent = this; Children.Add(c); }
 			old.Children.Clear();

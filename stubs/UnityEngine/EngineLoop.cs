@@ -10,8 +10,10 @@ namespace UnityEngine
 {
 	public static class EngineLoop
 	{
-		/// The game time one frame advances (Time.deltaTime at timeScale 1).
-		public static float frameSeconds = 1f / 60f;
+		/// A frame lasts the real time since the previous frame, at most this long (Unity's
+		/// Time.maximumDeltaTime).
+		const float maximumDeltaTime = 1f / 3f;
+		static float lastFrameAt = -1f;
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Behaviour> liveBehaviours = new List<Behaviour>();
@@ -25,7 +27,9 @@ namespace UnityEngine
 		internal static event Action LateUpdated;
 
 		public static void RunFrame() {
-			Time.Advance(frameSeconds);
+			var now = Time.realtimeSinceStartup;
+			Time.Advance(lastFrameAt < 0f ? 0f : Math.Min(now - lastFrameAt, maximumDeltaTime));
+			lastFrameAt = now;
 			foreach (var a in TakePosted()) Guard(a);
 			foreach (var b in liveBehaviours.ToArray()) {
 				if (b.live && !b.started && !b.destroyed) {

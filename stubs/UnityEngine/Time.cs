@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.Time: game time advances with each frame that EngineLoop
-// runs (scaled by timeScale); realtimeSinceStartup is the real clock.
+// Stand-in for Unity's UnityEngine.Time: each frame that EngineLoop runs advances game time by
+// the real time since the previous frame (scaled by timeScale); realtimeSinceStartup is the real clock.
 using System.Diagnostics;
 
 namespace UnityEngine

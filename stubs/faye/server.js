@@ -1,0 +1,13 @@
+// Starts the real Faye (Bayeux) server for the client's Faye channels on 127.0.0.1, at the port
+// given on the command line; the client's URL is http://127.0.0.1:PORT/faye (it connects with ws://).
+var http = require('http');
+var faye = require('faye');
+
+var port = parseInt(process.argv[2], 10);
+var bayeux = new faye.NodeAdapter({ mount: '/faye' });
+var server = http.createServer();
+
+bayeux.attach(server);
+server.listen(port, '127.0.0.1', function() {
+  console.log('faye listening on http://127.0.0.1:' + server.address().port + '/faye');
+});

@@ -41,7 +41,7 @@ public static void Play(this Animator animator, string stateName, int layer = -1
     string stateName,
     int layer = -1,
     float normalizedTime = Mathf.NegativeInfinity,
-    Action callback = null
+    Action onEnd = null
   ) {
     // 1.再生が反映されるまで２フレーム待つ
     yield return null;
@@ -58,8 +58,8 @@ public static void Play(this Animator animator, string stateName, int layer = -1
       return animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f;
     });
 
-    if (callback != null) {
-      callback();
+    if (onEnd != null) {
+      onEnd();
     }
   }
 }

@@ -16,6 +16,8 @@ namespace Faye
 			Warn = 2,
 			Info = 1,
 			Debug = 0,
+			ERROR = Error,
+			DEBUG = Debug,
 		}
 
 		private LogLevel  _level;

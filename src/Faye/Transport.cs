@@ -236,7 +236,7 @@ namespace Faye
 		{
 			_dispatcher.logger.Debug(()=>
 				"Client " + this._dispatcher.clientId + " failed to send to " + this._endpoint +
-				" via " + this.connectionType + ": " + messages.Select(a=>a.ToJson()));
+				" via " + this.connectionType + ": " + string.Join(", ", messages.Select(a=>a.ToJson())));
 			foreach (Message message in messages){
 				this._dispatcher.HandleError(message, immediate);
 			}

@@ -73,6 +73,22 @@ namespace Prime31
 		}
 
 
+		void queryInventorySucceededEvent( List<GooglePurchase> purchases, List<GoogleSkuInfo> skus )
+		{
+			Debug.Log( "queryInventorySucceededEvent. purchases: " + purchases.Count );
+
+			// A purchase still in the inventory was paid but never consumed, so its receipt did
+			// not reach the server: it is sent again, and the checker consumes it.
+			var paymentChecker = this.GetComponent<global::PaymentChecker>();
+			foreach (var purchase in purchases)
+			{
+				paymentChecker.ResetRetryCount();
+				paymentChecker.AfterPayment(this._powerItemVOList, purchase.productId, 
+					this.toReceiptParam(purchase).ToJson(), purchase.purchaseToken);
+			}
+		}
+
+
 		void queryInventoryFailedEvent( string error )
 		{
 			Debug.Log( "queryInventoryFailedEvent: " + error );

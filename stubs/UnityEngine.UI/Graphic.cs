@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI.Graphic, MaskableGraphic and VertexHelper: the base of the
 // UI's drawn components. It holds its colour, material and raycast flag; nothing is drawn.
+using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -49,9 +50,32 @@ namespace UnityEngine.UI
 	{
 	}
 
-	/// The mesh a graphic's OnPopulateMesh fills; nothing is drawn, so it holds no vertices.
+	/// The mesh a graphic's OnPopulateMesh fills: it holds the vertices and triangles added;
+	/// nothing is drawn from them.
 	public class VertexHelper
 	{
-		public void Clear() { }
+		readonly List<Vector3> _positions = new List<Vector3>();
+		readonly List<Color32> _colors = new List<Color32>();
+		readonly List<Vector2> _uv0s = new List<Vector2>();
+		readonly List<int> _indices = new List<int>();
+
+		public void Clear() {
+			_positions.Clear();
+			_colors.Clear();
+			_uv0s.Clear();
+			_indices.Clear();
+		}
+
+		public void AddVert(Vector3 position, Color32 color, Vector2 uv0) {
+			_positions.Add(position);
+			_colors.Add(color);
+			_uv0s.Add(uv0);
+		}
+
+		public void AddTriangle(int idx0, int idx1, int idx2) {
+			_indices.Add(idx0);
+			_indices.Add(idx1);
+			_indices.Add(idx2);
+		}
 	}
 }

@@ -10,7 +10,6 @@ using Jalriren.Sound;
 using Jalriren.Battle.BattleInfo;
 using Jalriren.Battle.UI;
 using Jalriren.Battle.Unit;
-using Jalriren.Battle.Effect;
 using Jalriren.Proxy;
 using Jalriren.SceneController;
 using Scenes.ExpeditionMenu.Battle;
@@ -142,7 +141,7 @@ namespace Jalriren.Battle {
 
 		public void BuffNotify(Buff a_info) {
 
-			Unit actor = a_info.actor;
+			BattleInfo.Unit actor = a_info.actor;
 
 			// 通知のあったユニットを取得
 			int unitType = actor.unit_type;
@@ -202,7 +201,7 @@ namespace Jalriren.Battle {
 			unitManager.InitPositionUnitEnemy();
 		}
 
-		private void SyncAllUnits(List<Unit> a_units) {
+		private void SyncAllUnits(List<BattleInfo.Unit> a_units) {
 			foreach (var unit in a_units) {
 				int unitType = unit.unit_type;
 				int battleIndex = unit.battle_index;
@@ -225,7 +224,7 @@ namespace Jalriren.Battle {
 		// 更新
 		//---------------------
 
-		public void SyncUnit(Unit a_info) {
+		public void SyncUnit(BattleInfo.Unit a_info) {
 			BattleUnitBase unit = null;
 
 			int unitType = a_info.unit_type;
@@ -254,7 +253,7 @@ namespace Jalriren.Battle {
 		// 敵出現
 		//---------------------
 
-		public void PopEnemy(Unit a_info) {
+		public void PopEnemy(BattleInfo.Unit a_info) {
 			BattleUnitBase unit = null;
 			if (a_info.unit_type == UNIT_TYPE_ENEMY) unit = unitManager.GetUnitEnemy(a_info.battle_index);
 			if (unit == null) {
@@ -271,7 +270,7 @@ namespace Jalriren.Battle {
 		// 敵変身
 		//---------------------
 
-		public void MutateEnemy(List<Unit> units) {
+		public void MutateEnemy(List<BattleInfo.Unit> units) {
 			EnemyBattleUnit enemyBattleUnit = null;
 			foreach (var u in units) {
 				if (u.unit_type == UNIT_TYPE_ENEMY) enemyBattleUnit = unitManager.GetUnitEnemy(u.battle_index);
@@ -290,7 +289,7 @@ namespace Jalriren.Battle {
 		// 敵復活
 		//---------------------
 
-		public void GushEnemy( Unit unitInfo ) {
+		public void GushEnemy( BattleInfo.Unit unitInfo ) {
 			if (unitInfo.unit_type != UNIT_TYPE_ENEMY) return;
 			EnemyBattleUnit enemyBattleUnit = unitManager.GetUnitEnemy(unitInfo.battle_index);
 			if (enemyBattleUnit == null) {
@@ -368,7 +367,7 @@ namespace Jalriren.Battle {
 		//---------------------
 
 		public virtual void Action(ActionInfo a_info) {
-			Unit actor = a_info.actor;
+			BattleInfo.Unit actor = a_info.actor;
 
 			if (uiManager == null || unitManager == null) return;
 
@@ -594,7 +593,7 @@ namespace Jalriren.Battle {
 			unitManager.SetPositionUnitPlayer();
 			// ユニットを画面に配置する
 			foreach (var player in players) {
-				List<Unit> units = player.units;
+				List<BattleInfo.Unit> units = player.units;
 				foreach (var uInfo in units) {
 					PlayerBattleUnit playerBattleUnit = unitManager.GetUnitPlayer(uInfo.battle_index);
 					if (playerBattleUnit != null) {
@@ -1107,7 +1106,7 @@ namespace Jalriren.Battle {
 		/// <summary>
 		/// Assumes every index has an enemy; GetUnitEnemy returning null would throw here.
 		/// </summary>
-		public void SyncHate( List<Unit> units ) {
+		public void SyncHate( List<BattleInfo.Unit> units ) {
 			foreach (var u in units) {
 				int batIdx = u.battle_index;
 
@@ -1175,8 +1174,8 @@ namespace Jalriren.Battle {
 			App.core.currentBattleVO.FromBattleServerPlayer(player_info);
 			// An empty unit list skips syncing, but the player positions are still refreshed.
 			if (player_info.units.Count != 0) {
-				List<Unit> units = player_info.units;
-				foreach (Unit u in units) {
+				List<BattleInfo.Unit> units = player_info.units;
+				foreach (BattleInfo.Unit u in units) {
 					SyncUnit(u);
 				}
 			}

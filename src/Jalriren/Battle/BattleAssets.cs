@@ -168,7 +168,7 @@ namespace Jalriren.Battle
 
             // Candidates are voices with a label whose kind_code is ERU or matches a unit in the
             // battle; one is picked at random and its bundle is loaded.
-            var winVoices = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND.WIN && !string.IsNullOrEmpty(a.label))
+            var winVoices = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.WIN_BATTLE && !string.IsNullOrEmpty(a.label))
                 .Where(_ => _.kind_code == NpcMasterVO.CODE.ERU.ToString() || units.Count(unit => unit.unitMaster.code == _.kind_code) > 0)
                                                                    .ToList();
             if (winVoices.Count > 0)
@@ -180,7 +180,7 @@ namespace Jalriren.Battle
                 }
             }
 
-            var startVoices = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND.START && !string.IsNullOrEmpty(a.label))
+            var startVoices = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.START_BATTLE && !string.IsNullOrEmpty(a.label))
                                                         .Where(_ => _.kind_code == NpcMasterVO.CODE.ERU.ToString() || units.Count(unit => unit.unitMaster.code == _.kind_code) > 0)
                                                                                .ToList();
             if (startVoices.Count > 0)

@@ -4,9 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Battle.BattleInfo;
-using Jalriren.Battle.CharacterActivity;
 using Jalriren.Util;
-using Jalriren.Scenes.ExpeditionMenu.Battle;
+using Scenes.ExpeditionMenu.Battle;
 using Jalriren.VO;
 
 namespace Jalriren.Battle

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using P31.Localize;
 using Jalriren.VO;
 
 namespace Jalriren.Battle

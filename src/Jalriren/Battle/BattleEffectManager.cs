@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Jalriren.Scenes.ExpeditionMenu.Battle;
 using Jalriren.Core.AssetBundle;
 using Jalriren.Core;
 using Jalriren.Util;

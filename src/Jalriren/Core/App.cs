@@ -783,7 +783,7 @@ namespace Jalriren.Core
         /// <param name="isAfterBattle">イベントボイス再生のため、バトル直後に使用</param>
         public static void CheckRankUp(Action callback = null, bool isAfterBattle = false)
         {
-            var pickedVoice = VoiceMasterVO.PickVoice(Jalriren.Core.Tutorial.TutorialType.Rankup, 0, null);
+            var pickedVoice = VoiceMasterVO.PickVoice((int)VoiceMasterVO.KIND_ENUM.PLAYER_RANK_UP, 0, null);
             
             Action<Jalriren.Sound.VoiceData> checkAction = voice => 
             {

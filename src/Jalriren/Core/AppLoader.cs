@@ -32,7 +32,8 @@ namespace Jalriren.Core {
       NONE,
       NORMAL,
       TIPS,
-      CLEAR_IMAGE
+      CLEAR_IMAGE,
+      LARGE
     }
 
     public bool force_modal_stop = false;               // ローディングモーダルを表示しない処理かどうか
@@ -82,19 +83,19 @@ namespace Jalriren.Core {
       });
     }
 
-    public void PostJson<T>(string url, Param param, CallbackMsgPack<T> callback = null, ErrorCallback errorCallback = null, bool retry = false, string host = null, MODAL_TYPE modal = MODAL_TYPE.NORMAL) {
+    public void PostJson<T>(string url, Param data, CallbackMsgPack<T> callback = null, ErrorCallback error_callback = null, bool retry = false, string host = null, MODAL_TYPE throbber = MODAL_TYPE.NORMAL) {
 
-      Action onRetry = () => this.PostJson(url, param, callback, errorCallback, true, host, modal);
-      PostRequest(url, param, retry, host, modal, onRetry, (WWW www) => {
-        this.BuildResponseFromJson(www, callback, errorCallback);
+      Action onRetry = () => this.PostJson(url, data, callback, error_callback, true, host, throbber);
+      PostRequest(url, data, retry, host, throbber, onRetry, (WWW www) => {
+        this.BuildResponseFromJson(www, callback, error_callback);
       });
     }
 
-    public void GetJson<T>(string url, Param param, CallbackMsgPack<T> callback = null, ErrorCallback errorCallback = null, string host = null, MODAL_TYPE modal = MODAL_TYPE.NORMAL) {
+    public void GetJson<T>(string url, Param data, CallbackMsgPack<T> callback = null, ErrorCallback error_callback = null, string host = null, MODAL_TYPE throbber = MODAL_TYPE.NORMAL) {
 
-      Action onRetry = () => this.GetJson(url, param, callback, errorCallback, host, modal);
-      GetRequest(url, param, host, modal, onRetry, (WWW www) => {
-        this.BuildResponseFromJson(www, callback, errorCallback);
+      Action onRetry = () => this.GetJson(url, data, callback, error_callback, host, throbber);
+      GetRequest(url, data, host, throbber, onRetry, (WWW www) => {
+        this.BuildResponseFromJson(www, callback, error_callback);
       });
     }
 
@@ -108,10 +109,10 @@ namespace Jalriren.Core {
     /// <param name="retry">リトライ処理中か</param>
     /// <param name="host">ホスト名</param>
     /// <param name="modal">ローディング画面</param>
-    public void PostJSON(string url, JsonData msg = null, Callback callback = null, ErrorCallback errorCallback = null, bool retry = false, string host = null, MODAL_TYPE modal = MODAL_TYPE.NORMAL) {
-      Action onRetry = () => PostJSON(url, msg, callback, errorCallback, true, host, modal);
-      PostRequest(url, msg, retry, host, modal, onRetry, (WWW www) => {
-        BuildResponseFromJSON(www, callback, errorCallback);
+    public void PostJSON(string url, JsonData data = null, Callback callback = null, ErrorCallback error_callback = null, bool retry = false, string host = null, MODAL_TYPE throbber = MODAL_TYPE.NORMAL) {
+      Action onRetry = () => PostJSON(url, data, callback, error_callback, true, host, throbber);
+      PostRequest(url, data, retry, host, throbber, onRetry, (WWW www) => {
+        BuildResponseFromJSON(www, callback, error_callback);
       });
     }
 
@@ -123,10 +124,10 @@ namespace Jalriren.Core {
     /// <param name="callback">コールバック</param>
     /// <param name="errorCallback">エラーコールバック</param>
     /// <param name="host">ホスト名</param>
-    public void GetJSON(string url, Param param, Callback callback = null, ErrorCallback errorCallback = null,  string host = null, MODAL_TYPE modal = MODAL_TYPE.NORMAL) {
-      Action onRetry = () => GetJSON(url, param, callback, errorCallback, host, modal);
-      GetRequest(url, param, host, modal, onRetry, (WWW www) => {
-        BuildResponseFromJSON(www, callback, errorCallback);
+    public void GetJSON(string url, Param data, Callback callback = null, ErrorCallback error_callback = null,  string host = null, MODAL_TYPE throbber = MODAL_TYPE.NORMAL) {
+      Action onRetry = () => GetJSON(url, data, callback, error_callback, host, throbber);
+      GetRequest(url, data, host, throbber, onRetry, (WWW www) => {
+        BuildResponseFromJSON(www, callback, error_callback);
       });
     }
 

@@ -11,7 +11,6 @@ using UniRx;
 using UniRx.Triggers;
 using Jalriren.Core.AssetBundle;
 using Jalriren.Util;
-using Scenes.Abilities.Scripts;
 
 namespace Jalriren.Core
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Jalriren.Util;
-using P31RestKit;
 using Jalriren.VO;
 using Jalriren.SceneController;
 

@@ -18,7 +18,7 @@ namespace Jalriren.Extensions {
         /// <summary>
         /// Adds ".." only when cut, so "abcdef" with 3 gives "abc..".
         /// </summary>
-        public static string ToMinistry( this string self, int charNum ) {
+        public static string ToMinistry( this string self, int charNum = 8 ) {
             if( self.Length <= charNum ) {
                 return self;
             }

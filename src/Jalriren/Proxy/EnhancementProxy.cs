@@ -58,7 +58,7 @@ namespace Jalriren.Proxy
                     unitVO.ResetStatusVO();
 
                     VoiceMasterVO voice = null;
-                    List<VoiceMasterVO> voices = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.UNIT_ENCHANTMENT && a.kind_code == unitVO.unit_code).ToList();
+                    List<VoiceMasterVO> voices = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.LEVEL_OR_ENHACE_UP && a.kind_code == unitVO.unit_code).ToList();
                     if (voices.Count > 0)
                     {
                         // One of the unit's enhancement voices is picked at random each time.
@@ -107,7 +107,7 @@ namespace Jalriren.Proxy
                     unitVO.ResetStatusVO();
 
                     VoiceMasterVO voice = null;
-                    List<VoiceMasterVO> voices = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.UNIT_ENCHANTMENT && a.kind_code == unitVO.unit_code).ToList();
+                    List<VoiceMasterVO> voices = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.LEVEL_OR_ENHACE_UP && a.kind_code == unitVO.unit_code).ToList();
                     if (voices.Count > 0)
                     {
                         voice = voices.Random();

@@ -41,7 +41,7 @@ namespace Jalriren.Proxy
 
                     // limit_grade is read after the grade increases, so the voice kind reflects
                     // the new grade.
-                    VoiceMasterVO.KIND_ENUM voiceKind = unitVO.limit_grade ? VoiceMasterVO.KIND_ENUM.UNIT_EVOLUTION_LIMIT : VoiceMasterVO.KIND_ENUM.UNIT_EVOLUTION;
+                    VoiceMasterVO.KIND_ENUM voiceKind = unitVO.limit_grade ? VoiceMasterVO.KIND_ENUM.GRADE_LIMIT : VoiceMasterVO.KIND_ENUM.GRADE_UP;
                     VoiceMasterVO voice = null;
                     List<VoiceMasterVO> voices = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)voiceKind && a.kind_code == unitVO.unit_code).ToList();
                     if (voices.Count > 0)

@@ -240,8 +240,8 @@ namespace Jalriren.Proxy
 			string item_code = gacha.currency_item_code;
 
 			//ガチャを引いた時の通貨によっては追跡する
-			if (MasterVO.Instance.ItemMasterDic[item_code].kind == (int)ItemMasterVO.KIND.STAMINA ||
-			   MasterVO.Instance.ItemMasterDic[item_code].kind == (int)ItemMasterVO.KIND.PAID_STA) 
+			if (MasterVO.Instance.ItemMasterDic[item_code].kind == (int)ItemMasterVO.ITEM_KIND.POWER ||
+			   MasterVO.Instance.ItemMasterDic[item_code].kind == (int)ItemMasterVO.ITEM_KIND.PAID_POWER) 
 			{
 				AppsFlyerManager.Instance.trackSpentingPower(AppsFlyerManager.SpentPowerType.Gacha,need_count);
 			}

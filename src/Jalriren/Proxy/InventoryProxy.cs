@@ -120,7 +120,7 @@ namespace Jalriren.Proxy
 		/// Subtracts from both the matching player field and any inventory entry with this code;
 		/// nothing stops a count going below zero.
 		/// </summary>
-		public void ReduceItem(string item_code, int num) {
+		public void ReduceItem(string item_code, int num = 1) {
 
 			// The dictionary indexer throws for a code missing from the master data.
 			ItemMasterVO itemMasterVO = MasterVO.Instance.ItemMasterDic [item_code];

@@ -105,7 +105,7 @@ namespace Jalriren.Proxy
 				if (callback != null) {
 					callback();
 				}
-			}, null, modal_type);
+			}, null, throbber: modal_type);
 		}
 
 		/// <summary>

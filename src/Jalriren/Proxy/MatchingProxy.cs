@@ -259,10 +259,10 @@ namespace Jalriren.Proxy
                 // callback.
                 if (!(bool)json["ready"])
                 {
-                    var yesnoDialog = YesNoDialog.Build(title: "確認", message: "全員準備完了できていません\nこのままはじめてもよろしいですか？", yesCallback: () =>
+                    var yesnoDialog = YesNoDialog.Build(titleStr: "確認", mainStr: "全員準備完了できていません\nこのままはじめてもよろしいですか？", onYesClick: () =>
                     {
                         callback?.Invoke();
-                    }, noCallback: null, yesLabel: "決定", noLabel: "戻る");
+                    }, onNoClick: null, yesButtonLabel: "決定", noButtonLabel: "戻る");
 
                     DialogManager.Open(yesnoDialog, true);
                 }

@@ -23,7 +23,7 @@ namespace Jalriren.Proxy
         public MessageProxy()
         { }
 
-        public void Load(System.Action callback, AppLoader.ErrorCallback errorCallback)
+        public void Load(System.Action callback, AppLoader.ErrorCallback errorCallback = null)
         {
             loader.GetJSON(url: "/api/messages.json", data: null, callback: (JsonData json) =>
             {

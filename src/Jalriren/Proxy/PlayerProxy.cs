@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LitJson;
-using P31RestKit;
 using Jalriren.Core;
 using Jalriren.VO;
 

@@ -1,6 +1,5 @@
 using System;
 using LitJson;
-using P31RestKit;
 using Jalriren.Core;
 using Jalriren.VO;
 using System.Collections.Generic;

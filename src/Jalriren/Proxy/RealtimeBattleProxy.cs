@@ -5,6 +5,7 @@ using Jalriren.VO;
 using Jalriren.Util;
 using Faye;
 using LitJson;
+using BattleInfo = Jalriren.Battle.BattleInfo;
 
 namespace Jalriren.Proxy
 {
@@ -17,9 +18,9 @@ namespace Jalriren.Proxy
     private string _battleCmdCh;
     private System.Action<BattleVO, System.Action> _opener;
     private System.Action _closer;
-    private System.Action<string, Faye.Message> _publisher;
+    private System.Action<string, global::Faye.Message> _publisher;
 
-    public RealtimeBattleProxy(System.Action<BattleVO, System.Action> opener, System.Action closer, System.Action<string, Faye.Message> publisher)
+    public RealtimeBattleProxy(System.Action<BattleVO, System.Action> opener, System.Action closer, System.Action<string, global::Faye.Message> publisher)
     {
       _opener = opener;
       _closer = closer;
@@ -49,7 +50,7 @@ namespace Jalriren.Proxy
 
     public void BattleStartCmd()
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "start";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -62,7 +63,7 @@ namespace Jalriren.Proxy
 
     public void BattleSyncAllCmd()
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "sync_all";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -78,7 +79,7 @@ namespace Jalriren.Proxy
     /// </summary>
     public void BattleSyncUnitCmd(int a_unit_type, int a_battle_index)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "sync_unit";
       message["player_id"] = App.core.playerVO.id;
       message["unit_type"] = a_unit_type;
@@ -90,7 +91,7 @@ namespace Jalriren.Proxy
 
     public void BattlePlayerIdsCmd()
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "player_ids";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -100,7 +101,7 @@ namespace Jalriren.Proxy
 
     public void BattleModeCmd()
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "mode";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -110,7 +111,7 @@ namespace Jalriren.Proxy
 
     public void BattleAttackSelectedTargetCmd(UnitVO a_unitVO, UnitVO a_target_unitVO)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "battle_command";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -126,7 +127,7 @@ namespace Jalriren.Proxy
 
     public void BattleSpeedCmd(bool speed2x)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
 
       message["command_type"] = "battle_speed";
       message["player_id"] = App.core.playerVO.id;
@@ -138,7 +139,7 @@ namespace Jalriren.Proxy
 
     public void BattlePauseCmd(bool pause)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
 
       message["command_type"] = "pause";
       message["player_id"] = App.core.playerVO.id;
@@ -150,7 +151,7 @@ namespace Jalriren.Proxy
 
     public void BattleNormalAttackCmd(UnitVO unitVO)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
 
       message["command_type"] = "battle_command";
       message["player_id"] = App.core.playerVO.id;
@@ -165,7 +166,7 @@ namespace Jalriren.Proxy
     // スキル、専用スキルをエネミーにかける
     public void BattleAbilityEnemyOneCommandCmd(UnitVO a_unitVO, EnemyUnitVO a_enemyUnitVO, int a_activeAbilityCode)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "ability_enemy";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -180,7 +181,7 @@ namespace Jalriren.Proxy
 
     public void BattleAbilityEnemyAllCommandCmd(UnitVO a_unitVO, int a_activeAbilityCode)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "ability_enemy";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -197,7 +198,7 @@ namespace Jalriren.Proxy
 
     public void BattleAbilityOneCommandCmd(UnitVO unitVO, UnitVO targetUnitVO, int activeAbilityCode)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "ability_player";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -216,7 +217,7 @@ namespace Jalriren.Proxy
     /// </summary>
     public void BattleAbilityPartyAllCommandCmd(UnitVO a_unitVO, int a_activeAbilityCode)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "ability_player";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -230,7 +231,7 @@ namespace Jalriren.Proxy
 
     public void BattleAbilityPlayerAllCommandCmd(UnitVO a_unitVO, int a_activeAbilityCode)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "ability_player";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -245,7 +246,7 @@ namespace Jalriren.Proxy
     // コンボボタンを押した時に最初のキャラをオートターゲット対象にするコマンド
     public void BattleSetAutoTargetCmd(EnemyUnitVO a_enemyUnitVO)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "set_auto_target";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -256,7 +257,7 @@ namespace Jalriren.Proxy
 
     public void BattleSortieCmd()
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "sally";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -268,7 +269,7 @@ namespace Jalriren.Proxy
 
     public void BattleWaitCmd()
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "wait";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -288,7 +289,7 @@ namespace Jalriren.Proxy
       stampJson["player_id"] = stamp.player_id;
       stampJson["in_battle"] = stamp.in_battle;
 
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "stamp";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -302,7 +303,7 @@ namespace Jalriren.Proxy
     // AIセット
     public void SetAICmd(bool is_set)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       // The default is "unset_ai", so false sends unset and true overwrites it with "set_ai".
       message["command_type"] = "unset_ai";
       if (is_set)
@@ -318,7 +319,7 @@ namespace Jalriren.Proxy
     // オート手動切替
     public void SetManualCmd(int battle_index, bool manual)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "manual";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -339,7 +340,7 @@ namespace Jalriren.Proxy
 
     public void FinishComboCmd()
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "finish_combo";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -351,7 +352,7 @@ namespace Jalriren.Proxy
 
     public void FinishSpecialAbilityCmd()
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "finish_special_ability";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -367,7 +368,7 @@ namespace Jalriren.Proxy
     /// </summary>
     public void ForceWinCmd()
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "force_win";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -378,7 +379,7 @@ namespace Jalriren.Proxy
 
     public void InvincibleCmd(bool isEnemy, int index)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "invincible";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -390,7 +391,7 @@ namespace Jalriren.Proxy
 
     public void ForceUnitDeathCmd(bool isEnemy, int index)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "force_death";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -403,7 +404,7 @@ namespace Jalriren.Proxy
 
     public void TpMaxCmd()
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "force_tp_max";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -413,7 +414,7 @@ namespace Jalriren.Proxy
 
    public void ForceRecastCmd(int index)
     {
-      Faye.Message message = new Faye.Message();
+      global::Faye.Message message = new global::Faye.Message();
       message["command_type"] = "force_recast";
       message["player_id"] = App.core.playerVO.id;
       message["client_id"] = App.loader.client_id;
@@ -426,7 +427,7 @@ namespace Jalriren.Proxy
     /// Every command goes through here. Without an open channel the message is logged and
     /// discarded, and the message id is not used up.
     /// </summary>
-    private void Publish(Faye.Message message)
+    private void Publish(global::Faye.Message message)
     {
       if (string.IsNullOrEmpty(_battleCmdCh))
       {

@@ -109,7 +109,7 @@ namespace Jalriren.Proxy
       return storyVOs;
     }
 
-    public StoryVO UpdateStoryScenes(JsonData json, int reward_power)
+    public StoryVO UpdateStoryScenes(JsonData json, int reward_power = 0)
     {
       StoryVO storyVO = BuildStoryVO (json);
       storyVO.reward_power = reward_power;

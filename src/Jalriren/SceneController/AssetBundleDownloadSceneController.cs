@@ -6,7 +6,6 @@ using Jalriren.Sound;
 using Jalriren.VO;
 using UniLinq;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Jalriren.SceneController

@@ -166,7 +166,7 @@ namespace Jalriren.SceneController
                                     App.core.isCancelLoadAssetBundle = true;
                                     string m = "エラーが発生しました。\nタイトルに戻ります。";
                                     var dialog = ConfirmDialog.Build("エラー", m, App.ReturnToTitle, "決定");
-                                    DialogManager.Open(dialog, canCancel: false);
+                                    DialogManager.Open(dialog, cannotCloseByModal: true);
                                 }
                                 yield break;
                             }
@@ -189,7 +189,7 @@ namespace Jalriren.SceneController
                                 App.core.isCancelLoadAssetBundle = true;
                                 string m = "規定回数以上のダウンロードエラーが発生しました。\n通信環境の良い場所で再度試してください。";
                                 var dialog = ConfirmDialog.Build("エラー", m, App.ReturnToTitle, "決定");
-                                DialogManager.Open(dialog, canCancel: false);
+                                DialogManager.Open(dialog, cannotCloseByModal: true);
                             }
                             yield break;
                         }
@@ -262,7 +262,7 @@ namespace Jalriren.SceneController
                 App.core.isCancelLoadAssetBundle = true;
                 string m = "通信がタイムアウトしました。\n通信環境の良い場所で再度試してください。";
                 var dialog = ConfirmDialog.Build("エラー", m, App.ReturnToTitle, "決定");
-                DialogManager.Open(dialog, canCancel: false);
+                DialogManager.Open(dialog, cannotCloseByModal: true);
             }
         }
         #endregion

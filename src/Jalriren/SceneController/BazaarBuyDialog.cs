@@ -58,7 +58,7 @@ namespace Jalriren.SceneController
             var itemMaster = MasterVO.Instance.ItemMasterDic[marketItem.item_code];
             // This total is used only to colour the held amount red when it cannot be afforded.
             int buyTotalPrice = _marketItem.GetPriceWithMargin(_buyNum);
-            if (itemMaster.kind == (int)ItemMasterVO.KIND.UNIT)
+            if (itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.WEAPON)
             {
                 // Units are bought one at a time, so the quantity area is hidden; the area is
                 // never reactivated here.

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Jalriren.Core;
-using Jalriren.Network.Proxy;
 using Jalriren.VO;
 using LitJson;
 using Scenes.Shop;

@@ -4,8 +4,6 @@ using Jalriren.Sound;
 using Jalriren.UI;
 using Jalriren.VO;
 using DG.Tweening;
-using DG.Tweening.Plugins;
-using DG.Tweening.Plugins.Options;
 using Scenes.Matching;
 using Scenes.Shared;
 using Scenes.Shared.Icon;
@@ -756,7 +754,7 @@ namespace Jalriren.SceneController
 				SelectPersonalTabFor(playerVOBase);
 				OnClickPersonalButton(playerVOBase);
 			},
-			isProfileShowEnabled: true);
+			ableToGuildButton: true);
 			DialogManager.Open(profileWindow);
 		}
 

@@ -7,7 +7,6 @@ using Jalriren.VO;
 using Scenes.Clan;
 using Jalriren.Util;
 using UniLinq;
-using Jalriren.Def;
 using Scenes.Shared;
 
 namespace Jalriren.SceneController {
@@ -293,7 +292,7 @@ namespace Jalriren.SceneController {
 				var itemVOs = rewardVOs.Select(a => a.GetItemVO()).Where(a => a != null).ToList();
 				var unitVOs = rewardVOs.Where(a => a.units.Count > 0).SelectMany(a => a.units).ToList();
 
-				var dialog = GetItemDialog.Build(itemVOs, "個人報酬として以下のアイテムを入手しました", units: unitVOs.Count == 0 ? null : unitVOs);
+				var dialog = GetItemDialog.Build(itemVOs, "個人報酬として以下のアイテムを入手しました", unitVOs: unitVOs.Count == 0 ? null : unitVOs);
 				DialogManager.Open(dialog);
 			});
 		}

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Core;
 using Jalriren.VO;
-using Scenes.Third_NV_Select_Item_Living;
 
 
 namespace Jalriren.SceneController {

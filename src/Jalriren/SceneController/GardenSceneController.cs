@@ -139,12 +139,12 @@ namespace Jalriren.SceneController
 			gardenVO.objects.ForEach(
 				(GardenObjectVO gardenObjectVO) =>
 				{
-					if (gardenObjectVO.masterVO.kind == (int)GardenObjectVO.KIND.FLOOR)
+					if (gardenObjectVO.masterVO.kind == (int)GardenObjectMasterVO.KIND.FLOOR)
 					{
 						//床
 						SceneLoader.Instance.loadAssetBundleNameList.Add(gardenObjectVO.itemMaster.asset_bundle_floor_image_path);
 					}
-					else if (gardenObjectVO.masterVO.kind == (int)GardenObjectVO.KIND.WALL)
+					else if (gardenObjectVO.masterVO.kind == (int)GardenObjectMasterVO.KIND.WALL_PAPER)
 					{
 						//壁
 						SceneLoader.Instance.loadAssetBundleNameList.Add(gardenObjectVO.itemMaster.asset_bundle_wall_image_path);

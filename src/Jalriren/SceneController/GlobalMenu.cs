@@ -9,17 +9,13 @@ using UniRx;
 using Jalriren.Extensions;
 using Jalriren.Core;
 using Jalriren.VO;
-using Jalriren.Database;
 using Scenes;
-using Scenes.Arena;
 using Scenes.Garden;
 using Scenes.Shared;
 using Scenes.Home;
 using Scenes.Matching;
-using Scenes.Enhance;
 using Scenes.Guild;
 using Scenes.ChargeShop;
-using UD10.Scenes;
 
 namespace Jalriren.SceneController
 {

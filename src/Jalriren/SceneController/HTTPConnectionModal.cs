@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UniRx;
 using Jalriren.Core;
 using Jalriren.VO;
-using UD10.Scenes;
 
 namespace Jalriren.SceneController
 {

@@ -78,7 +78,7 @@ namespace Jalriren.SceneController
         /// With login true, the order is: unseen login story, then login bonus, then the scene. Any
         /// step that navigates elsewhere returns early, so the scene is never loaded twice.
         /// </summary>
-        public static void Load(bool login, Action callback = null)
+        public static void Load(bool login = false, Action callback = null)
         {
             if (login)
             {
@@ -113,13 +113,13 @@ namespace Jalriren.SceneController
         }
 
         /// <summary>
-        /// The main NPC is always the TATEHA entry. The sub NPC and login voice are captured by
+        /// The main NPC is always the ERU entry. The sub NPC and login voice are captured by
         /// both callbacks, so they must be set in the first callback before Initialize reads them
         /// in the second.
         /// </summary>
         private static void LoadScene(bool login, Action callback = null)
         {
-            var mainNpcCode = ((int)NpcMasterVO.Code.TATEHA).ToString();
+            var mainNpcCode = ((int)NpcMasterVO.CODE.ERU).ToString();
             var npcMasterVO = MasterVO.Instance.NpcMasterDic[mainNpcCode];
             NpcMasterVO subNpcMasterVO = null;
             VoiceMasterVO loginVoice = null;
@@ -127,7 +127,7 @@ namespace Jalriren.SceneController
             SceneLoader.Instance.LoadSceneAsync("Home", controller =>
             {
                 // Only conversation voices with a non-empty label are queued for bundle loading.
-                var mainVoices = MasterVO.Instance.voice_masters.Where(a => a.kind_code == mainNpcCode && a.kind == VoiceMasterVO.VoiceKind.MALL_CONV && !string.IsNullOrEmpty(a.label));
+                var mainVoices = MasterVO.Instance.voice_masters.Where(a => a.kind_code == mainNpcCode && a.kind == (int)VoiceMasterVO.KIND_ENUM.TOUCH_HOME_SCENE && !string.IsNullOrEmpty(a.label));
                 SceneLoader.Instance.loadAssetBundleNameList.AddRange(mainVoices.Select(a => a.voice_path));
 
                 //HOMEで使用するmasterを探す
@@ -144,7 +144,7 @@ namespace Jalriren.SceneController
                 if (homeMaster != null && MasterVO.Instance.NpcMasterDic.ContainsKey(homeMaster.sub_npc_code))
                 {
                     subNpcMasterVO = MasterVO.Instance.NpcMasterDic[homeMaster.sub_npc_code];
-                    var subVoices = MasterVO.Instance.voice_masters.Where(a => a.kind_code == homeMaster.sub_npc_code && a.kind == VoiceMasterVO.VoiceKind.MALL_CONV && !string.IsNullOrEmpty(a.label));
+                    var subVoices = MasterVO.Instance.voice_masters.Where(a => a.kind_code == homeMaster.sub_npc_code && a.kind == (int)VoiceMasterVO.KIND_ENUM.TOUCH_HOME_SCENE && !string.IsNullOrEmpty(a.label));
                     SceneLoader.Instance.loadAssetBundleNameList.AddRange(subVoices.Select(a => a.voice_path));
                 }
 
@@ -161,7 +161,7 @@ namespace Jalriren.SceneController
                     // NPC; otherwise it comes from the main NPC.
                     var isCorrectVoiceKind = subNpcMasterVO == null || subNpcMasterVO.code != HomeNpc.Instance.npc_code;
                     var targetNpcCode = !isCorrectVoiceKind ? subNpcMasterVO.code : mainNpcCode;
-                    loginVoice = VoiceMasterVO.PickVoice(VoiceMasterVO.VoiceKind.LOGIN, kindValue, targetNpcCode);
+                    loginVoice = VoiceMasterVO.PickVoice((int)VoiceMasterVO.KIND_ENUM.LOGIN, kindValue, targetNpcCode);
                     if (loginVoice != null && !string.IsNullOrEmpty(loginVoice.label))
                     {
                         SceneLoader.Instance.loadAssetBundleNameList.Add(loginVoice.voice_path);

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using Jalriren.Core;
-using Jalriren.Scene;
 using DG.Tweening;
-using Scenes.Initialize;
 using Jalriren.Util;
 
 namespace Jalriren.SceneController

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Jalriren.VO;
 using Scenes.Home;
 using Scenes.Shared;
-using Scenes.VSMember;
 
 
 namespace Jalriren.SceneController {

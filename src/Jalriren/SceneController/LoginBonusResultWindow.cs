@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Core;
 using Jalriren.VO;
-using Scenes.Sescond_SP_Top_Mokushi;
 
 
 namespace Jalriren.SceneController {

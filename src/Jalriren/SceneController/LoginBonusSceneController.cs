@@ -1,6 +1,5 @@
 using System;
 using Jalriren.Core;
-using Jalriren.Scene;
 using Jalriren.Util;
 using Jalriren.VO;
 using System.Collections.Generic;

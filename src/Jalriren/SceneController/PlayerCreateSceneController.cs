@@ -131,7 +131,7 @@ namespace Jalriren.SceneController
 
 			PlayerCreate(_nameText.text, () =>
 			{
-				App.LoadDefaultScene(backupRequestObjectList : true, allAssetBundleReload : true);
+				App.LoadDefaultScene(login : true, createPlayer : true);
 			});
 		}
 

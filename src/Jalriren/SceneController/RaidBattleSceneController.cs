@@ -157,7 +157,7 @@ namespace Jalriren.SceneController
 			SceneLoader.Instance.EnterGrobalMenu (false);
 			// Clearing the raid makes Update return early until the scene changes.
 			App.core.currentRaidBattle = null;
-			App.LoadDefaultScene(isResetScene: false);
+			App.LoadDefaultScene(login: false);
 		}
 
 		// --------------------------------------------------

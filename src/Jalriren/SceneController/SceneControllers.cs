@@ -509,7 +509,7 @@ namespace Jalriren.SceneController
 		public Action onEnterCompleteCallBack { private get; set; }
 		public Action onBeforeEnterCallBack { private get; set; }
 
-		public static void Load(Action onBeforeEnter, Action onEnterComplete)
+		public static void Load(Action onBeforeEnter, Action onEnterComplete = null)
 		{
 			Core.SceneLoader.Instance.LoadSceneAsync("Dummy", (SceneControllerBase c) =>
 			{

@@ -5,7 +5,6 @@ using UnityEngine;
 using Scenes.Shared;
 using Jalriren.Core;
 using Jalriren.VO;
-using UniRx.Async;
 using Jalriren.Util;
 
 namespace Jalriren.SceneController

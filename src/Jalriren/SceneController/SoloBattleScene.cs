@@ -223,7 +223,7 @@ public class SoloBattleScene : SceneControllerBase {
             return;
         }
         // Only one of solo or raid battle is expected to be set. Solo wins if both are.
-        BaseBattle currentBattle = App.core.currentSoloBattle ?? App.core.currentRaidBattle;
+        BaseBattle currentBattle = (BaseBattle)App.core.currentSoloBattle ?? App.core.currentRaidBattle;
         if (currentBattle != null && _inBattle) {
             OnEnterFrameFor(currentBattle);
         }

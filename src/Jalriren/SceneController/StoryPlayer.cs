@@ -3,11 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using Jalriren.VO;
-using Jalriren.Service;
 using System.Linq;
 using UnityEngine.UI;
 using Jalriren.Core;
-using Jalriren.Controller;
+using Jalriren.UI;
 using Jalriren.Sound;
 
 namespace Jalriren.SceneController

@@ -73,7 +73,7 @@ namespace Jalriren.SceneController
 			if (!App.core.playerVO.IsUnlockTutorial(22))
 			{
 				CanvasModal.Instance.Show();
-				TutorialPlayer.instance.Play(TutorialDatas.KIND.TOWER, autoMode: true, CanvasModal.Instance.Hide);
+				TutorialPlayer.instance.Play(TutorialDatas.KIND.TOWER, firstTrigger: true, CanvasModal.Instance.Hide);
 			}
 		}
 	}

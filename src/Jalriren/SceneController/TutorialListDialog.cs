@@ -1,6 +1,5 @@
 using Jalriren.Core;
 using Jalriren.Core.Tutorial;
-using Jalriren.View;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -40,7 +40,7 @@ namespace Jalriren.SceneController {
 		/// マスターを表示
 		/// </summary>
 		/// <param name="unitMaster">Unit master.</param>
-		public void Initialize(Jalriren.VO.UnitMasterVO unitMaster, bool notLearnInitSkill, System.Action onCloseCallback = null) {
+		public void Initialize(Jalriren.VO.UnitMasterVO unitMaster, bool notLearnInitSkill = false, System.Action onCloseCallback = null) {
 			_notLearnInitSkill = notLearnInitSkill;
 			// Each master view starts in the obtained state, so the button label should match
 			// this.

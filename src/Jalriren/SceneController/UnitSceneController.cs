@@ -292,6 +292,14 @@ namespace Jalriren.SceneController
 				}
 			});
 		}
+
+		/// <summary>
+		/// Opens the scene on the first unit with the power-up tab that sortType names.
+		/// </summary>
+		public static void Load(UnitController.SortType sortType)
+		{
+			Load(string.Empty, (int)sortType);
+		}
 		#endregion
 
 		private void OnSelectedUnit(UnitVO unitVO)

@@ -96,7 +96,7 @@ namespace Jalriren.SceneController
         {
             var now = App.Now;
 
-            List<VoiceMasterVO> storyVoiceMasters = MasterVO.Instance.voice_masters.FindAll(a => a.kind == (int)VoiceMasterVO.Kind.StoryScene);
+            List<VoiceMasterVO> storyVoiceMasters = MasterVO.Instance.voice_masters.FindAll(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.VALENTINE);
 
             // バレンタインキャラ
             var valentineKinds = storyVoiceMasters.Select(a => a.kind_code).Distinct().ToList();

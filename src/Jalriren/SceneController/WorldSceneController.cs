@@ -6,9 +6,7 @@ using Jalriren.Core.Tutorial;
 using Jalriren.Util;
 using Jalriren.VO;
 using DG.Tweening;
-using Scenes.AdvGame;
 using Scenes.Shared;
-using Scenes.Shared.Unit;
 using Scenes.World;
 using UnityEngine;
 

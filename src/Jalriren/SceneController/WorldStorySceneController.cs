@@ -1,6 +1,5 @@
 using System;
 using Jalriren.Core;
-using Jalriren.Notification;
 using Jalriren.UI;
 using UnityEngine;
 using Jalriren.VO;
@@ -51,7 +50,7 @@ namespace Jalriren.SceneController
 		/// 指定シーンをロードします
 		/// </summary>
 		/// <param name="callback">実行後の処理</param>
-		public static void Load (int episodeKind, Action callback = null, int option = (int)RELOAD_OPTION.NONE)
+		public static void Load (int episodeKind = (int)ChapterMasterVO.EPISODE_KIND.COMMON, Action callback = null, int option = (int)RELOAD_OPTION.NONE)
 		{
 			preEpisodeKind = episodeKind;
 			SceneLoader.Instance.LoadSceneAsync (

@@ -99,7 +99,7 @@ namespace Jalriren.Sound
       }
       else
       {
-        sound.FadeIn(fadeDuration: fadeDuration, toSec: 0);
+        sound.FadeIn(duration: fadeDuration, fromSec: 0);
       }
       return sound;
     }

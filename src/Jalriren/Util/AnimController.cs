@@ -1,4 +1,3 @@
-using Live2D.Cubism.Framework.Exporter;
 using Live2D.Cubism.Rendering;
 using Library_SpriteStudio6;
 using System;
@@ -241,7 +240,7 @@ namespace Jalriren.Util
             }
         }
 
-        public void SetSortingGroup(String layerName, int orderInLayer)
+        public void SetSortingGroup(String layerName, int orderInLayer = 0)
         {
             if (this.SpriteSortingGroup == null)
             {

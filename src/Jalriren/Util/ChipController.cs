@@ -85,7 +85,7 @@ namespace Jalriren.Util
         /// The chip is parked far above until its first ready frame so it does not flash at the top
         /// of the screen.
         /// </summary>
-        public static ChipController Create(GameObject prefab, Transform parent, float scale, bool alphaFade, string defaultAnimName = AnimWait)
+        public static ChipController Create(GameObject prefab, Transform parent, float scale, bool alphaFade = false, string defaultAnimName = AnimWait)
         {
             var target = GameObject.Instantiate(prefab, parent, false);
             var controller = target.AddComponent<ChipController>();
@@ -107,6 +107,31 @@ namespace Jalriren.Util
                 controller.chipAlphaAnim = CHIP_ALPHA_ANIM.IN;
             }
             return controller;
+        }
+
+        /// <summary>
+        /// Readies a chip that came with its own controller (not made by Create) to show a unit: it
+        /// plays the wait animation from its first ready frame. The chip takes nothing else from
+        /// the unit.
+        /// </summary>
+        public void Initialize(Jalriren.VO.UnitVO unitVO)
+        {
+            defaultAnimName = AnimWait;
+        }
+
+        /// <summary>
+        /// The chip appears by fading in: at once if it is ready, else from its first ready frame.
+        /// </summary>
+        public void StartSpawnAnimation()
+        {
+            if (IsReady())
+            {
+                StartFadeIn();
+            }
+            else
+            {
+                chipAlphaAnim = CHIP_ALPHA_ANIM.IN;
+            }
         }
 
         private void UpdateAlpha()

@@ -30,7 +30,8 @@ namespace Jalriren.Util
         }
 
         // 引数のnumberを size に指定した桁数になるように 0埋めします
-        public static string ZeroPadding(int number, uint size)
+        // Without a size it pads to four digits, the width of the character codes in face paths.
+        public static string ZeroPadding(this int number, uint size = 4)
         {
             // "D" gives plain digits with no group separators, so only the padding loop sets the
             // width.
@@ -174,7 +175,7 @@ namespace Jalriren.Util
         }
 
         // 1000で一区切りにします。
-        public static string ConvertIntegerToCommaString(int number)
+        public static string ConvertIntegerToCommaString(this int number)
         {
             return number.ToString("#,0");
         }
@@ -352,7 +353,7 @@ namespace Jalriren.Util
         /// <returns>The to multi number.</returns>
         /// <param name="source">Source.</param>
         /// <param name="n">N.</param>
-        public static int RoundToMultiNumber(float source , int n){
+        public static int RoundToMultiNumber(this float source , int n){
             // source / n is rounded to the nearest whole number by Unity rounding, then multiplied
             // back. Example: 4.5 / 3 = 1.5 rounds to 2, giving 6.
             return Mathf.RoundToInt(source / n) * n; 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Jalriren.Battle;
+using BattleInfo = Jalriren.Battle.BattleInfo;
 
 namespace Jalriren.VO
 {

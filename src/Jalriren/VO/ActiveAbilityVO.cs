@@ -155,7 +155,7 @@ namespace Jalriren.VO
 		/// <summary>
 		/// Compares against the highest key, assuming levels count up from 1 with no gaps.
 		/// </summary>
-		public bool IsMaxLevel(int addExp)
+		public bool IsMaxLevel(int addExp = 0)
 		{
 			var maxLevel = MasterVO.Instance.ActiveAbilityLevelMasterDic.Keys.Max();
 			var hash = GetLevelAndFractionExpHash(addExp);

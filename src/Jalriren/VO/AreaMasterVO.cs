@@ -116,8 +116,8 @@ namespace Jalriren.VO
 				if (_containFreeQuestNum == 0)
 				{
 					_containFreeQuestNum = questMasterVOs.Where(a => (
-																		   (a.kind == (int)QuestMasterVO.Kinds.Free ||
-																		   a.kind == (int)QuestMasterVO.Kinds.Main) &&
+																		   (a.kind == (int)QuestMasterVO.KIND.FREE ||
+																		   a.kind == (int)QuestMasterVO.KIND.MAIN) &&
 																		   !a.isWeeklyQuest()
 					                                           )).Count();
 				}
@@ -137,7 +137,7 @@ namespace Jalriren.VO
 				if (_containSubStoryQuestNum == 0)
 				{
 					_containSubStoryQuestNum = questMasterVOs.Where(a => (
-																		   a.kind == (int)QuestMasterVO.Kinds.SubStory
+																		   a.kind == (int)QuestMasterVO.KIND.SUB
 					                                           )).Count();
 				}
 				return _containSubStoryQuestNum;
@@ -150,7 +150,7 @@ namespace Jalriren.VO
 		public int GetSubStoryUnitCode(int index)
 		{
 			var subStoryQuests = this.questMasterVOs
-				.Where(a => a.kind == (int)QuestMasterVO.Kinds.SubStory);
+				.Where(a => a.kind == (int)QuestMasterVO.KIND.SUB);
 			var subStoryUnitCodes = subStoryQuests
 									.Select(a => a.unit_code)
 									.Distinct()

@@ -32,8 +32,8 @@ namespace Jalriren.VO
 				// filter as containSoloQuestNum.
 				return App.core.playerVO.quests.FindAll(a => (a.is_received_reward &&
 					                                   a.master.area_code == area_code &&
-				                                       (a.master.kind == (int)QuestMasterVO.Kinds.Free ||
-														 a.master.kind == (int)QuestMasterVO.Kinds.Main) &&
+				                                       (a.master.kind == (int)QuestMasterVO.KIND.FREE ||
+														 a.master.kind == (int)QuestMasterVO.KIND.MAIN) &&
 					                                       !a.master.isWeeklyQuest()
 				                                 )).Count;
 			}

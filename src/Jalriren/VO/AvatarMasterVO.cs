@@ -63,7 +63,7 @@ namespace Jalriren.VO
 				{
 					// First throws when no Avatar item has this code as its kind_code; the match
 					// is found once and cached.
-					_item_master = MasterVO.Instance.item_masters.First(a => a.kind_code == this.code.ToString() && a.kind == (int)ItemMasterVO.Kinds.Avatar);
+					_item_master = MasterVO.Instance.item_masters.First(a => a.kind_code == this.code.ToString() && a.kind == (int)ItemMasterVO.ITEM_KIND.AVATAR);
 				}
 				return _item_master;
 			}

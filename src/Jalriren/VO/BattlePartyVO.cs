@@ -5,6 +5,7 @@ using Jalriren.VO;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using BattleInfo = Jalriren.Battle.BattleInfo;
 
 namespace Jalriren.VO
 {

@@ -4,14 +4,10 @@ using System.Linq;
 using Jalriren;
 
 using Jalriren.Core;
-using Jalriren.Core.AssetCaching;
 using Jalriren.Battle;
 using UnityEngine.UI;
-using Jalriren.MenuObject;
-using Jalriren.Event;
 
 using Jalriren.Util;
-using Jalriren.ValueObject;
 
 namespace Jalriren.VO
 {

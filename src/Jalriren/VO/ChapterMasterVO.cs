@@ -75,11 +75,11 @@ namespace Jalriren.VO
 		}
 		
 		/// <summary>
-		/// Only quests of kind enemy or last enemy belong to this chapter.
+		/// Only main and sub quests belong to this chapter.
 		/// </summary>
 		public List<QuestMasterVO> questMasters {
 			get {
-				return MasterVO.Instance.quest_masters.FindAll(a=>(a.kind == (int)VO.QuestMasterVO.QPARAMETER.KIND_ENEMY || a.kind == (int)VO.QuestMasterVO.QPARAMETER.KIND_LAST_ENEMY)
+				return MasterVO.Instance.quest_masters.FindAll(a=>(a.kind == (int)VO.QuestMasterVO.KIND.MAIN || a.kind == (int)VO.QuestMasterVO.KIND.SUB)
                     && a.chapter_code == this.code);
 			}
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using Jalriren.Manager;
 
 namespace Jalriren.VO
 {

@@ -1,6 +1,5 @@
 using System;
 using UniRx;
-using Jalriren.Manager;
 
 namespace Jalriren.VO
 {

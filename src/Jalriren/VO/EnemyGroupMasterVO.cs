@@ -4,7 +4,6 @@ using System.Linq;
 using UniRx;
 using UnityEngine;
 using Jalriren.Core;
-using Jalriren.Manager;
 
 namespace Jalriren.VO
 {
@@ -80,6 +79,8 @@ namespace Jalriren.VO
 			MEMBER             = 1,    //! 常時、パーティメンバードロップ
 			UNIT_SPECIAL       = 2,    //! 常時、ユニット入手確率アップドロップ
 			WEAPON_SPECIAL     = 3,    //! 常時、特攻武器入手確率アップドロップ
+			COMPLETE           = 4,    //! 討伐報酬 (raid: shown to organizer and entrant)
+			SPECIALNOW         = 5,    //! raid: shown to organizer and entrant, after COMPLETE
 		}
 
 		public string item_code;

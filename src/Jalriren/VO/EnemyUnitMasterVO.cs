@@ -54,7 +54,7 @@ namespace Jalriren.VO
         {
             if (a_graphic == guardian_graphic && App.core.playerVO.battling_guardian.hasBattlingPlayer)
             {
-                switch (App.core.playerVO.battling_guardian.owner_info.group)
+                switch ((UnitMasterVO.GROUP)App.core.playerVO.battling_guardian.owner_info.group)
                 {
                     case UnitMasterVO.GROUP.BEELZEBUB:
                         return guardian_graphic;

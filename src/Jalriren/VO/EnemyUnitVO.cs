@@ -47,7 +47,7 @@ namespace Jalriren.VO
             {
                 // A barrier needs both positive HP and an attribute other than NONE.
                 return master.attribute_barrier_hp > 0 
-                    && master.attribute_barrier_kind != (int)GameInfoVO.ATTR.NONE;
+                    && master.attribute_barrier_kind != (int)GameInfoVO.ATTR.NON;
             }
         }
 

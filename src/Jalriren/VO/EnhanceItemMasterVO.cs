@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Jalriren.Manager;
 
 namespace Jalriren.VO
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using UniRx;
 using Jalriren.Extensions;
 using Jalriren.Core;
-using Jalriren.Manager;
 
 namespace Jalriren.VO
 {

@@ -1,6 +1,5 @@
 using System;
 using Jalriren.Core;
-using Jalriren.Manager;
 using UniRx;
 
 namespace Jalriren.VO

@@ -4,7 +4,6 @@ using System.Linq;
 using UniRx;
 using Jalriren.Core.AssetBundle;
 using Jalriren.Core;
-using Jalriren.Manager;
 
 namespace Jalriren.VO
 {

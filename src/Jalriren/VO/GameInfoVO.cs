@@ -23,6 +23,19 @@ namespace Jalriren.VO
 			CURSE 	= 21, /* 呪撃 */
 		};
 
+		/// <summary>
+		/// Unit tribe kinds (required_tribe_kind of a key ring). KeyRingMasterVO switches on them
+		/// together with ATTR, so their codes stay outside ATTR's.
+		/// </summary>
+		public enum TRAIN {
+			SHIELD 	= 1, /* 刀系 */
+			SPEAR 	= 2, /* 槍系 */
+			MALLET 	= 3, /* 斧系 */
+			BOW 	= 4, /* 弓系 */
+			MAGE 	= 5, /* 術系 */
+			MEDIC 	= 6, /* 回復系 */
+		};
+
 		public int  game_start_area_code;
 		public int  limit_money;
 		public int  max_ap;

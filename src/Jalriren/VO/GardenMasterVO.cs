@@ -3,7 +3,6 @@ using UnityEngine;
 using Jalriren.Core;
 using Jalriren.Core.AssetBundle;
 using Jalriren.Util;
-using Jalriren.Manager;
 
 
 

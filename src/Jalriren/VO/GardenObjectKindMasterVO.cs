@@ -1,5 +1,4 @@
 using System;
-using Jalriren.Manager;
 
 
 namespace Jalriren.VO

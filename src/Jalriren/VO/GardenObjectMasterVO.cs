@@ -1,7 +1,6 @@
 using System;
 using UniRx;
 using Jalriren.Core;
-using Jalriren.Manager;
 
 namespace Jalriren.VO
 {

@@ -147,7 +147,7 @@ namespace Jalriren.VO
                             _equipmentRequired = "回復系のみ";
                             break;
 
-                        case (int)GameInfoVO.ATTR.NONE:
+                        case (int)GameInfoVO.ATTR.NON:
                             _equipmentRequired = "無属性のみ";
                             break;
 
@@ -163,11 +163,11 @@ namespace Jalriren.VO
                             _equipmentRequired = "風属性のみ";
                             break;
 
-                        case (int)GameInfoVO.ATTR.LIGHT:
+                        case (int)GameInfoVO.ATTR.HOLY:
                             _equipmentRequired = "光属性のみ";
                             break;
 
-                        case (int)GameInfoVO.ATTR.DARK:
+                        case (int)GameInfoVO.ATTR.CURSE:
                             _equipmentRequired = "闇属性のみ";
                             break;
 

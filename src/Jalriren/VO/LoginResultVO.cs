@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Jalriren.Core;
-using Jalriren.Core.Faye;
 using Jalriren.Core.AssetBundle;
 
 namespace Jalriren.VO

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using UniRx;
 
-using Jalriren.Service.Response.message;
 using Jalriren.Core;
 
 namespace Jalriren.VO
@@ -87,5 +86,14 @@ namespace Jalriren.VO
         {
 
         }
+    }
+
+    /// <summary>
+    /// Sort types offered for weapon listings only, after the common ones. The bazaar sort
+    /// managers look each up in their Labels and sort only by their own TYPE values, so there is
+    /// none at present.
+    /// </summary>
+    public enum WEAPONTYPE
+    {
     }
 }

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Jalriren.Adapter;
-using Jalriren.Network.API;
 
 namespace Jalriren.VO
 {

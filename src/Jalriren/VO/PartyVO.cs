@@ -131,7 +131,7 @@ namespace Jalriren.VO
         /// A null unit adds an empty placeholder slot with id 0; such slots are dropped again on
         /// deserialization.
         /// </summary>
-        public void AddUnitVO(UnitVO unitVO)
+        public void AddUnitVO(UnitVO unitVO = null)
         {
             if (unitVO == null)
             {

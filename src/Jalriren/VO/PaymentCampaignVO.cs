@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using Jalriren.Core;
-using Jalriren.Network.API;
 
 namespace Jalriren.VO
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using Jalriren.Core;
-using Jalriren.Network.API;
 
 namespace Jalriren.VO
 { 

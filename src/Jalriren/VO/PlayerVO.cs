@@ -228,6 +228,11 @@ namespace Jalriren.VO
 			return unlocked_tutorials.Contains(kind);
 		}
 
+		public bool IsUnlockTutorial(TutorialDatas.KIND kind)
+		{
+			return IsUnlockTutorial((int)kind);
+		}
+
 		/// <summary>
 		///     引き数の画面(Typeのname)で表示される可能性がある誘導のどれか１つが開放されているか
 		/// </summary>

@@ -54,7 +54,7 @@ namespace Jalriren.VO
 				}
 				else
 				{
-					return _receivedAt = _receivedAt ?? received_at.ToDateTime ();
+					return (DateTime)(_receivedAt = _receivedAt ?? received_at.ToDateTime ());
 				}
 			} 
 		}

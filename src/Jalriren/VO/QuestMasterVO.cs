@@ -111,19 +111,19 @@ namespace Jalriren.VO
 		// 特殊クエスト？
 		public bool isHaveSpecialQuest
 		{
-			get { return enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => (a.drop_type == (int)DropItem.DropType.UNIT) || (a.drop_type == (int)DropItem.DropType.WEAPON)) != 0; }
+			get { return enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => (a.drop_type == (int)DropItem.DropType.UNIT_SPECIAL) || (a.drop_type == (int)DropItem.DropType.WEAPON_SPECIAL)) != 0; }
 		}
 		
 		// ユニット特殊クエスト？
 		public bool isHaveUnitSpecialQuest
 		{
-			get { return enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => a.drop_type == (int)DropItem.DropType.UNIT) != 0; }
+			get { return enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => a.drop_type == (int)DropItem.DropType.UNIT_SPECIAL) != 0; }
 		}
 		
 		// 武器特殊クエスト？
 		public bool isHaveWeaponSpecialQuest
 		{
-			get { return enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => (a.drop_type == (int)DropItem.DropType.WEAPON)) != 0; }
+			get { return enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => (a.drop_type == (int)DropItem.DropType.WEAPON_SPECIAL)) != 0; }
 		}
 		
 		/// <summary>

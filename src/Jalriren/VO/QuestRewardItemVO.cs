@@ -1,6 +1,4 @@
 using System;
-using Jalriren.Enums;
-using UnityEngine.Assertions;
 using Jalriren.Core;
 using UnityEngine;
 

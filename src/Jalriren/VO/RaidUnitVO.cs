@@ -4,7 +4,6 @@ using UnityEngine;
 using UniRx;
 using Jalriren.VO;
 using System.Linq;
-using Jalriren.Mathmatics;
 
 namespace Jalriren.VO
 {

@@ -19,12 +19,12 @@ namespace Jalriren.VO
 		public DateTime beginningAt {
 			// A missing or unparsable start falls back to MinValue, meaning "always started". The
 			// result is cached.
-			get{ return this._beginningAt = this._beginningAt ?? beginning_at.ToDateTime(DateTime.MinValue); }
+			get{ return (DateTime)(this._beginningAt = this._beginningAt ?? beginning_at.ToDateTime(DateTime.MinValue)); }
 		}
 
 		public DateTime endAt {
 			// A missing or unparsable end falls back to MaxValue, meaning "never ends".
-			get{ return this._endAt = this._endAt ?? end_at.ToDateTime(DateTime.MaxValue); }
+			get{ return (DateTime)(this._endAt = this._endAt ?? end_at.ToDateTime(DateTime.MaxValue)); }
 		}
 
 		public virtual bool IsAvailable(DateTime now = default(DateTime)) {

@@ -30,7 +30,7 @@ namespace Jalriren.VO
 		public DateTime expiredAt {
 			// A missing expiry falls back to MaxValue, which IsAvailable treats as a permanent
 			// title.
-			get { return this._expiredAt = this._expiredAt ?? expired_at.ToDateTime(DateTime.MaxValue); }
+			get { return (DateTime)(this._expiredAt = this._expiredAt ?? expired_at.ToDateTime(DateTime.MaxValue)); }
 		}
 
 		public virtual bool IsAvailable(DateTime now = default(DateTime)) {

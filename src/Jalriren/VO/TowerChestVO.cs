@@ -21,7 +21,7 @@ namespace Jalriren.VO
 		DateTime? _droppedAt;
 
 		public DateTime droppedAt {
-			get { return this._droppedAt = this._droppedAt ?? dropped_at.ToDateTime(); }
+			get { return (DateTime)(this._droppedAt = this._droppedAt ?? dropped_at.ToDateTime()); }
 		}
 
 		public TimeSpan sealedTimeSpan {

@@ -34,8 +34,8 @@ namespace Jalriren.VO
 			// Unit and weapon drops are listed only while their special drop bonus is active;
 			// other drop types are always kept.
 			get { return this.drop_items.FindAll(a => 
-				(DropBonusMasterVO.isAvailableSpecialUnitDrop || a.drop_type != (int)DropMasterVO.DropType.Unit) &&
-				(DropBonusMasterVO.isAvailableSpecialWeaponDrop || a.drop_type != (int)DropMasterVO.DropType.Weapon)
+				(DropBonusMasterVO.isAvailableSpecialUnitDrop || a.drop_type != (int)DropItem.DropType.UNIT_SPECIAL) &&
+				(DropBonusMasterVO.isAvailableSpecialWeaponDrop || a.drop_type != (int)DropItem.DropType.WEAPON_SPECIAL)
 			);
 			}
 		}

@@ -27,12 +27,12 @@ namespace Jalriren.VO
         Dictionary<string, int> _enemyNumDic = new Dictionary<string, int>();
 
 		public DateTime lastRevivedAt {
-			get{ return this._lastRevivedAt = this._lastRevivedAt ?? last_revived_at.ToDateTime(); }
+			get{ return (DateTime)(this._lastRevivedAt = this._lastRevivedAt ?? last_revived_at.ToDateTime()); }
 			set{ this._lastRevivedAt = value; }
 		}
 
 		public DateTime nextResetAt {
-			get{ return this._nextResetAt = this._nextResetAt ?? next_reset_at.ToDateTime(); }
+			get{ return (DateTime)(this._nextResetAt = this._nextResetAt ?? next_reset_at.ToDateTime()); }
 		}
 
 		public bool IsLatestThan(TowerVO towerVO)

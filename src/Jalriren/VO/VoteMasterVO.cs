@@ -75,4 +75,14 @@ namespace Jalriren.VO
 		public string vote_code;
 		public int last_received_amount;
 	}
+
+	/// <summary>
+	/// kind sent with a vote: whether kind_code names a unit or an NPC. 0 is taken by the entry
+	/// that carries last_received_amount (VoteProxy.Load).
+	/// </summary>
+	public enum KindVO
+	{
+		Unit = 1,
+		Npc = 2,
+	}
 }

@@ -29,7 +29,7 @@ namespace Scenes.Book
         _rewardIcon.SetActive(false);
         // Only the first reward row is shown; the list must not be empty.
         var achievementRewards = achievementVO.reward_item_masters[0];
-        _itemIcon.Initialize(achievementRewards.item_code, width: 128, isCompleted: achievementVO.status == 3, amount: achievementRewards.amount);
+        _itemIcon.Initialize(achievementRewards.item_code, 128, achievementVO.status == 3, achievementRewards.amount);
       }
       else
       {

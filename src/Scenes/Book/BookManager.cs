@@ -61,15 +61,15 @@ namespace Scenes.Book
                 v_achievementList = value;
                 // Status 2 is counted as claimable here; the button is hidden at zero. For
                 // example, 3 such unit rows show "×3".
-                int unitCount = value.Count(a => a.kind == (int)BookVO.Kind.UNIT && a.status == 2);
+                int unitCount = value.Count(a => a.kind == AchievementMasterVO.KIND_UNIT_SOUL_RANK && a.status == 2);
                 _unitRewardButtonGO.SetActive(unitCount != 0);
                 _unitRewardNumText.text = "×" + unitCount.ToString();
 
-                int enemyCount = value.Count(a => a.kind == (int)BookVO.Kind.NEMY && a.status == 2);
+                int enemyCount = value.Count(a => a.kind == AchievementMasterVO.KIND_ENEMY && a.status == 2);
                 _enemyRewardButtonGO.SetActive(enemyCount != 0);
                 _enemyRewardNumText.text = "×" + enemyCount.ToString();
 
-                int skillCount = value.Count(a => a.kind == (int)BookVO.Kind.SKILL && a.status == 2);
+                int skillCount = value.Count(a => a.kind == AchievementMasterVO.KIND_SEEN_SKILL && a.status == 2);
                 _skillRewardButtonGO.SetActive(skillCount != 0);
                 _skillRewardNumText.text = "×" + skillCount.ToString();
             }
@@ -82,7 +82,7 @@ namespace Scenes.Book
                 // Unit achievements are matched on unit_code, not kind_code, and ordered by
                 // kind_code parsed as an integer, so a non-numeric kind_code throws.
                 return _achievementList
-                    .FindAll(a => a.kind == (int)BookVO.Kind.UNIT && a.unit_code == _unitScrollRect.selectedUnitCode)
+                    .FindAll(a => a.kind == AchievementMasterVO.KIND_UNIT_SOUL_RANK && a.unit_code == _unitScrollRect.selectedUnitCode)
                     .OrderBy(a => int.Parse(a.kind_code)).ToList();
             }
         }
@@ -93,7 +93,7 @@ namespace Scenes.Book
             {
                 // Enemy and skill rows are matched on kind_code, unlike units.
                 var list = _achievementList
-                    .FindAll(a => a.kind == (int)BookVO.Kind.NEMY && a.kind_code == _enemyScrollRect.selectedEnemyCode);
+                    .FindAll(a => a.kind == AchievementMasterVO.KIND_ENEMY && a.kind_code == _enemyScrollRect.selectedEnemyCode);
                 //amountで数値の低いもの順にソートする
                 list = list.OrderBy(a => a.kind_amount).ToList();
 
@@ -106,7 +106,7 @@ namespace Scenes.Book
             get
             {
                 var list = _achievementList
-                    .FindAll(a => a.kind == (int)BookVO.Kind.SKILL && a.kind_code == _skillScrollRect.selectedSkillCode);
+                    .FindAll(a => a.kind == AchievementMasterVO.KIND_SEEN_SKILL && a.kind_code == _skillScrollRect.selectedSkillCode);
                 //amountで数値の低いもの順にソートする
                 list = list.OrderBy(a => a.kind_amount).ToList();
 
@@ -147,34 +147,34 @@ namespace Scenes.Book
             _unitScrollRect.Initialize(() =>
             {
                 _bookUnitAchieveInfo.SetAchieveData(_unitScrollRect.selectedUnitCode, _selectedUnitAchieveList);
-            }, (code) => GetStockRewardNum((int)BookVO.Kind.UNIT, code));
+            }, (code) => GetStockRewardNum(AchievementMasterVO.KIND_UNIT_SOUL_RANK, code));
 
 
             // Only displayable enemies that have at least one enemy achievement are listed.
             List<EnemyUnitMasterVO> enemyList = MasterVO.Instance.enemy_unit_masters
                 .FindAll(en => en.displayable
-                    && _achievementList.Count(ac => ac.kind == (int)BookVO.Kind.NEMY && ac.kind_code == en.code) != 0);
+                    && _achievementList.Count(ac => ac.kind == AchievementMasterVO.KIND_ENEMY && ac.kind_code == en.code) != 0);
 
             _enemyScrollRect.Initialize(enemyList,
                 () => _bookEnemyAchieveInfo.SetAchieveData(_selectedEnemyAchieveList, _enemyRewardButtonGO.activeSelf),
-                (code) => OnClickRewardGroupReceiveButton((int)BookVO.Kind.NEMY, code),
+                (code) => OnClickRewardGroupReceiveButton(AchievementMasterVO.KIND_ENEMY, code),
                 (code) => GetCurrentRewardNum(11, code),
-                (code) => GetStockRewardNum((int)BookVO.Kind.NEMY, code),
+                (code) => GetStockRewardNum(AchievementMasterVO.KIND_ENEMY, code),
                 (code) => IsGrayOut(11, code));
 
             // Skill masters are kept when their numeric code, as a string, appears among the skill
             // achievements' kind_code values.
             List<string> skillCodeList = _achievementList
-                .FindAll(a => a.kind == (int)BookVO.Kind.SKILL)
+                .FindAll(a => a.kind == AchievementMasterVO.KIND_SEEN_SKILL)
                 .Select(a => a.kind_code).ToList();
             List<ActiveAbilityMasterVO> skillMasters = MasterVO.Instance.active_ability_masters
                 .FindAll(a => skillCodeList.Contains(a.code.ToString()));
 
             _skillScrollRect.Initialize(skillMasters,
                 () => _bookSkillAchieveInfo.SetAchieveData(_selectedSkillAchieveList, _skillRewardButtonGO.activeSelf),
-                (code) => OnClickRewardGroupReceiveButton((int)BookVO.Kind.SKILL, code),
-                (code) => GetCurrentRewardNum((int)BookVO.Kind.SKILL, code),
-                (code) => GetStockRewardNum((int)BookVO.Kind.SKILL, code),
+                (code) => OnClickRewardGroupReceiveButton(AchievementMasterVO.KIND_SEEN_SKILL, code),
+                (code) => GetCurrentRewardNum(AchievementMasterVO.KIND_SEEN_SKILL, code),
+                (code) => GetStockRewardNum(AchievementMasterVO.KIND_SEEN_SKILL, code),
                 (code) => IsGrayOut(12, code));
 
             // Fills the three panels once after every list exists, since each reads its list's
@@ -293,13 +293,13 @@ namespace Scenes.Book
         {
             // Unit-discovery rows are keyed by unit_code, the others by kind_code, matching the
             // selected-list filters above.
-            if (kind == (int)AchievementMasterVO.Kind.UNIT_DISCOVERY)
+            if (kind == AchievementMasterVO.KIND_UNIT_SOUL_RANK)
             {
-                return _achievementList.Count(a => a.kind == kind && a.unit_code == code && a.status == (int)AchievementMasterVO.Status.COMPLETE_WAIT);
+                return _achievementList.Count(a => a.kind == kind && a.unit_code == code && a.status == (int)AchievementVO.STATUS.ACHIEVED);
             }
             else
             {
-                return _achievementList.Count(a => a.kind == kind && a.kind_code == code && a.status == (int)AchievementMasterVO.Status.COMPLETE_WAIT);
+                return _achievementList.Count(a => a.kind == kind && a.kind_code == code && a.status == (int)AchievementVO.STATUS.ACHIEVED);
             }
 
         }
@@ -319,7 +319,7 @@ namespace Scenes.Book
         {
             // Shows progress toward the lowest-amount ACTIVE achievement, e.g. "3/10"; an empty
             // string when none is active.
-            AchievementMasterVO achieve = _achievementList.FindAll(a => a.kind == kind && a.kind_code == code).OrderBy(a => a.kind_amount).FirstOrDefault(a => a.status == (int)AchievementMasterVO.Status.ACTIVE);
+            AchievementMasterVO achieve = _achievementList.FindAll(a => a.kind == kind && a.kind_code == code).OrderBy(a => a.kind_amount).FirstOrDefault(a => a.status == (int)AchievementVO.STATUS.UNACHIEVED);
             if (achieve == null)
             {
                 return string.Empty;
@@ -352,17 +352,17 @@ namespace Scenes.Book
 
         public void OnClickUnitKindRewardBox()
         {
-            CompleteKind((int)AchievementMasterVO.Kind.UNIT_DISCOVERY);
+            CompleteKind(AchievementMasterVO.KIND_UNIT_SOUL_RANK);
         }
 
         public void OnClickEnemyKindRewardBox()
         {
-            CompleteKind((int)AchievementMasterVO.Kind.ENEMY_DISCOVERY);
+            CompleteKind(AchievementMasterVO.KIND_ENEMY);
         }
 
         public void OnClickSkillKindRewardBox()
         {
-            CompleteKind((int)AchievementMasterVO.Kind.ACTIVE_ABILITY_DISCOVERY);
+            CompleteKind(AchievementMasterVO.KIND_SEEN_SKILL);
         }
 
         private void AfterComplete(List<AchievementMasterVO> list, int rankWill)

@@ -1,6 +1,5 @@
 using Jalriren.Core;
 using Jalriren.Sound;
-using Jalriren.UI.Touch;
 using Jalriren.Util;
 using Jalriren.VO;
 using Scenes.Shared;
@@ -41,7 +40,7 @@ namespace Scenes.Book
 		/// </summary>
 		private const int descriptionVoiceKind = 501;
 
-		public void Initialize(Action<int> onClickCursor, Action onClickClose)
+		public void Initialize(Action<int> onClickCursor, Action onClickClose = null)
 		{
 			_onClickCursor = onClickCursor;
 			_onClose = onClickClose;
@@ -84,13 +83,13 @@ namespace Scenes.Book
 			// Order of the adds sets play order: friendship, other friend, lobby, then owner page
 			// lines; entries without a label are left out.
 			_voiceMasters.Clear();
-			_voiceMasters.AddRange(MasterVO.Instance.voice_masters.Where(a => a.kind == VoiceMasterVO.Kind.K502FriendShip &&
+			_voiceMasters.AddRange(MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.SUMMON &&
 			!string.IsNullOrEmpty(a.label) && a.kind_code == unitCode));
-			_voiceMasters.AddRange(MasterVO.Instance.voice_masters.Where(a => a.kind == VoiceMasterVO.Kind.K511OtherFriend &&
+			_voiceMasters.AddRange(MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.ROOM &&
 			!string.IsNullOrEmpty(a.label) && a.kind_code == unitCode));
-			_voiceMasters.AddRange(MasterVO.Instance.voice_masters.Where(a => a.kind == VoiceMasterVO.Kind.K3Lobby &&
+			_voiceMasters.AddRange(MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.START_BATTLE &&
 			!string.IsNullOrEmpty(a.label) && a.kind_code == unitCode));
-			_voiceMasters.AddRange(MasterVO.Instance.voice_masters.Where(a => a.kind == VoiceMasterVO.Kind.K4OwnerPageView &&
+			_voiceMasters.AddRange(MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.WIN_BATTLE &&
 			!string.IsNullOrEmpty(a.label) && a.kind_code == unitCode));
 			_voiceIndex = 0;
 			// The button stays hidden when the list is empty, which keeps the modulo in the voice

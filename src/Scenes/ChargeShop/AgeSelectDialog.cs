@@ -1,7 +1,6 @@
 using System;
 using Jalriren.Core;
 using Jalriren.SceneController;
-using Framework.Util.Extensions;
 
 namespace Scenes.ChargeShop
 {

@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Scenes.Shared.Icon;
-using Framework.Util.UI;
-using Framework.Util.Extensions;
 using Jalriren.SceneController;
 
 namespace Scenes.ChargeShop

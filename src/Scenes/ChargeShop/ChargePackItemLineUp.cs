@@ -3,7 +3,6 @@ using Scenes.Shared.Icon;
 using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.VO;
-using Framework.Util.Extensions;
 using LitJson;
 
 namespace Scenes.ChargeShop

@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Scenes.Shared.Icon;
-using Framework.Util.UI;
-using Framework.Util.Extensions;
 
 using Jalriren.VO;
 

@@ -1,12 +1,9 @@
 using Jalriren.Core;
-using Jalriren.Data;
 using Jalriren.VO;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Scenes.Shared.Icon;
-using Framework.Util.UI;
-using Framework.Util.Extensions;
 
 namespace Scenes.ChargeShop
 {

@@ -36,9 +36,9 @@ namespace Scenes.Clan
 				// achievements.
 				var rewardItemVOs = clanAchievements.SelectMany(a => a.reward_items).ToList();
 				//トータル報酬ではメダルとクランポイントならトラッキングしている
-				var earnMedals = rewardItemVOs.Where(a => a.GetItemVO().master.kind == ItemMasterVO.Kind.K60)
+				var earnMedals = rewardItemVOs.Where(a => a.GetItemVO().master.kind == (int)ItemMasterVO.ITEM_KIND.CLAN_REWARD_POINT)
 					.Sum(a => a.num);
-				var earnClanPoint = rewardItemVOs.Where(a => a.GetItemVO().master.kind == ItemMasterVO.Kind.K61)
+				var earnClanPoint = rewardItemVOs.Where(a => a.GetItemVO().master.kind == (int)ItemMasterVO.ITEM_KIND.CLAN_POINT)
 					.Sum(a => a.num);
 				_clanPtGotList.gameObject.SetActive(false);
 				_clanPtGotTotal.gameObject.SetActive(true);

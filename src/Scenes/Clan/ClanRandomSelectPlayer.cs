@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Scenes.Clan.Select;
 using Jalriren.VO;
 using Jalriren.Sound;
 using Jalriren.Util;

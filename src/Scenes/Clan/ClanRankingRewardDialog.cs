@@ -24,7 +24,7 @@ namespace Scenes.Clan
 		/// Either list may be null; a null list hides its view, and the first non-null tab is built
 		/// now.
 		/// </summary>
-		public void Init(int personalRank, int clanRank, string clanBattleCode, List<RankingRewardMasterVO> clanRankingRewards, List<RankingRewardMasterVO> personalRankingrewards)
+		public void Init(int personalRank, int clanRank, string clanBattleCode, List<RankingRewardMasterVO> clanRankingRewards, List<RankingRewardMasterVO> personalRankingrewards = null)
 		{
 			_clanRank = clanRank;
 			_personalRank = personalRank;

@@ -6,7 +6,6 @@ using Jalriren.Core.AssetBundle;
 using Jalriren.Core;
 using Jalriren.Util;
 using UniRx;
-using Tween.Gacha;
 using UniLinq;
 using Scenes.Shared;
 using Scenes.Shared.Icon;

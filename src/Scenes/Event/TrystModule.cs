@@ -279,7 +279,7 @@ namespace Scenes.Event
                 Instantiate((GameObject)asset, _cutinParent);
             });
 
-            var voiceMaster = MasterVO.Instance.voice_masters.FirstOrDefault(a => a.kind_code == _kindCode && a.kind == (int)VoiceMasterVO.Kind.StoryScene && a.kind_value == kindValue);
+            var voiceMaster = MasterVO.Instance.voice_masters.FirstOrDefault(a => a.kind_code == _kindCode && a.kind == (int)VoiceMasterVO.KIND_ENUM.VALENTINE && a.kind_value == kindValue);
 
             // The line is told after 1s, and only to messagers active in the hierarchy. Clearing
             // the handle afterwards lets ShowCutIn taps advance again.

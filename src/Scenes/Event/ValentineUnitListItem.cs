@@ -1,6 +1,5 @@
 using Jalriren;
 using Jalriren.Core;
-using Jalriren.Serialize;
 using Jalriren.UI;
 using Jalriren.Util;
 using Jalriren.VO;

@@ -4,7 +4,6 @@ using Jalriren.UI;
 using Jalriren.VO;
 using UnityEngine;
 using Jalriren.Util;
-using Scenes.Shared.Popup;
 
 namespace Scenes.Event
 {
@@ -16,7 +15,7 @@ namespace Scenes.Event
         /// <summary>
         /// 初期化呼び出して下さい
         /// </summary>
-		public void Init(List<ValentineUnitListItemData> vos, bool fixPos)
+		public void Init(List<ValentineUnitListItemData> vos, bool fixPos = true)
 		{
 			// The list is used as given, not copied, so later changes to it show up on the next
 			// refresh.

@@ -4,7 +4,6 @@ using Jalriren.SceneController;
 using Jalriren.VO;
 using UnityEngine;
 using Scenes.Shared;
-using Jalriren.JsonListData;
 using Scenes.Clan;
 using UnityEngine.UI;
 using UniLinq;

@@ -1,6 +1,5 @@
 using Jalriren;
-using Jalriren.JsonListData;
-using Jalriren.Serialize;
+using Jalriren.SceneController;
 using Jalriren.UI;
 using Jalriren.VO;
 using Scenes.Clan;

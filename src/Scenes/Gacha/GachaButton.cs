@@ -1,12 +1,9 @@
 using Jalriren.Sound;
 using Jalriren.SceneController;
 using Jalriren.VO;
-using UIWidgets;
 using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Util;
-using Game.VO;
-using Scenes.Shared.Button;
 using Scenes.Shared.Icon;
 
 namespace Scenes.Gacha

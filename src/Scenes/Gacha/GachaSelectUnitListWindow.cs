@@ -6,7 +6,6 @@ using Jalriren.Core;
 using Jalriren.Util;
 using UnityEngine.UI;
 using Jalriren.SceneController;
-using System.Contents;
 using UnityEngine;
 
 namespace Scenes.Gacha

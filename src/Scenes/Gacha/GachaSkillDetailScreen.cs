@@ -1,10 +1,8 @@
 using Jalriren.SceneController;
 using System.Collections.Generic;
-using Scenes.Common;
 using Jalriren.Util;
 using UnityEngine;
 using System;
-using System.Contents;
 
 namespace Scenes.Gacha
 {

@@ -1,11 +1,10 @@
 using Jalriren.SceneController;
-using Scenes.Common;
+using Scenes.Shared;
 using Jalriren.Util;
 using UnityEngine.UI;
 using Jalriren.VO;
 using UnityEngine;
 using System;
-using System.Contents;
 
 namespace Scenes.Gacha
 {

@@ -502,7 +502,7 @@ namespace Scenes.GachaResult
 		/// All four views are hidden first so OnClick, which checks them in order, finds only the
 		/// one for this reward.
 		/// </summary>
-		public void Show(GachaResultRewardVO reward, bool isSkip, bool lookBack)
+		public void Show(GachaResultRewardVO reward, bool isSkip, bool lookBack = false)
 		{
 			this._gachaResultRewardVO = reward;
 
@@ -533,12 +533,12 @@ namespace Scenes.GachaResult
 
 			if (this._gachaResultRewardVO.item != null)
 			{
-				if (this._gachaResultRewardVO.item.master.kind == (int)ItemKind.UNIT_SOUL)
+				if (this._gachaResultRewardVO.item.master.kind == (int)ItemMasterVO.ITEM_KIND.SOUL)
 				{
 					this._unitInfo.gameObject.SetActive(true);
 					this._unitInfo.SetAsSoul(this._gachaResultRewardVO, isSkip || lookBack);
 				}
-				else if (this._gachaResultRewardVO.item.master.kind == (int)ItemKind.ACTIVE_ABILITY)
+				else if (this._gachaResultRewardVO.item.master.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK)
 				{
 					this._skillInfo.gameObject.SetActive(true);
 					this._skillInfo.Set(MasterVO.Instance.ActiveAbilityMasterDic[int.Parse(this._gachaResultRewardVO.item.master.kind_code)], isSkip || lookBack);
@@ -585,11 +585,11 @@ namespace Scenes.GachaResult
 
 			if (this._gachaResultRewardVO.item != null)
 			{
-				if (this._gachaResultRewardVO.item.master.kind == (int)ItemKind.UNIT_SOUL)
+				if (this._gachaResultRewardVO.item.master.kind == (int)ItemMasterVO.ITEM_KIND.SOUL)
 				{
 					unitMaster = MasterVO.Instance.UnitMasterDic[this._gachaResultRewardVO.item.master.kind_code];
 				}
-				else if (this._gachaResultRewardVO.item.master.kind == (int)ItemKind.ACTIVE_ABILITY)
+				else if (this._gachaResultRewardVO.item.master.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK)
 				{
 					activeAbilityMaster = MasterVO.Instance.ActiveAbilityMasterDic[int.Parse(this._gachaResultRewardVO.item.master.kind_code)];
 				}

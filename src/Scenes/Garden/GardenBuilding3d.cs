@@ -4,7 +4,6 @@ using Jalriren.VO;
 using Jalriren.Core;
 using Jalriren.Util;
 
-using Jalriren.Debug;
 using Scenes.Shared;
 
 

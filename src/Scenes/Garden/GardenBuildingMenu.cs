@@ -2,7 +2,6 @@ using UnityEngine.UI;
 using System;
 using Jalriren.Core;
 using Jalriren.VO;
-using Jalriren.Debug;
 
 using UnityEngine;
 using Jalriren.Util;
@@ -17,6 +16,8 @@ namespace Scenes.Garden {
 		/// </summary>
 		public enum STATE {
 			CLOSE,
+			// No menu open: the state before the first click and after Close.
+			NONE = CLOSE,
 			MENU,
 			MOVING,
 			MOVING_FROM_INVENTRY,

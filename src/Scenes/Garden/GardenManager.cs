@@ -14,7 +14,6 @@ using Jalriren.Core;
 using Jalriren.Proxy;
 using Jalriren.Sound;
 using Jalriren.VO;
-using Jalriren.Utils;
 using Jalriren.Extensions;
 
 namespace Scenes.Garden {
@@ -46,7 +45,7 @@ namespace Scenes.Garden {
     [SerializeField] private GardenUnitListWindow _unitListWindow;
 
     [SerializeField] private GardenHeader _gardenHeader;
-    [SerializeField] private GardenList _gardenList;
+    [SerializeField] private GardenList.GardenList _gardenList;
 
     [SerializeField] private GameObject _gardenUI;
     [SerializeField] private GameObject _mainMenuGO;
@@ -209,7 +208,7 @@ namespace Scenes.Garden {
 
       gb2d.UpdateReverse();
 
-      if (gb2d.gardenObjectVO.masterVO.kind == (int)GardenObjectMasterVO.KIND.GUARDIAN_SPIRIT) {
+      if (gb2d.gardenObjectVO.masterVO.kind == (int)GardenObjectMasterVO.KIND.CRYSTAL) {
         _guardianStatusBalloon.transform.localScale = gb2d.transform.localScale;
       }
 
@@ -218,7 +217,7 @@ namespace Scenes.Garden {
 
       // The status balloon is made a child of the guardian building 160 units above it, so it
       // moves and flips with that building.
-      if (vo.masterVO.kind == (int)GardenObjectMasterVO.KIND.GUARDIAN_SPIRIT) {
+      if (vo.masterVO.kind == (int)GardenObjectMasterVO.KIND.CRYSTAL) {
         _guardianStatusBalloon.transform.SetParent(gb2d.transform, false);
         _guardianStatusBalloon.transform.GetRectTransform().anchoredPosition = Vector2.up * 160;
       }
@@ -696,7 +695,7 @@ namespace Scenes.Garden {
         // it came from.
         case GardenBuildingMenu.STATE.MOVING: {
           gb2d.gb3d.ApplyCacheToCurrent();
-          if (gb2d.gardenObjectVO.masterVO.kind == (int)GardenObjectMasterVO.KIND.GUARDIAN_SPIRIT) {
+          if (gb2d.gardenObjectVO.masterVO.kind == (int)GardenObjectMasterVO.KIND.CRYSTAL) {
             _guardianStatusBalloon.transform.localScale = gb2d.transform.localScale;
           }
           gb2d.UpdateGridPos();
@@ -790,7 +789,7 @@ namespace Scenes.Garden {
     private void OnClickInverseButton(GardenBuilding2d gardenBuilding) {
       gardenBuilding.gardenObjectVO.inversed = !gardenBuilding.gardenObjectVO.inversed; 
       gardenBuilding.UpdateReverse();
-      if (gardenBuilding.gardenObjectVO.masterVO.kind == (int)GardenObjectMasterVO.KIND.GUARDIAN_SPIRIT) {
+      if (gardenBuilding.gardenObjectVO.masterVO.kind == (int)GardenObjectMasterVO.KIND.CRYSTAL) {
         _guardianStatusBalloon.transform.localScale = gardenBuilding.transform.localScale;
       }
       OnChangeGardenBuilding(gardenBuilding.gb3d);
@@ -1004,7 +1003,7 @@ namespace Scenes.Garden {
 
     // 在庫から取り出し
     public void OnClickOpenHaveBuildingButton() {
-      var items = App.core.items.Where(a => a.master.kind == (int)ItemMasterVO.KIND.GARDEN_OBJECT && a.master.gardenObjectMaster.kind != (int)GardenObjectMasterVO.KIND.GUARDIAN_SPIRIT).ToList();
+      var items = App.core.items.Where(a => a.master.kind == (int)ItemMasterVO.ITEM_KIND.GARDEN_OBJECT && a.master.gardenObjectMaster.kind != (int)GardenObjectMasterVO.KIND.CRYSTAL).ToList();
       _haveBuildingWindow.Initialize(_gardenVO, items);
       _haveBuildingWindow.Show();
     }
@@ -1012,7 +1011,7 @@ namespace Scenes.Garden {
     public void OnClickOpenShopBuildingButton() {
       var items = new List<ItemVO>();
 
-      var shopItems = MasterVO.Instance.garden_object_masters.Where(a => a.kind != (int)GardenObjectMasterVO.KIND.GUARDIAN_SPIRIT && a.is_sold_always);
+      var shopItems = MasterVO.Instance.garden_object_masters.Where(a => a.kind != (int)GardenObjectMasterVO.KIND.CRYSTAL && a.is_sold_always);
       shopItems.ForEach(gardenObject => {
         items.Add(new ItemVO(gardenObject.itemMasterVO.code, 1));
       });
@@ -1035,7 +1034,7 @@ namespace Scenes.Garden {
       // Event items are those not always on sale and available at the current time; guardian items
       // are never shown in either shop.
       var shopItems = MasterVO.Instance.garden_object_masters.Where(a => {
-        var isEvent = (a.kind != (int)GardenObjectMasterVO.KIND.GUARDIAN_SPIRIT && !a.is_sold_always);
+        var isEvent = (a.kind != (int)GardenObjectMasterVO.KIND.CRYSTAL && !a.is_sold_always);
         return isEvent && a.IsAvailable(App.Now);
       });
       shopItems.ForEach(gardenObject => {

@@ -155,7 +155,7 @@ namespace Scenes.Garden
 
 			// Only voice lines of the garden-unit kind whose kind_code matches this unit's code
 			// are candidates; with none, no balloon is shown.
-			List<VoiceMasterVO> voiceMasterVOs = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND.GARDEN_UNIT && a.kind_code == _unitVO.unit_code).ToList();
+			List<VoiceMasterVO> voiceMasterVOs = MasterVO.Instance.voice_masters.Where(a => a.kind == (int)VoiceMasterVO.KIND_ENUM.ROOM && a.kind_code == _unitVO.unit_code).ToList();
 			if (voiceMasterVOs.Count == 0)
 			{
 				return;

@@ -1,23 +1,11 @@
-using Jalriren.Model;
 using Jalriren.Util;
 using Jalriren.VO;
-using Jalriren.VO.GameMaster;
 using UnityEngine;
 using UnityEngine.AI;
-using Common.Enums;
-using Script.Common.Enums;
-using Jalriren.Enums;
-using Jalriren.Contents;
-using Jalriren.Play.Environment;
 using System.Collections.Generic;
-using Jalriren.Scenes.Common.Managers;
 using System.Linq;
-using Jalriren.Util.LoadableObject;
-using Jalriren.Scenes.Common;
 using System;
-using Common;
 using Jalriren;
-using Jalriren.Play;
 using Random = UnityEngine.Random;
 
 namespace Scenes.Garden
@@ -394,7 +382,7 @@ namespace Scenes.Garden
 
             // Each furniture action maps to one spot behaviour; unknown actions fall back to
             // waiting.
-            if (_placeSpot3D == null || _placeSpot3D.gb3d.gardenObjectVO.action == GardenObjectVO.ACTION.IGNORE)
+            if (_placeSpot3D == null || _placeSpot3D.gb3d.gardenObjectVO.action == GardenObjectVO.ACTION.NONE)
             {
                 StartWaiting();
             }

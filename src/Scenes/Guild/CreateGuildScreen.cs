@@ -1,12 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.SceneController;
-using Jalriren.CommonView.View;
 using Jalriren.VO;
 using Jalriren.Core;
 using Scenes.Shared;
 using Scenes.Guild;
-using Scenes.StoryDetail;
 using Jalriren.Extensions;
 
 namespace Scenes.Guild
@@ -85,8 +83,8 @@ namespace Scenes.Guild
 			}
 
 			// The policy comes from the public object's active state, not from _isPrivate: public
-			// sends 0, private sends APPLICATION.
-			GuildVO.POLICY polityIndex = _publicGO.activeSelf ? 0 : GuildVO.POLICY.APPLICATION;
+			// sends 0, private sends PRIVATE.
+			GuildVO.POLICY polityIndex = _publicGO.activeSelf ? 0 : GuildVO.POLICY.PRIVATE;
 			App.proxy.guildProxy.CreateGuild(_inputField.text, (int)polityIndex, _guildIconKeyRingMaster.asset_bundle_keyring_icon_path,
 				(guildVO) =>
 				{

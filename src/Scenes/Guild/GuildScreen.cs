@@ -342,7 +342,7 @@ namespace Scenes.Guild
 		/// </summary>
 		public void OnClickPrivateButton() {
 			App.proxy.guildProxy.UpdatePolicy (App.core.playerVO.guild_id, GuildVO.POLICY.PUBLIC, () => {
-				_guildVO.policy = GuildVO.POLICY.PUBLIC;
+				_guildVO.policy = (int)GuildVO.POLICY.PUBLIC;
 				UpdatePolicyToggle ();
 			});
 		}
@@ -352,7 +352,7 @@ namespace Scenes.Guild
 		/// </summary>
 		public void OnClickPublicButton() {
 			App.proxy.guildProxy.UpdatePolicy (App.core.playerVO.guild_id, GuildVO.POLICY.PRIVATE, () => {
-				_guildVO.policy = GuildVO.POLICY.PRIVATE;
+				_guildVO.policy = (int)GuildVO.POLICY.PRIVATE;
 				UpdatePolicyToggle ();
 			});
 		}

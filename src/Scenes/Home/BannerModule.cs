@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Jalriren.UI.Extensions;
-using Jalriren.Util.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Util;
@@ -162,7 +160,7 @@ namespace Scenes.Home {
             var enterableQuest = areaMasterVO.questMasterVOs.FirstOrDefault(a => a.isCleardRequredQuest && a.ableToEnterWeekly);
             if (enterableQuest != null) {
               var questCode = enterableQuest.code;
-              WorldSceneController.LoadWithOpenQuest(questCode: questCode, isOpenNextQuest: false);
+              WorldSceneController.LoadWithOpenQuest(questCode: questCode, isWin: false);
             } else {
               // Lists only required quests from other areas, since those explain why this area is
               // locked.
@@ -170,7 +168,7 @@ namespace Scenes.Home {
               if (requiredQuests.Count > 0) {
                 var text = "以下のクエストをクリア後に解放されます。\n\n";
                 requiredQuests.ForEach(a => text += "・" + MasterVO.Instance.QuestMasterDic[a].areaMaster.name + "/" + MasterVO.Instance.QuestMasterDic[a].name + "\n");
-                var dialog = ConfirmDialog.Build("確認", text, okString: "決定");
+                var dialog = ConfirmDialog.Build("確認", text, confirmButtonLabel: "決定");
                 DialogManager.Open(dialog);
               } else ShortMessage.Show("このエリアは現在入ることはできません");
             }

@@ -27,13 +27,13 @@ namespace Scenes.Home {
     public void Initialize() {
       // Status COMPLETED counts as done; unclaimed rewards still appear so they can be received.
       _achievementMaster = AchievementMasterVO.notBookAchievements
-        .FindAll(a => a.category == AchievementMasterVO.Categories.Daily)
+        .FindAll(a => a.category == (int)AchievementMasterVO.CATEGORY.DAILY)
         .OrderBy(a => a.position)
-        .FirstOrDefault(a => a.status != AchievementVO.Statuses.COMPLETED);
+        .FirstOrDefault(a => a.status != (int)AchievementVO.STATUS.COMPLETED);
       if (_achievementMaster != null) {
         gameObject.SetActive(true);
-        _challengeButtonGO.SetActive(_achievementMaster.status == AchievementVO.Statuses.NOT_COMPLETED);
-        _receiveButtonGO.SetActive(_achievementMaster.status == AchievementVO.Statuses.COMPLETED_ENABLE_TO_RECEIVE_REWARD);
+        _challengeButtonGO.SetActive(_achievementMaster.status == (int)AchievementVO.STATUS.UNACHIEVED);
+        _receiveButtonGO.SetActive(_achievementMaster.status == (int)AchievementVO.STATUS.ACHIEVED);
         _titleText.text = _achievementMaster.name;
         _amountText.text = _achievementMaster.current_kind_amount + "/" + _achievementMaster.kind_amount;
         // Assumes at least one reward item; an empty list throws here.
@@ -53,7 +53,7 @@ namespace Scenes.Home {
 
         var dialog = GetItemDialog.Build(getItems, "任務報酬", () => {
           Initialize();
-        }, isDutyMessage: false);
+        }, isAfterBattle: false);
         DialogManager.Open(dialog, false);
 
         // Refreshes badges so home-screen counts reflect the claimed reward.
@@ -66,40 +66,40 @@ namespace Scenes.Home {
     }
 
     public void OnClickChallengeButton() {
-      switch ((AchievementMasterVO.Kinds)_achievementMaster.kind) {
+      switch (_achievementMaster.kind) {
         //購入
-        case AchievementMasterVO.Kinds.GachaDraw: GachaSceneController.Load(); break;
+        case AchievementMasterVO.KIND_GACHA_NUM: GachaSceneController.Load(); break;
         //強化
-        case AchievementMasterVO.Kinds.WeaponStrengthen: UnitSceneController.Load(sortType: UnitController.SortType.DATE); break;
+        case AchievementMasterVO.KIND_UNIT_SOUL_HAVE_NUM: UnitSceneController.Load(sortType: UnitController.SortType.DATE); break;
         //進化
-        case AchievementMasterVO.Kinds.WeaponEvolution: UnitSceneController.Load(sortType: UnitController.SortType.EVOLUTION); break;
+        case AchievementMasterVO.KIND_UNIT_GRADE_HAVE_NUM: UnitSceneController.Load(sortType: UnitController.SortType.EVOLUTION); break;
         //合成
-        case AchievementMasterVO.Kinds.WeaponMeld: UnitSceneController.Load(sortType: UnitController.SortType.COMPOSITION); break;
+        case AchievementMasterVO.KIND_UNIT_LEVEL: UnitSceneController.Load(sortType: UnitController.SortType.COMPOSITION); break;
         //冒険
-        case AchievementMasterVO.Kinds.Area: WorldSceneController.LoadWithOpenQuest(); break;
+        case AchievementMasterVO.KIND_BATTLE_WIN_NUM: WorldSceneController.LoadWithOpenQuest(); break;
         //レイドバトル
-        case AchievementMasterVO.Kinds.RaidMatch: SceneLoader.Instance.globalMenu.OnClickRaidHelpButton(); break;
+        case AchievementMasterVO.KIND_RAID_BATTLE_WIN_NUM: SceneLoader.Instance.globalMenu.OnClickRaidHelpButton(); break;
         //塔
-        case AchievementMasterVO.Kinds.Tower:
+        case AchievementMasterVO.KIND_SPEED_RUN:
           break;
         //ブラックスミス
-        case AchievementMasterVO.Kinds.ItemDevelop:
+        case AchievementMasterVO.KIND_EQUIP_PRODUCE_NUM:
           var blackSmithDialog = Instantiate(_blackSmithDialogPrefab).GetComponent<BlackSmithDialog>();
           DialogManager.Open(blackSmithDialog);
           blackSmithDialog.Initialize(Initialize);
           break;
         //クエスト
-        case AchievementMasterVO.Kinds.Quest:
+        case AchievementMasterVO.KIND_QUEST_CLEAR_NUM:
           // The indexer throws if kind_code is not a quest code.
           var quest = MasterVO.Instance.QuestMasterDic[_achievementMaster.kind_code];
-          if (quest.kind == (int)QuestMasterVO.Kinds.Story) {
+          if (quest.kind == (int)QuestMasterVO.KIND.MAIN) {
             WorldStorySceneController.Load();
           } else {
             WorldSceneController.LoadWithOpenQuest(questCode: _achievementMaster.kind_code);
           }
           break;
         //ガチャのPlay
-        case AchievementMasterVO.Kinds.GachaPlay: GachaSceneController.Load(); break;
+        case AchievementMasterVO.KIND_UNIT_HAVE_NUM: GachaSceneController.Load(); break;
       }
     }
   }

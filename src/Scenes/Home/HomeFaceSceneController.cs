@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Jalriren.Core;
-using Jalriren.Enums;
 using Jalriren.Extensions;
 using Jalriren.Sound;
 using Jalriren.Util;
 using Jalriren.VO;
 using DG.Tweening;
 using Live2D.Cubism.Framework.LookAt;
-using Live2D.Cubism.Framework.Raycasting;
 using Live2D.Cubism.Rendering;
-using Live2D.Cubism.Rendering.Masking;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -86,7 +83,7 @@ namespace Scenes.Home
             this._npcMasterVO = npcMasterVO;
             _loginVoiceMasterVO = loginVoiceMaster;
             _touchVoiceMasterVOs = MasterVO.Instance.voice_masters
-                .Where(a => a.npc_code == npcMasterVO.code && a.kind == (int)VOICE_MASTER_KIND.TOUCH)
+                .Where(a => a.npc_code == npcMasterVO.code && a.kind == (int)VoiceMasterVO.KIND_ENUM.TOUCH_HOME_SCENE)
                 .ToList();
 
             LoadNpcFaceScene();

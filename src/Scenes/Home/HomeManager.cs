@@ -148,14 +148,14 @@ namespace Scenes.Home
 				DialogManager.Open(dialog);
 
 				// 未チュートリアルの場合
-				if (!App.core.playerVO.IsUnlockTutorial(MissionKind.KindID.MY_ROOM))
+				if (!App.core.playerVO.IsUnlockTutorial((int)TutorialDatas.KIND.ACHIEVEMENT))
 				{
 					// ナビメッセージ
 					var navigationMessageDialog = UnityEngine.Object.Instantiate(DialogManager.navigationMessageDialogPrefab).GetComponent<NavigationMessageDialog>();
 					navigationMessageDialog.Initialize(
 						TutorialDatas.naviTextList[TutorialDatas.KIND.ACHIEVEMENT][0],
 						() => {
-							App.proxy.tutorialProxy.Show(MissionKind.KindID.MY_ROOM);
+							App.proxy.tutorialProxy.Show((int)TutorialDatas.KIND.ACHIEVEMENT);
 					});
 					DialogManager.Open(navigationMessageDialog);
 				}
@@ -361,7 +361,7 @@ namespace Scenes.Home
 		// パーティ変更ボタンを押した
 		public void OnClickDebugEnablePartyEdit()
 		{
-			App.proxy.tutorialProxy.Show(MissionKind.KindID.PARTY_EDIT);
+			App.proxy.tutorialProxy.Show((int)TutorialDatas.KIND.EDIT_PARTY);
 			ShortMessage.Show("使えるようになったぞ");
 		}
 		
@@ -372,7 +372,7 @@ namespace Scenes.Home
 			_mainMenu.Initialize();
 
 			// ホームをタップするまでのチュートリアル
-			if (!App.core.playerVO.IsUnlockTutorial(MissionKind.KindID.GACHA))
+			if (!App.core.playerVO.IsUnlockTutorial((int)TutorialDatas.KIND.GACHA))
 			{
 				var dialog = UnityEngine.Object.Instantiate(DialogManager.navigationMessageDialogPrefab).GetComponent<NavigationMessageDialog>();
 				dialog.Initialize(
@@ -382,7 +382,7 @@ namespace Scenes.Home
 				});
 				DialogManager.Open(dialog);
 			}
-			else if (!App.core.playerVO.IsUnlockTutorial(MissionKind.KindID.WORLD_MAP))
+			else if (!App.core.playerVO.IsUnlockTutorial((int)TutorialDatas.KIND.WORLD_MAP))
 			{
 				var dialog = UnityEngine.Object.Instantiate(DialogManager.navigationMessageDialogPrefab).GetComponent<NavigationMessageDialog>();
 				dialog.Initialize(
@@ -392,17 +392,17 @@ namespace Scenes.Home
 				});
 				DialogManager.Open(dialog);
 			}
-			else if (!App.core.playerVO.IsUnlockTutorial(MissionKind.KindID.BOOK))
+			else if (!App.core.playerVO.IsUnlockTutorial((int)TutorialDatas.KIND.END))
 			{
 				var dialog = UnityEngine.Object.Instantiate(DialogManager.navigationMessageDialogPrefab).GetComponent<NavigationMessageDialog>();
 				dialog.Initialize(
 						TutorialDatas.naviTextList[TutorialDatas.KIND.END][1],
 						() => {
-							App.proxy.tutorialProxy.Show(MissionKind.KindID.BOOK, OnEndTutorialKindEnd);
+							App.proxy.tutorialProxy.Show((int)TutorialDatas.KIND.END, OnEndTutorialKindEnd);
 					});
 				DialogManager.Open(dialog);
 			}
-			else if (MasterVO.Instance.QuestMasterDic["11069"].isCleared && !App.core.playerVO.IsUnlockTutorial(MissionKind.KindID.DEFINING_HERO))
+			else if (MasterVO.Instance.QuestMasterDic["11069"].isCleared && !App.core.playerVO.IsUnlockTutorial((int)TutorialDatas.KIND.PART_TWO))
 			{
 				//チュートリアル完了
 				AppsFlyerManager.Instance.trackTutorialCompletion();

@@ -3,6 +3,7 @@ using Jalriren.SceneController;
 using Jalriren.VO;
 using UnityEngine;
 using UnityEngine.UI;
+using Jalriren.Core;
 
 namespace Scenes.Home
 {

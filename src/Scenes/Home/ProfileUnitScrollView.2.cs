@@ -5,7 +5,6 @@ using UnityEngine;
 using Jalriren.UI;
 using Jalriren.VO;
 using Jalriren.Core;
-using Jalriren.Scene;
 using Jalriren.SceneController;
 
 namespace Scenes.Home

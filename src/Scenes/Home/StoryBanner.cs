@@ -65,7 +65,7 @@ namespace Scenes.Home
 		public void Initialize()
 		{
 			// 一番新しく開いているストーリーを抽出
-			ChapterMasterVO chapterMasterVO = ChapterMasterVO.GetCurrentChapter(kind: 0);
+			ChapterMasterVO chapterMasterVO = ChapterMasterVO.GetCurrentChapter(0);
 			// なければサタナエルストーリー1ページ目
 			if (chapterMasterVO == null) {
 				chapterMasterVO = GetNextChapterMasterVO();

@@ -4,7 +4,6 @@ using Jalriren.VO;
 using Jalriren.Core;
 
 using Scenes.Shared.UnitList;
-using Scenes.Shared.Dialog;
 
 namespace Scenes.Home {
 	/// <summary>

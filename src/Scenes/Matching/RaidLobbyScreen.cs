@@ -2,7 +2,6 @@ using Jalriren.Core;
 using Jalriren.Proxy;
 using Jalriren.SceneController;
 using Jalriren.Sound;
-using Jalriren.UniRx.Triggers;
 using Jalriren.Util;
 using Jalriren.VO;
 using LitJson;

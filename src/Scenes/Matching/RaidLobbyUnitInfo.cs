@@ -119,6 +119,23 @@ namespace Scenes.Matching
             _loadChipSub = SceneLoader.Instance.LoadAssetBundleAsync(unitVO.chip_path, OnChipLoaded);
 		}
 
+		//!< チップ読み込み後の配置と入場演出
+		void OnChipLoaded(UnityEngine.Object asset)
+		{
+			// The chip is placed under _charChipParent with the entry effect over it; once the
+			// effect has played (ENTRY_EFFECT_SEC), EntryEffectEnd hides it and starts the chip.
+			_loadChipSub = null;
+			_entryUnitAnimator.Rebind();
+			_entryUnitParticle.Play();
+
+			_chip = ChipController.Create((GameObject)asset, _charChipParent, 1f, false);
+
+			_entryUnitAnimator.gameObject.SetActive(true);
+			_inActiveEffectSub = Utils.DelayCall(ENTRY_EFFECT_SEC, EntryEffectEnd);
+		}
+
+		const float ENTRY_EFFECT_SEC = 0.5f;					//!< 入場演出の時間
+
 		void ClearUnit()
 		{
 			if (_charChipParent.transform.childCount != 0) {

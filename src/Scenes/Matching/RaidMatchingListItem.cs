@@ -5,7 +5,6 @@ using Scenes.Shared;
 using Scenes.Shared.Icon;
 using Scenes.Shared.UnitList;
 using Jalriren.Core;
-using Jalriren.LocalTask;
 using Jalriren.Proxy;
 using Jalriren.Sound;
 using Jalriren.UI;
@@ -89,7 +88,7 @@ namespace Scenes.Matching
 			// Finds the world quest whose first target code parses to this room's raid code;
 			// int.Parse throws if that code is not numeric, and a missing quest leaves
 			// quest_master null and the next line throws.
-			var quest_master = MasterVO.Instance.quest_masters.Find( a => a.target_kind==(int)QuestMasterVO.TARGET.KIND.WORLD && int.Parse( a.target_codes[0] )==listItemData.matchingVO.raid_code );
+			var quest_master = MasterVO.Instance.quest_masters.Find( a => a.target_kind==(int)QuestMasterVO.TARGET_KIND.RAID && int.Parse( a.target_codes[0] )==listItemData.matchingVO.raid_code );
 			_questNameText.text = quest_master.name;
 			// The target marker shows only if at least one enemy of the quest counts as a raid
 			// bounty target for the player.
@@ -104,7 +103,7 @@ namespace Scenes.Matching
 
 			// Rooms whose enemy has no barrier attribute hide the icon's parent rather than the
 			// icon itself.
-			if( listItemData.matchingVO.enemyUnitMasterVO.attribute_barrier_kind!=(int)GameInfoVO.ATTR.NONE ) {
+			if( listItemData.matchingVO.enemyUnitMasterVO.attribute_barrier_kind!=(int)GameInfoVO.ATTR.NON ) {
 				_barrierAttrIcon.Set( ( GameInfoVO.ATTR ) listItemData.matchingVO.enemyUnitMasterVO.attribute_barrier_kind );
 				} else {
 				// Nothing here re-activates this parent, so once hidden it stays hidden for later

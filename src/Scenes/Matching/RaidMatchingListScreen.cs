@@ -195,7 +195,7 @@ namespace Scenes.Matching
 			dialog.Initialize( raidMaster, delegate {
 				var screen = Instantiate( _partyEditScreenPrefab ).GetComponent<PartyEditScreen>();
 
-				var questMaster = MasterVO.Instance.quest_masters.Find( a => a.target_kind==( int )QuestMasterVO.TARGET.KIND.WORLD && a.target_codes[0]==matching.raid_code.ToString() );
+				var questMaster = MasterVO.Instance.quest_masters.Find( a => a.target_kind==( int )QuestMasterVO.TARGET_KIND.RAID && a.target_codes[0]==matching.raid_code.ToString() );
 
 				// The -1 and 1 arguments are passed as they stand to PartyEditScreen.
 				screen.Initialize( questMaster.code, -1, 1, ( unitIds, supportUnitIds ) => GoExpeditionAction( questMaster.code, matching.id, unitIds, supportUnitIds ) );

@@ -92,7 +92,7 @@ namespace Scenes.Matching
 			});
 
             var requiredCostIcon = Instantiate(_requiredCostIconPrefab).GetComponent<ItemIcon>();
-            requiredCostIcon.Initialize((int)_raidMasterVO.required_item_code, 128f);
+            requiredCostIcon.Initialize(_raidMasterVO.required_item_code, 128f);
             requiredCostIcon.transform.SetParent(_requiredCostIconParent, false);
             // The required count is formatted with the N0 format string, which adds group
             // separators and no decimals.
@@ -103,7 +103,7 @@ namespace Scenes.Matching
 
 			// Only enemies with a barrier attribute show the barrier icon; otherwise the icon's
 			// whole parent is hidden.
-			if (_raidMasterVO.enemyUnitMaster.attribute_barrier_kind != (int)GameInfoVO.ATTR.NONE){
+			if (_raidMasterVO.enemyUnitMaster.attribute_barrier_kind != (int)GameInfoVO.ATTR.NON){
 				_attrBarrierAttrIcon.Set((GameInfoVO.ATTR)_raidMasterVO.enemyUnitMaster.attribute_barrier_kind);
 			}
 			else{
@@ -166,11 +166,11 @@ namespace Scenes.Matching
             // オーガナイザー・エントラントの両方でページに表示される報酬のみに絞り込み．
             var currentDropItemMasters = enemyGroupVO
                 .currentDropItemMasters
-                .Where(a => a.drop_type == (isOrganizer ? (int)QuestMasterVO.DROP_TYPE.ORGANAIZER : (int)QuestMasterVO.DROP_TYPE.ENTRANT)
-                            || a.drop_type == (int)QuestMasterVO.DROP_TYPE.COMPLETE
-                            || a.drop_type == (int)QuestMasterVO.DROP_TYPE.SPECIALNOW)
-                .OrderByDescending(a => a.drop_type == (int)QuestMasterVO.DROP_TYPE.COMPLETE)
-                .ThenByDescending(a => a.drop_type == (int)QuestMasterVO.DROP_TYPE.SPECIALNOW)
+                .Where(a => a.drop_type == (isOrganizer ? (int)DropItem.DropType.OWNER : (int)DropItem.DropType.MEMBER)
+                            || a.drop_type == (int)DropItem.DropType.COMPLETE
+                            || a.drop_type == (int)DropItem.DropType.SPECIALNOW)
+                .OrderByDescending(a => a.drop_type == (int)DropItem.DropType.COMPLETE)
+                .ThenByDescending(a => a.drop_type == (int)DropItem.DropType.SPECIALNOW)
                 .Distinct().ToList();
 
             // The gold icon is created first and later moved after the COMPLETE and SPECIALNOW
@@ -179,7 +179,7 @@ namespace Scenes.Matching
             
             if (enemyGroupVO.money != 0)
             {
-                var itemMaster = MasterVO.Instance.item_masters.Find(a => a.kind == ItemMasterVO.KIND.GOLD);
+                var itemMaster = MasterVO.Instance.item_masters.Find(a => a.kind == (int)ItemMasterVO.ITEM_KIND.MONEY);
                 moneyDropItemIcon = Instantiate(_dropItemIconPrefab).GetComponent<DropItemIcon>();
                 moneyDropItemIcon.transform.SetParent(isOrganizer ? _organizerDropItemListScrollRect.content : _entrantDropItemListScrollRect.content, false);
                 moneyDropItemIcon.GetRectTransform().anchoredPosition = Vector2.zero;
@@ -215,8 +215,8 @@ namespace Scenes.Matching
                 //GOLDドロップは討伐報酬の後に
                 if (moneyDropItemIcon != null)
                 {
-                    if (dropItem.drop_type == (int)QuestMasterVO.DROP_TYPE.COMPLETE ||
-                        dropItem.drop_type == (int)QuestMasterVO.DROP_TYPE.SPECIALNOW) { 
+                    if (dropItem.drop_type == (int)DropItem.DropType.COMPLETE ||
+                        dropItem.drop_type == (int)DropItem.DropType.SPECIALNOW) { 
                         // Moving gold to the end after each COMPLETE or SPECIALNOW icon places it
                         // just after the last of them. Icons created later still come after gold,
                         // because those drop types are sorted first.
@@ -261,7 +261,7 @@ namespace Scenes.Matching
             // The quest code is passed with -1 and 1; once the party is decided, the raid is
             // created with the recruit options chosen in the ticket dialog.
             screen.Initialize(_questMasterVO.code, -1, 1,
-                              onDecideCallback: (unitIds, supportUnitIds) => GoExpeditionAction(_questMasterVO.code, unitIds, supportUnitIds, useSecretKey, clanOnly));
+                              (unitIds, supportUnitIds) => GoExpeditionAction(_questMasterVO.code, unitIds, supportUnitIds, useSecretKey, clanOnly));
             screen.DisplayCommentButton();
             ScreenManager.Open(screen, false, true, true);
         }

@@ -55,7 +55,7 @@ namespace Scenes.Ranking {
       App.proxy.rankingProxy.LoadRanking(rankingCategoryMasterVO, code, 0, rankingResultVO => {
         var rankingDialog = Instantiate(prefab).GetComponent<RankingDialog>();
         rankingDialog.Initialize(rankingCategoryMasterVO, code, rankingResultVO);
-        DialogManager.Open(rankingDialog, animate: false);
+        DialogManager.Open(rankingDialog);
       });
     }
 

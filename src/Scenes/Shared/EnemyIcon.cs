@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UD10.Scenes;
 using System;
 using Jalriren.VO;
 using Jalriren.Core;

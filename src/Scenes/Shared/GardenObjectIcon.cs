@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Sound;
-using Scenes.Title;
 using Jalriren.Core;
 
 namespace Scenes.Shared

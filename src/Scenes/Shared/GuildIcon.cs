@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UD10.Scenes;
 using Jalriren.Core;
 using Jalriren.VO;
 

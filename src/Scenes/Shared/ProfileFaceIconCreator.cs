@@ -30,7 +30,7 @@ namespace Scenes.Shared
         /// </summary>
         /// <param name="playerVOBase"></param>
         /// <param name="showRank"></param>
-        public void Create(PlayerVOBase playerVOBase, bool showRank)
+        public void Create(PlayerVOBase playerVOBase, bool showRank = false)
         {
             // The prefab is created once and reused, so repeated Create calls only reinitialise
             // the same icon.

@@ -6,8 +6,6 @@ using Jalriren.Core;
 using Jalriren.VO;
 using System;
 using Scenes.Shared.Icon;
-using Jalriren.API;
-using Jalriren.Storage;
 
 namespace Scenes.Shared
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Core;
 using Jalriren.VO;
-using ExtendedMonoBehaviours;
 
 namespace Scenes.Shared
 {

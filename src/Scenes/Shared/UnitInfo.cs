@@ -4,7 +4,6 @@ using Scenes.Shared.Icon;
 
 using Jalriren.Core;
 using Jalriren.VO;
-using ExtendedMonoBehaviours;
 
 namespace Scenes.Shared
 {

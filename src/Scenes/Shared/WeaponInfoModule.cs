@@ -95,7 +95,7 @@ namespace Scenes.Shared {
 			return levelAfterAddExp >= maxLevel;
 		}
 
-		protected void UpdateWeaponUI(int addExp) {
+		protected void UpdateWeaponUI(int addExp = 0) {
 			_switchButtonText.text = "ユニット";
 			_weaponGO.SetActive(true);
 			_unitGO.SetActive(false);

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Core;
 using Jalriren.VO;
-using LocalData;
 
 namespace Scenes.Shop
 {
@@ -47,7 +46,7 @@ namespace Scenes.Shop
         /// <summary>
         /// The two currencies always get opposite looks, and exactly one cursor is active.
         /// </summary>
-        public void SetSelectedCurrency(bool isMana)
+        public void SetSelectedCurrency(bool isMana = true)
         {
             _manaValueBgImage.color = isMana ?
                 _selectedBgColor : _unSelectedBgColor;
@@ -69,7 +68,7 @@ namespace Scenes.Shop
         /// <summary>
         /// Shows either the balances or the listing count, never both.
         /// </summary>
-        public void DispCurrencyOrSellNum(bool dispCurrencyInfo)
+        public void DispCurrencyOrSellNum(bool dispCurrencyInfo = true)
         {
             _currencyParent.SetActive(dispCurrencyInfo);
             _sellNumParent.SetActive(!dispCurrencyInfo);
@@ -78,7 +77,7 @@ namespace Scenes.Shop
         public void OnClickSellNumPlusButton()
         {
             // Find returns null if no item of this kind exists, and the have_num read then throws.
-            ItemMasterVO musicInstrument = MasterVO.Instance.item_masters.Find(a => a.kind == (int)ItemMasterVO.KIND.MUSIC_INSTRUMENT);
+            ItemMasterVO musicInstrument = MasterVO.Instance.item_masters.Find(a => a.kind == (int)ItemMasterVO.ITEM_KIND.POWER);
             // Expanding needs at least point_to_expand_market_item_count of the item; an equal
             // amount is enough.
             if (App.core.gameInfoVO.point_to_expand_market_item_count > musicInstrument.have_num)

@@ -27,7 +27,7 @@ namespace Scenes.Shop
     /// <summary>
     /// isWeapon goes to the sort manager, and the filter button shows only when it equals 2.
     /// </summary>
-    public void Initialize(List<BazaarItem> bazaarItems, Func<BazaarItem, bool> isActive, Action<string> onClick, Action<string> onClickDetail, bool isBuy, int isWeapon) {
+    public void Initialize(List<BazaarItem> bazaarItems, Func<BazaarItem, bool> isActive, Action<string> onClick, Action<string> onClickDetail, bool isBuy, int isWeapon = 0) {
       // Reload reuses the original item list, re-sorted with the current sort settings.
       _bazaarSortmanager.Initialize(isWeapon, () => ReLoadList(bazaarItems, isActive, onClick, onClickDetail));
       _scrollView.Init(CreateBazaarListItemData(_bazaarSortmanager.GetSortedList(bazaarItems), isActive, onClick, onClickDetail));

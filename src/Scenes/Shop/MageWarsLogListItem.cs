@@ -4,7 +4,6 @@ using Jalriren.Sound;
 using Jalriren.UI;
 using Jalriren.Util;
 using Jalriren.VO;
-using Scenes.Battle;
 using Scenes.Shared;
 using System.Collections.Generic;
 using UnityEngine;

@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Scenes.Shared.Icon;
 using Jalriren.Core;
-using Jalriren.Download;
 using Jalriren.SceneController;
 using Jalriren.UI;
 using Jalriren.VO;

@@ -1,6 +1,5 @@
 using System;
 using Jalriren.Core;
-using Jalriren.Extension;
 using Jalriren.VO;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,16 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using Jalriren;
 using Jalriren.Core;
-using Jalriren.Extension;
-using Jalriren.Notification;
 using Jalriren.SceneController;
 using Jalriren.Sound;
 using Jalriren.UI;
-using Jalriren.Utils;
 using Jalriren.VO;
 using DG.Tweening;
-using ModestTree.Util.Debugging;
-using Scenes.Lobby;
 using Scenes.Shop;
 using UnityEngine;
 using UnityEngine.UI;
@@ -73,7 +68,7 @@ namespace Scenes.Shop
 			var now = App.Now;
 			// Power shops are normal-kind too, so they are left out here and placed after the
 			// divider.
-			var normalShopMasters = MasterVO.Instance.shop_masters.FindAll(a => a.kind == (int)ShopMasterVO.KIND_CODE.NORMAL && !a.IsPowerShop() && a.IsAvailable(now));
+			var normalShopMasters = MasterVO.Instance.shop_masters.FindAll(a => a.kind == (int)ShopMasterVO.SHOP_KIND.NORMAL && !a.IsPowerShop() && a.IsAvailable(now));
 			CreateShopEntranceList(normalShopMasters, _normalShopContent);
 
 			// 区切り線生成
@@ -83,7 +78,7 @@ namespace Scenes.Shop
 			var powerShopMasters = MasterVO.Instance.shop_masters.FindAll(a => a.IsPowerShop() && a.IsAvailable(now));
 			CreateShopEntranceList(powerShopMasters, _normalShopContent);
 
-			var eventShopMasters = MasterVO.Instance.shop_masters.FindAll(a => a.kind == (int)ShopMasterVO.KIND_CODE.EVENT && a.IsAvailable(now));
+			var eventShopMasters = MasterVO.Instance.shop_masters.FindAll(a => a.kind == (int)ShopMasterVO.SHOP_KIND.EVENT && a.IsAvailable(now));
 			if (eventShopMasters.Count == 0) {
 				// The tab is hidden when no event shop is open at this time.
 				_eventShopButton.gameObject.SetActive(false);

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Jalriren.SceneController;
 using Jalriren.Core;
 using Jalriren.VO;
-using Scenes.Details.TowerInfo;
 using Scenes.Home.BlackSmith;
 
 namespace Scenes.Shop

@@ -1,14 +1,11 @@
 using System;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Jalriren.Core;
 using Jalriren.SceneController;
 using Jalriren.UI;
 using Jalriren.VO;
-using Jalriren.Utils;
-using Jalriren.Extension;
 using Scenes.Shared.Icon;
 
 namespace Scenes.Shop

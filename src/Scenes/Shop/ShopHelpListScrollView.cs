@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ModestTree.Util.Debugging;
 using Jalriren.SceneController;
 using Jalriren.UI;
 using Jalriren.VO;

@@ -1,6 +1,5 @@
 using System;
 using Jalriren.Core;
-using Jalriren.Extension;
 using Jalriren.SceneController;
 using Jalriren.VO;
 using Scenes.Shared.Icon;

@@ -1,5 +1,4 @@
 using Jalriren.Core;
-using Jalriren.Extension;
 using Jalriren.SceneController;
 using Jalriren.Sound;
 using Jalriren.UI;

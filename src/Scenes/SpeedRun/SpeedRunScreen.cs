@@ -76,7 +76,7 @@ namespace Scenes.SpeedRun
 		public void OnClickRankingButton()
 		{
             //Rankに応じて必要なカテゴリのマスタを取得する
-            var defaultCategory = RankingCategoryMasterVO.GetCategoryMaster(RankingVO.KIND.SPEED_RUN, App.core.playerVO.rank);
+            var defaultCategory = RankingCategoryMasterVO.GetCategoryMaster((int)RankingVO.KIND.SPEED_RUN, App.core.playerVO.rank);
 
             if (defaultCategory == null)
             {

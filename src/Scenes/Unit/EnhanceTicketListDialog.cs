@@ -43,7 +43,7 @@ namespace Scenes.Unit
           };
 
           // Greys out matching items while the soul grade is below gold.
-          listItem.isGrayOut = (int)_unitVO.soulGradeColor < (int)Scenes.Shared.SoulRank.Color.GOLD && listItem.itemMaster.kind_code == _unitVO.rarity.ToString();
+          listItem.isGrayOut = (int)_unitVO.soulGradeColor < (int)EnhancementGradeMasterVO.SOUL_GRADE_COLOR.GOLD && listItem.itemMaster.kind_code == _unitVO.rarity.ToString();
 
           listItemData.Add(listItem);
 
@@ -66,7 +66,7 @@ namespace Scenes.Unit
       {
         Jalriren.SceneController.ShortMessage.Show("ソウル結晶が選択されていません");
       }
-      else if ((int)_unitVO.soulGradeColor >= (int)Scenes.Shared.SoulRank.Color.GOLD)
+      else if ((int)_unitVO.soulGradeColor >= (int)EnhancementGradeMasterVO.SOUL_GRADE_COLOR.GOLD)
       {
         Jalriren.SceneController.ShortMessage.Show("このソウル結晶は使用できません");
       }

@@ -1,8 +1,5 @@
 using Jalriren.Core;
-using GameContent;
 using Live2D.Cubism.Rendering;
-using Scenes.Common;
-using Scenes.Common.UnitIllust;
 using Scenes.Shared;
 using Scenes.Shared.Icon;
 using UnityEngine;

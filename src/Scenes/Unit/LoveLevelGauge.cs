@@ -19,7 +19,7 @@ namespace Scenes.Unit {
 		
 		public void Set(UnitVO unitVO) {
 			// Finds the love item whose kind_code matches this unit's unit_code.
-			ItemMasterVO loveItemMaster = MasterVO.Instance.item_masters.Find(a => a.kind == ItemVO.ItemKind.LOVE_ITEM && a.kind_code == unitVO.unit_code);
+			ItemMasterVO loveItemMaster = MasterVO.Instance.item_masters.Find(a => a.kind == (int)ItemMasterVO.ITEM_KIND.SOUL && a.kind_code == unitVO.unit_code);
 			_loveItemIcon.Initialize(loveItemMaster.code, LOVE_ICON_SIZE);
 			
 			// When limit_grade is set, the gauge is shown full with "Max!" instead of a ratio.

@@ -33,7 +33,7 @@ namespace Scenes.World
         public void Open(string questCode, Action onCloseCallBack, Action onUseSpeedTicket = null)
         {
             QuestMasterVO questMasterVo = MasterVO.Instance.QuestMasterDic[questCode];
-            if (questMasterVo.target_kind == KIND.RAID)
+            if (questMasterVo.target_kind == (int)QuestMasterVO.TARGET_KIND.RAID)
             {
                 // Raid screens get no speed ticket callback.
                 var questInfo = Instantiate(_raidQuestInfoScreeenPrefab).GetComponent<Scenes.Matching.RaidQuestInfoScreen>();
@@ -46,7 +46,7 @@ namespace Scenes.World
                 questInfo.Initialize(questMasterVo, onCloseCallBack, onUseSpeedTicket);
                 ScreenManager.Open(questInfo);
             }
-            else if (questMasterVo.kind == KIND.NCMB || questMasterVo.kind == KIND.MYEBISU || questMasterVo.kind == KIND.TAP)
+            else if (questMasterVo.kind == (int)QuestMasterVO.KIND.FREE || questMasterVo.kind == (int)QuestMasterVO.KIND.DAILY || questMasterVo.kind == (int)QuestMasterVO.KIND.CHALLENGE)
             {
                 if (!string.IsNullOrEmpty(questMasterVo.reward_code))
                 {
@@ -73,7 +73,7 @@ namespace Scenes.World
         /// Shows the quest's before-story once per player, then the delivery screen. Its target
         /// button opens the collecting quest named by the first delivery target.
         /// </summary>
-        public void OpenDelivery(string questCode, Action onClose, Action onFinishTargetQuest, Action onOpenTargetQuest, Action onCloseTargetQuest)
+        public void OpenDelivery(string questCode, Action onClose, Action onFinishTargetQuest, Action onOpenTargetQuest = null, Action onCloseTargetQuest = null)
         {
             QuestMasterVO questMasterVo = MasterVO.Instance.QuestMasterDic[questCode];
 

@@ -7,7 +7,6 @@ using Scenes.World;
 using Jalriren.VO;
 using Scenes.Shared.UnitList;
 using Jalriren.Extensions;
-using Scenes.Shared.UnitChip;
 using UnityEngine.UI;
 using Scenes.Shared;
 using Jalriren.Core;
@@ -51,7 +50,7 @@ namespace Scenes.World
             _onClose = onClose;
 
             // Selecting a row toggles it; the manager mirrors the selection in its slots.
-            _unitScrollView.Initialize(towerVO.masterVO, towerVO.units, OnClickUnitItem, actionTower: true);
+            _unitScrollView.Initialize(towerVO.masterVO, towerVO.units, OnClickUnitItem, forRevive: true);
             _unitScrollView.Show();
 
             _unitManager.Initialize();

@@ -4,7 +4,6 @@ using Scenes.World;
 using Jalriren.VO;
 using Scenes.Shared.UnitList;
 using Jalriren.Extensions;
-using Scenes.Shared.UnitChip;
 using UnityEngine.UI;
 using Scenes.Shared;
 using Jalriren.Core;

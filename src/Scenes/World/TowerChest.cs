@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Core;
 using Jalriren.Extensions;
-using Scenes.Shared.UnitMate;
 using Jalriren.VO;
 
 namespace Scenes.World

@@ -4,14 +4,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Scenes.World;
 using Jalriren.VO;
-using Scenes.Shared.Progress;
 using Jalriren.Core;
 using Jalriren.SceneController;
 using Jalriren.Extensions;
 using Scenes.Shared;
 using UnityEngine.UI;
-using Scenes.Event.Raids;
-using Scenes.Shared.Chest;
 
 namespace Scenes.World
 {

@@ -218,7 +218,7 @@ namespace Scenes.World
 									_currentCoroutine = StartCoroutine(PlayAreaClearAnimation(AreaCleredAction));
 								}
 							};
-							DialogManager.Open(_getTreasureDialog, isModal: true, isModalEven: false);
+							DialogManager.Open(_getTreasureDialog, true, false);
 						}
 						else if (needPlayAreaCleared)
 						{

@@ -4,7 +4,6 @@ using UnityEngine;
 using Jalriren.Extensions;
 using Jalriren.Core;
 using Jalriren.SceneController;
-using Scenes.Shared.Chest;
 using Scenes.Shared;
 using Scenes.Shared.Icon;
 using Jalriren.UI;

@@ -68,7 +68,7 @@ namespace Scenes.World
 
 		public void Attack(System.Action callback)
 		{
-			_chipController.Play("attack", false, callback, movingTimeScale: _movingTimeScale);
+			_chipController.Play("attack", false, callback, timeScale: _movingTimeScale);
 		}
 
 		public void MoveOn(List<TowerStep> towerSteps, bool playAnimation)
@@ -131,7 +131,7 @@ namespace Scenes.World
 						currentTowerStep.PlayAnimationForMoving();
 					});
 
-					_chipController.Play("walk", true, null, movingTimeScale: _movingTimeScale);
+					_chipController.Play("walk", true, null, timeScale: _movingTimeScale);
 
 					rectTransform.DOAnchorPos(
 						nextTargetPosition + offset,

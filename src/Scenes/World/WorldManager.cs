@@ -4,15 +4,12 @@ using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Gamelogic.Grids;
-using Jalriren.Client;
 using Jalriren.Core;
 using Jalriren.Core.Tutorial;
 using Jalriren.SceneController;
 using Jalriren.VO;
 using Jalriren.Util;
 using Scenes.Shared;
-using Scenes.Shared.Unit;
 using Scenes.Shared.UnitList;
 using Scenes.Home.Achievement;
 

@@ -179,7 +179,7 @@ namespace Scenes.World
 		private void SetAsSolo()
 		{
 			_requiredCostIcon.Initialize(
-                MasterVO.Instance.item_masters.Find((a) => a.kind == (int)ItemMasterVO.KIND.AP_RECOVERY_ITEM).code,
+                MasterVO.Instance.item_masters.Find((a) => a.kind == (int)ItemMasterVO.ITEM_KIND.AP).code,
                 COST_ICON_SIZE);
 			_requiredCostNumText.text = _questMaster.required_ap.ToString();
 			// Marks the quest when any of its enemies is a solo bounty target.
@@ -219,7 +219,7 @@ namespace Scenes.World
 			}
 			else
 			{
-				if (_questMaster.kind == (int)QuestMasterVO.KIND.SUB_QUEST)
+				if (_questMaster.kind == (int)QuestMasterVO.KIND.SUB)
 				{
 					_questBgImage.sprite = _subQuestBgSprite;
 					// The next marker points at a sub quest that can be entered but is not yet
@@ -242,7 +242,7 @@ namespace Scenes.World
 			_soloTargetGO.SetActive(false);
 			_raidTargetGO.SetActive(false);
 			_missionListGO.SetActive(false);
-			if (_questMaster.kind == (int)QuestMasterVO.KIND.SUB_QUEST)
+			if (_questMaster.kind == (int)QuestMasterVO.KIND.SUB)
 			{
 				_nextIconGO.SetActive(_questMaster.ableToEnter && !_questMaster.isCleared);
 			}

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Jalriren.Core;
-using Jalriren.Core.Item;
-using Jalriren.Core.Modal;
-using Jalriren.Core.Network;
 using Jalriren.Core.Tutorial;
 using Jalriren.SceneController;
 using Jalriren.UI;
@@ -14,8 +11,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Scenes.Shared;
 using Scenes.Shared.Icon;
-using Scenes.DungeonMoreInfo;
-using Scenes.Menu.Item;
 
 namespace Scenes.World
 {

@@ -7,7 +7,6 @@ using Jalriren.SceneController;
 using Jalriren.UI;
 using Jalriren.Util;
 using Jalriren.VO;
-using Scenes.DungeonMoreInfo;
 using Scenes.Shared;
 using Scenes.Shared.Icon;
 using UnityEngine;

@@ -44,7 +44,7 @@ namespace Scenes.WorldStory
 			Initialize (chapterMaster, option == (int)WorldStorySceneController.RELOAD_OPTION.DEFEAT_ANDMOVE);
 			if ((int)WorldStorySceneController.RELOAD_OPTION.OPEN_DELIVERY_INFO == option) {
 				var questMaster = MasterVO.Instance.QuestMasterDic [_worldStoryLineManager.currentQuestCode];
-				if (questMaster.target_kind == (int)QuestMasterVO.TargetKind.DELIVERY) {
+				if (questMaster.target_kind == (int)QuestMasterVO.TARGET_KIND.DELIVERY) {
 					OpenQuestInfo (questMaster.code);
 				}
 			}
@@ -175,7 +175,7 @@ namespace Scenes.WorldStory
 			_chapterInfoParentGO.gameObject.SetActive (false);
 			_worldStoryAreaSymbolParent.gameObject.SetActive (false);
 
-			if (questMaster.target_kind == (int)QuestMasterVO.TargetKind.DELIVERY) {
+			if (questMaster.target_kind == (int)QuestMasterVO.TARGET_KIND.DELIVERY) {
 				// 配達
 				_questInfoScreenContainer.OpenDelivery (
 					questMaster.code,
@@ -234,7 +234,7 @@ namespace Scenes.WorldStory
 			}
 
 
-			if (questMaster.target_kind == (int)QuestMasterVO.TargetKind.DELIVERY) {
+			if (questMaster.target_kind == (int)QuestMasterVO.TARGET_KIND.DELIVERY) {
 				// 配達
 				if (questMaster.before_story_code != 0
 					&& !App.core.playerVO.seen_story_codes.Contains (questMaster.before_story_code)) {
@@ -268,7 +268,7 @@ namespace Scenes.WorldStory
 							partyIndexList, supportPartyIndexList)
 					);
 
-					ScreenManager.Open (partyEditScreen, false, isAppearAnimation: true, isEventLocked: true);
+					ScreenManager.Open (partyEditScreen, false, true, true);
 					return;
 				};
 

@@ -8,7 +8,6 @@ using Jalriren.Sound;
 using Jalriren.VO;
 using Jalriren.SceneController;
 using Scenes.Shared.Icon;
-using UIWidgets;
 
 
 namespace Scenes.WorldStory
@@ -131,7 +130,7 @@ namespace Scenes.WorldStory
 
 			// お金アイテムマスター
 			ItemMasterVO moneyItemMaster = MasterVO.Instance.item_masters.Find (a => {
-				return a.kind == (int)ItemMasterVO.Kind.MONEY;
+				return a.kind == (int)ItemMasterVO.ITEM_KIND.MONEY;
 			});
 
 			// Money gets a single icon whenever any group drops a non-zero amount. The amounts

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using LitJson;
-using P31RestKit.DataMapping;
 using Jalriren.VO;
 
 namespace Jalriren.Battle.BattleInfo

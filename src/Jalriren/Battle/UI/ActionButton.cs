@@ -3,17 +3,11 @@ using UnityEngine.UI;
 using Jalriren.VO;
 using Jalriren.Core;
 using System;
-using Ability;
 using Jalriren.Battle.Unit;
-using DragSystem;
-using UnitStatus = Jalriren.VO.StatusMasterVO.Status;
 using Scenes.Shared.Icon;
 using Scenes.Shared;
-using ScrollListController;
 using Jalriren.StaticValue;
 using Scenes.ExpeditionMenu.Battle;
-using LocalPush;
-using ExpeditionMenu.Battle;
 using UnityEngine.EventSystems;
 
 namespace Jalriren.Battle.UI

@@ -3,7 +3,6 @@ using Jalriren.VO;
 using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Core;
-using Jalriren.Network.API;
 using Jalriren.StaticValue;
 using Scenes.Shared;
 using Jalriren.Battle.Unit;
@@ -234,7 +233,7 @@ namespace Jalriren.Battle.UI
             gameObject.SetActive(true);
             _skillIconImage.gameObject.SetActive(true);
 
-            _skillInfo.Set(abilityVO.master, _unitInfo.mpUpRatio, _unitInfo.specialUpRatio, unitVO:_unitInfo.unit_vo);
+            _skillInfo.Set(abilityVO.master, _unitInfo.mpUpRatio, _unitInfo.specialUpRatio, unit:_unitInfo.unit_vo);
 
             // Special skills have no recast, so their recast overlay is hidden.
             _recastImage.gameObject.SetActive(!abilityVO.master.special);

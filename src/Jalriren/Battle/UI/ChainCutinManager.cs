@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Jalriren.Battle;
 using Jalriren.Battle.Unit;
 using Jalriren.VO;
-using ExpeditionMenu.Battle;
 using Scenes.ExpeditionMenu.Battle;
 
 namespace Jalriren.Battle.UI

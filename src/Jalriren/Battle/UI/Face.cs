@@ -7,7 +7,6 @@ using Jalriren.StaticValue;
 using Scenes.ExpeditionMenu.Battle;
 using Scenes.Shared;
 using Scenes.Shared.Icon;
-using Scenes.Shared.Messeage;
 using Jalriren.Core;
 
 namespace Jalriren.Battle.UI

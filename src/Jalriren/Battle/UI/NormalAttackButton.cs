@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Jalriren.Battle.Unit;
 using Jalriren.VO;
 using Jalriren.Core;
-using Ability;
 using UnityEngine.EventSystems;
 
 namespace Jalriren.Battle.UI

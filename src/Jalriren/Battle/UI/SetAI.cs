@@ -1,7 +1,6 @@
 using UnityEngine;
 using Jalriren.Core;
 using Jalriren.Battle;
-using Jalriren.Battle.Enemy;
 
 namespace Jalriren.Battle.UI
 {

@@ -6,10 +6,8 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Scenes.ExpeditionMenu.Battle;
 using Jalriren.Battle.Unit;
-using Jalriren.Battle.Enemy;
 using Jalriren.Util;
 using Jalriren.Core;
-using Scenes.StageQuest.Battle;
 using Jalriren.VO;
 using Jalriren.Constant;
 

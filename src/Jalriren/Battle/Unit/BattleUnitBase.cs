@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using P31RestKit;
 using UniLinq;
 
 using Jalriren.Core;
@@ -218,7 +217,7 @@ namespace Jalriren.Battle.Unit
             {
                 if (this.buffList != null)
                 {
-                    var buff = this.buffList.FirstOrDefault(a => a.kind == (int)ActiveAbilityEffectMasterVO.BuffKinds.HealMp);
+                    var buff = this.buffList.FirstOrDefault(a => a.kind == (int)ActiveAbilityEffectMasterVO.BuffKinds.Maximize);
                     if (buff != null)
                     {
                         return (buff.value + 100) * 0.01f;
@@ -445,7 +444,7 @@ namespace Jalriren.Battle.Unit
         }
 
         /// <summary>
-        /// Only one entry is kept per kind. ElementResist adds another entry only when no buff of
+        /// Only one entry is kept per kind. Resist adds another entry only when no buff of
         /// any kind has the same attr. Other repeats record the new attr in exAttrList of the first
         /// entry of that kind, with no duplicates.
         /// </summary>
@@ -457,7 +456,7 @@ namespace Jalriren.Battle.Unit
                 this.buffList.Add(a_info);
             }
             //状態異常系は一つ持っているだけでいい。弱体強化系は属性ごとに分けることも考慮している。
-            else if (a_info.kind == (int)ActiveAbilityEffectMasterVO.BuffKinds.ElementResist
+            else if (a_info.kind == (int)ActiveAbilityEffectMasterVO.BuffKinds.Resist
                 && !this.buffList.Exists(a => a.attr == a_info.attr))
             {
                 this.buffList.Add(a_info);

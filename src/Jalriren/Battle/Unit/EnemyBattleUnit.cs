@@ -1,7 +1,7 @@
 using System;
 using Jalriren.Core;
 using Jalriren.Core.AssetBundle;
-using Jalriren.Scenes.ExpeditionMenu.Battle;
+using Scenes.ExpeditionMenu.Battle;
 using Jalriren.Sound;
 using Jalriren.UI;
 using Jalriren.VO;

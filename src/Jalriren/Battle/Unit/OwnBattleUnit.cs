@@ -1,6 +1,6 @@
 using Jalriren.Core;
 using Jalriren.Core.AssetBundle;
-using Jalriren.Scenes.ExpeditionMenu.Battle;
+using Scenes.ExpeditionMenu.Battle;
 using Jalriren.Util;
 using Jalriren.VO;
 using UnityEngine;

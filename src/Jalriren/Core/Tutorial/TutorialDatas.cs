@@ -40,6 +40,18 @@ namespace Jalriren.Core.Tutorial
 		,   RAID
         , TOWER
         , SUPPORT
+            // The hint at the battle button of quest 21801 (COST_QUEST_CODE), shown until the
+            // closing tutorial (END) that follows that quest is done.
+        , ONLINE_ARENA_BUTTON = END
+        }
+
+        /// <summary>
+        /// Features first shown through a tutorial; each value is the unlocked_tutorials code of
+        /// that tutorial, so PlayerVO.IsUnlockTutorial tells whether it has been shown.
+        /// </summary>
+        public enum USEABLE_UNLOCK
+        {
+            GARDEN = (int)KIND.ROOM
         }
 
         public static Dictionary<KIND, List<TutorialStep>> kindToStepList = new Dictionary<KIND, List<TutorialStep>>()

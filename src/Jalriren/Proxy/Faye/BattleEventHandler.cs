@@ -242,7 +242,7 @@ namespace Jalriren.Proxy.Faye
 							// 自分のmpを更新
 							if (player_action.player_id == App.core.playerVO.id)
 							{
-								currentBattle.uiManager.UpdateSpecialPoint(player_action.special_point);
+								currentBattle.uiManager.UpdateSpecialPoint((float)player_action.special_point);
 								break;
 							}
 						}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Jalriren.Battle;
 using Jalriren.VO;
+using BattleInfo = Jalriren.Battle.BattleInfo;
 
 namespace Scenes.ExpeditionMenu.Battle
 {

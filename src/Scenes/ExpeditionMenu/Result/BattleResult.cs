@@ -8,8 +8,6 @@ using System.Linq;
 using Jalriren.VO;
 using Jalriren.Battle;
 using Jalriren.Sound;
-using Scenes.Character.EquipmentDeckEdit;
-using Scenes.Character.CharacterList;
 using Scenes.Shared;
 using Scenes.ExpeditionMenu.Battle;
 

@@ -7,7 +7,6 @@ using Jalriren.Sound;
 using Jalriren.VO;
 using Jalriren.Util;
 using Jalriren.UI;
-using Jalriren.UI.Unit;
 using Scenes.ExpeditionMenu;
 
 namespace Scenes.ExpeditionMenu.Result

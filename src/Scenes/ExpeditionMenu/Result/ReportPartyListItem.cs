@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Jalriren.Data;
 using Jalriren.VO;
 using UnityEngine.UI;
 using Scenes.Shared;

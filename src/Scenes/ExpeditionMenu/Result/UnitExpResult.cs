@@ -5,7 +5,6 @@ using Jalriren.Sound;
 using Jalriren.VO;
 using DG.Tweening;
 using UnityEngine;
-using DG.Tweening.Plugins.Core;
 
 namespace Scenes.ExpeditionMenu.Result
 {

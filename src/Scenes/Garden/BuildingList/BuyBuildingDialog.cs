@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using Jalriren.VO;
-using Jalriren.User;
 using Scenes.Shared.Icon;
 using Scenes.Shared;
 using Scenes.Shared.BuildingList;

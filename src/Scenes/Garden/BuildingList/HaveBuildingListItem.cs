@@ -93,7 +93,7 @@ namespace Scenes.Garden.BuildingList
                     {
                         content = "この床は他のルームに配置されています。\nこのルームに使用されている床と交換してよろしいですか？";
                     }
-                    else if (master.kind == (int)Jalriren.VO.GardenObjectMasterVO.KIND.WALL_MATERIAL)
+                    else if (master.kind == (int)Jalriren.VO.GardenObjectMasterVO.KIND.WALL_PAPER)
                     {
                         content = "この壁紙は他のルームに配置されています。\nこのルームに使用されている壁紙と交換してよろしいですか？";
                     }

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.VO;
-using Jalriren.Data;
-using Jalriren.Common;
 using Jalriren.Core;
 using Scenes.Shared;
 using Jalriren.Util;

@@ -1,4 +1,3 @@
-using Jalriren.Log;
 using Jalriren.VO;
 using System;
 using UnityEngine;

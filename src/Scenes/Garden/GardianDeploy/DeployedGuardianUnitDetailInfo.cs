@@ -1,6 +1,4 @@
-using Jalriren.Communication;
 using Jalriren.Core;
-using Jalriren.Log;
 using Jalriren.SceneController;
 using Jalriren.Util;
 using Jalriren.VO;

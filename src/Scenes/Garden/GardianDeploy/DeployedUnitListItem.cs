@@ -1,11 +1,8 @@
 using Jalriren.Core;
-using Jalriren.Log;
 using Jalriren.SceneController;
 using Jalriren.Util;
 using Jalriren.VO;
 using Scenes.Shared;
-using Scenes.Shared.ItemDetail;
-using Scenes.Shared.Profile;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -79,7 +76,7 @@ namespace Scenes.Garden.GardianDeploy
 			_onClickAsAttrRegist = onClickAsAttrRegist;
 		}
 
-		public void SetUnit(UnitVO unitVO, float unitStatusValue, float roomStatusValue, bool isStatusValue)
+		public void SetUnit(UnitVO unitVO, float unitStatusValue = -1, float roomStatusValue = -1, bool isStatusValue = true)
 		{
 			_unitVO = unitVO;
 			// Totals draw only when both labels exist and neither value is negative; the chip
@@ -162,7 +159,7 @@ namespace Scenes.Garden.GardianDeploy
 		/// Clears the chip and any pending load before showing the empty state so no late chip
 		/// appears in an empty slot.
 		/// </summary>
-		public void SetAsEmptyUnit(EMPTY_UNIT_STATE emptyState ,float roomStatusValue, bool isStatusValue)
+		public void SetAsEmptyUnit(EMPTY_UNIT_STATE emptyState ,float roomStatusValue = 0, bool isStatusValue = true)
 		{
 			_unitVO = null;
 

@@ -9,7 +9,7 @@ using Jalriren.VO;
 using Scenes.Shared;
 using Jalriren.Util;
 using Scenes.Shared.Icon;
-using Scenes.Garden.DeployedUnitList;
+using Scenes.Shared.UnitList;
 using Scenes.Garden.GardianDeploy.UnitList;
 
 namespace Scenes.Garden.GardianDeploy

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.VO;
 using Jalriren.Core;
-using Scenes.Garden.DeployedUnitList;
 using Scenes.Shared;
 using Scenes.Shared.Icon;
 using Scenes.Shared.UnitList;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Jalriren.VO;
-using Scenes.Garden.DeployedUnitList;
 using System;
 using Scenes.Shared.UnitList;
 

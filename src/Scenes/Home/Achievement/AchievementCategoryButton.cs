@@ -7,7 +7,6 @@ using LitJson;
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 

@@ -1,6 +1,5 @@
 using System;
 using Jalriren.Core;
-using Jalriren.Net.NetworkMessage;
 using Jalriren.SceneController;
 using Jalriren.VO;
 using LitJson;

@@ -60,6 +60,8 @@ namespace Scenes.Home.Achievement
 	        BOUNTY_SOLO,
 	        BOUNTY_RAID,
 	        BOUNTY_LIMIT_BREAK,
+			// The achievement tab shown to beginners.
+			ACHIEVE = ACHIEVE_BEGINNER,
 		}
 
 		private MENU _menu;
@@ -426,7 +428,7 @@ namespace Scenes.Home.Achievement
 	        // Lists each required quest as area/name, one per line.
 	        questMaster.required_quest_codes.ForEach(a => label += "・" + MasterVO.Instance.QuestMasterDic[a].areaMaster.name + "/" + MasterVO.Instance.QuestMasterDic[a].name + "\n");
 
-	        ConfirmDialog confirmDialog_1 = ConfirmDialog.Build("確認", label, ok_btn_label: "決定");
+	        ConfirmDialog confirmDialog_1 = ConfirmDialog.Build("確認", label, confirmButtonLabel: "決定");
 
 	        DialogManager.Open(confirmDialog_1, true);
 	    }

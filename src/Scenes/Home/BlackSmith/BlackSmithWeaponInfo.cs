@@ -5,7 +5,6 @@ using Jalriren.Core;
 using Jalriren.SceneController;
 using Jalriren.Util;
 using Jalriren.VO;
-using Scenes.Common.Tweens.Dev;
 using Scenes.Shared;
 using Scenes.Unit.List.MaterialWeapon;
 

@@ -31,8 +31,8 @@ namespace Scenes.Shared.BuildingList
             DisposetSubscription();
             switch (master.gardenObjectMaster.category)
             {
-                case (int)GardenObjectCategoryType.THUMBNAIL:
-                case (int)GardenObjectCategoryType.THUMBNAIL_LARGE:
+                case (int)GardenObjectMasterVO.CATEGORY.FLOOR:
+                case (int)GardenObjectMasterVO.CATEGORY.WALL_PAPER:
                     LoadThumbnailIcon(master);
                     break;
                 default:

@@ -258,7 +258,7 @@ namespace Scenes.Shared.BuildingList
 			UpdateScrollView(datas);
 		}
 
-		public void Show(List<ItemVO> gardenItemVOs)
+		public void Show(List<ItemVO> gardenItemVOs = null)
 		{
 			if (gardenItemVOs != null)
 			{

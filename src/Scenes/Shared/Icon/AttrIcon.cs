@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UD10.Scenes;
+using Jalriren.Core;
 using Jalriren.VO;
 
 namespace Scenes.Shared.Icon

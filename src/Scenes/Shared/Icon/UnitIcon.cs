@@ -242,22 +242,22 @@ namespace Scenes.Shared.Icon {
                     // A grade outside the listed cases leaves rankTexture null, which clears the
                     // frame texture.
                     switch(Jalriren.Core.App.core.enhancemetnGradeMasterDic[unitVO.enhancement_level].grade){
-                        case (int)Jalriren.Const.EnhancementGrade.WHITE:
+                        case (int)EnhancementGradeMasterVO.SOUL_GRADE_COLOR.WHITE:
                             rankTexture = Jalriren.Core.App.uiAssets.rankWhite;
                             break;
-                        case (int)Jalriren.Const.EnhancementGrade.BRONZE:
+                        case (int)EnhancementGradeMasterVO.SOUL_GRADE_COLOR.BRONZE:
                             rankTexture = Jalriren.Core.App.uiAssets.rankBronze;
                             break;
-                        case (int)Jalriren.Const.EnhancementGrade.SILVER:
+                        case (int)EnhancementGradeMasterVO.SOUL_GRADE_COLOR.SILVER:
                             rankTexture = Jalriren.Core.App.uiAssets.rankSilber;
                             break;
-                        case (int)Jalriren.Const.EnhancementGrade.GOLD:
+                        case (int)EnhancementGradeMasterVO.SOUL_GRADE_COLOR.GOLD:
                             rankTexture = Jalriren.Core.App.uiAssets.rankGold;
                             break;
-                        case (int)Jalriren.Const.EnhancementGrade.PURPLE:
+                        case (int)EnhancementGradeMasterVO.SOUL_GRADE_COLOR.LAPISLAZULI:
                             rankTexture = Jalriren.Core.App.uiAssets.rankPurple;
                             break;
-                        case (int)Jalriren.Const.EnhancementGrade.RAINBOW:
+                        case (int)EnhancementGradeMasterVO.SOUL_GRADE_COLOR.RAINBOW:
                             rankTexture = Jalriren.Core.App.uiAssets.rankRaibow;
                             break;
                     }

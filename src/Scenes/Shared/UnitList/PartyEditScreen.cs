@@ -110,15 +110,15 @@ namespace Scenes.Shared.UnitList
                 "クエスト討伐隊"
             },
             {
-                (int) PartyVO.KINDS.TOWER,
+                (int) PartyVO.KINDS.HUNTING,
                 "同盟戦討伐隊"
             },
             {
-                (int) PartyVO.KINDS.EXPEDITION,
+                (int) PartyVO.KINDS.TOWER,
                 "追憶の塔探索隊"
             },
             {
-                (int) PartyVO.KINDS.MULTI_PVP,
+                (int) PartyVO.KINDS.MAGE_WARS,
                 "魔導戦"
             },
             {
@@ -211,7 +211,7 @@ namespace Scenes.Shared.UnitList
 
             var tsmVO = towerVO.currentTowerStepMasterVO;
             var code = tsmVO.code;
-            var kind = (int) PartyVO.KINDS.EXPEDITION;
+            var kind = (int) PartyVO.KINDS.TOWER;
             var partyNum = tsmVO.party_num;
             var actionGoExp = goExpeditionAction;
             Action<int, List<int>, List<int>> actionRepeat = autoRepeatAction;
@@ -406,9 +406,9 @@ namespace Scenes.Shared.UnitList
                     }
                 }
 
-                // For MULTI_PVP the saved battle units are dropped and the screen opens empty,
+                // For MAGE_WARS the saved battle units are dropped and the screen opens empty,
                 // while the support entries built above are kept.
-                if (_kind == (int) PartyVO.KINDS.MULTI_PVP)
+                if (_kind == (int) PartyVO.KINDS.MAGE_WARS)
                 {
                     partyVO = new PartyVO();
                 }
@@ -434,8 +434,8 @@ namespace Scenes.Shared.UnitList
                 var isHint = App.core.playerVO.unlockPartyEdit || _code == "11013";
                 _helpGO.SetActive(isHint);
                 _recommendButtonGO.SetActive(isHint);
-                // Presets are offered only for MAIN and EXPEDITION kinds.
-                _presetButton.SetActive(_kind == (int) PartyVO.KINDS.MAIN || _kind == (int) PartyVO.KINDS.EXPEDITION ? isHint : false);
+                // Presets are offered only for MAIN and TOWER kinds.
+                _presetButton.SetActive(_kind == (int) PartyVO.KINDS.MAIN || _kind == (int) PartyVO.KINDS.TOWER ? isHint : false);
             }
         }
 
@@ -690,7 +690,7 @@ namespace Scenes.Shared.UnitList
                     return;
                 }
 
-                info.SetData(unitVO, isSupport: isSupport);
+                info.SetData(unitVO, isSupportParty: isSupport);
             }
         }
 

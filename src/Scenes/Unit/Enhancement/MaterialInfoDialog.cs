@@ -4,7 +4,6 @@ using Jalriren.SceneController;
 using Jalriren.VO;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 using Scenes.Shared.Icon;
 
 namespace Scenes.Unit.Enhancement

@@ -29,7 +29,7 @@ namespace Scenes.Unit.Enhancement
 
         public int enhancementCode { get { return _enhancementCode; } }
 
-        public void SetData(int enhancementCode, bool blinkNextLevel)
+        public void SetData(int enhancementCode, bool blinkNextLevel = false)
         {
             _enhancementCode = enhancementCode;
             // Also called from the level-up effect, so old segments must be removed before new

@@ -129,7 +129,7 @@ namespace Scenes.Unit.List
         
         public void UpdateAbilityMasterUI(bool ignoreUpdateSkillIcon)
         {
-            _skillInfo.Set(_showAbilityMasterVO, ignoreUpdate: ignoreUpdateSkillIcon);
+            _skillInfo.Set(_showAbilityMasterVO, ignoreIcon: ignoreUpdateSkillIcon);
             _skillInfo.IconSwap(showSpecial);
             // The limit-break toggle appears only when the skill's special code names an existing
             // master.

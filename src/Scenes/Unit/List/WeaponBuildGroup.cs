@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Scenes.Unit.List.MaterialWeapon;
 using Scenes.Unit.List.HaveWeapon;
+using Scenes.Shared;
 
 
 namespace Scenes.Unit.List {

@@ -1,0 +1,16 @@
+namespace Jalriren.Core
+{
+    /// <summary>
+    /// The saved filters of the unit, weapon, raid and market lists. A unit group or position of 0,
+    /// a null unit kind and an empty market weapon kind mean no filter.
+    /// </summary>
+    public class FilterStatus : SavableSingleton<FilterStatus>
+    {
+        public int unit_group;
+        public int unit_position;
+        public string unit_kind;
+        public bool weapon_favorite;
+        public int raid_group;
+        public string bazaar_weapon_kind;
+    }
+}

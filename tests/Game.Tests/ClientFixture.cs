@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Threading;
+using Host;
+using Jalriren.Core;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// One client for all tests, as on a device: the stand-in servers, the Initialize scene that
+	/// the start builds, pointed at the game server stand-in through the client's own setting.
+	public sealed class ClientFixture : IDisposable
+	{
+		readonly string prefsFile = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".json");
+		bool signedIn;
+
+		public StandIns Servers { get; private set; }
+		public GameServer.Server Server { get { return Servers.GameServer; } }
+
+		public ClientFixture()
+		{
+			PlayerPrefs.FilePath = prefsFile;
+			Servers = new StandIns();
+			ServerConfig.Instance.SetConfigFromDebugInput(Server.Url);
+			Boot.BuildInitializeScene();
+			EngineLoop.RunFrame();
+		}
+
+		/// Runs frames until done() holds; false if it still does not after the given time.
+		public bool RunUntil(Func<bool> done, double seconds = 20)
+		{
+			var until = DateTime.UtcNow.AddSeconds(seconds);
+			while (!done())
+			{
+				if (DateTime.UtcNow > until) return false;
+				EngineLoop.RunFrame();
+				Thread.Sleep(2);
+			}
+			return true;
+		}
+
+		/// Runs the client's own sign-in chain (App.UuidLoginStart, what the title's tap calls) to its end.
+		public void SignIn()
+		{
+			var finished = false;
+			App.Instance.UuidLoginStart(() => finished = true);
+			Assert.True(RunUntil(() => finished), "the sign-in chain did not finish");
+			signedIn = true;
+		}
+
+		public void EnsureSignedIn()
+		{
+			if (!signedIn) SignIn();
+		}
+
+		public void Dispose()
+		{
+			Servers.Dispose();
+			File.Delete(prefsFile);
+		}
+	}
+
+	[CollectionDefinition("client")]
+	public class ClientCollection : ICollectionFixture<ClientFixture> { }
+}

@@ -147,14 +147,15 @@ namespace Jalriren.Proxy{
 			// fail.
 			int id = (int)src ["id"];
 			UnitVO updatedUnitVO = null;
-			// Every cached unit with a matching id is rebuilt, but the list entries are not
-			// replaced; only the last rebuilt object is returned.
+			// The cached unit with a matching id is rebuilt and replaced by the rebuilt object,
+			// which is returned.
 			App.core.unitVOs.ForEach(delegate (UnitVO dst) {
 				if(dst.id == id){
 					updatedUnitVO=BuildOrUpdateUnitVO(src, dst);
 					found = true;
 				}
 			});
+			if(found){ App.core.unitVOs[App.core.unitVOs.FindIndex(a => a.id == id)] = updatedUnitVO; }
 			// An id not in the cache adds a new unit to App.core.unitVOs.
 			if(found == false){
 				updatedUnitVO=BuildOrUpdateUnitVO(src, null);

@@ -82,10 +82,10 @@ namespace Jalriren.VO
 					this._statusVO.Sum(MasterVO.Instance.EnhancementAttributeMasterDic[this.unitMaster.enhancement_attribute_group_code][this.enhancement_level]);
 					this._statusVO.Sum(MasterVO.Instance.UnitGradeAttributeMasterDic[this.unitMaster.unit_grade_attribute_group_code][this.grade]);
 					// Weapon bonuses are what separate this from noEquipstatusVO; each weapon is
-					// keyed by its code and level.
+					// keyed by its attribute group and level.
 					this.weaponsInfo.ForEach((WeaponVO weaponVO) =>
 					{
-						this._statusVO.Sum(MasterVO.Instance.WeaponAttributeMasterDic[weaponVO.weapon_code][weaponVO.level]);
+						this._statusVO.Sum(MasterVO.Instance.WeaponAttributeMasterDic[weaponVO.master.weapon_attribute_group_code][weaponVO.level]);
 					});
 				}
 				return this._statusVO;

@@ -178,11 +178,9 @@ namespace Jalriren.Battle.Unit
         /// </summary>
         public void SetObjectActivation()
         {
-            // The lambda ignores its argument and compares this unit's id with its own info id.
-            // Any is therefore true for any non-empty active_unitVOs and false when the list is
-            // empty.
+            // The unit stays on the field while it is one of the battle's active units.
             bool active = App.core.currentBattleVO.active_unitVOs.Any((unitdVO) => {
-                return unitVO.id == info.id;
+                return unitdVO.id == info.id;
             });
 
             if (active)// バトルに残る

@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.Linq;
+using Jalriren.Core;
+using Jalriren.VO;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// J8: a quest battle through BattleProxy.Start/Status/Finish and the result applied as the
+	/// battle scene applies it (UpdateAfterBattleResult); the speed ticket's rewards and unit exp.
+	[Collection("client")]
+	public class QuestBattleTests
+	{
+		readonly ClientFixture client;
+		public QuestBattleTests(ClientFixture client) { this.client = client; }
+
+		[Fact]
+		public void QuestBattleStartsFromTheAnswerAndItsResultPaysTheRewardsAndClearsTheQuest()
+		{
+			client.EnsureSignedIn();
+			var player = App.core.playerVO;
+			player.quests.RemoveAll(q => q.quest_code == "11011");
+			Assert.False(MasterVO.Instance.QuestMasterDic["11011"].isCleared);
+			var money = player.money;
+			var ap = player.ap;
+			var souls = Jalriren.Proxy.InventoryProxy.GetItemTotalNum("2001");
+
+			var started = false;
+			App.proxy.battleProxy.Start("11011", 0, new List<int> { 1, 2, 3 }, new List<int>(), false, () => started = true);
+			Assert.True(client.RunUntil(() => started));
+			var sent = client.Server.Requests.Last(r => r.Path == "/api/battles/start.json");
+			Assert.Equal("11011", sent.Form["code"]);
+			Assert.Equal("[1,2,3]", sent.Form["unit_ids"]);
+			Assert.Equal("0", sent.Form["party_kind"]);
+			var battle = App.core.currentBattleVO;
+			Assert.Equal(501, battle.id);
+			Assert.Equal(new[] { 11011 }, battle.iEnemyGroupCodes);
+			var enemy = Assert.Single(battle.enemy_unitVOs);
+			Assert.Equal(("Slime", 300, 1), (enemy.name, enemy.max_hp, enemy.battle_index));
+			Assert.Equal(50, battle.battleResultVO.reward.money);
+			// the item entry without a reward_item is dropped
+			Assert.Equal("2001", Assert.Single(battle.battleResultVO.reward.battleRewardItemVOs).item_code);
+
+			BattleStatusVO status = null;
+			App.proxy.battleProxy.Status(s => status = s);
+			Assert.True(client.RunUntil(() => status != null));
+			Assert.Equal((int)BattleStatusVO.Status.Finished, status.status);
+
+			var finished = false;
+			App.proxy.battleProxy.Finish(() => finished = true);
+			Assert.True(client.RunUntil(() => finished));
+			var result = App.core.currentBattleVO.battleResultVO;
+			Assert.True(result.won);
+			Assert.Equal(42, result.total_time);
+			Assert.Equal("11011", result.questResultVO.quest.quest_code);
+
+			App.proxy.battleProxy.UpdateAfterBattleResult(result);
+			Assert.Equal(money + 50 + 100, player.money);
+			Assert.Equal(ap - 5, player.ap);
+			Assert.Equal(souls + 2, Jalriren.Proxy.InventoryProxy.GetItemTotalNum("2001"));
+			Assert.Equal("2", player.current_common_chapter_code);
+			Assert.Single(player.quests, q => q.quest_code == "11011");
+			Assert.True(MasterVO.Instance.QuestMasterDic["11011"].isCleared);
+		}
+
+		[Fact]
+		public void QuestBattleRefusedByTheServerRunsTheErrorCallbackAndKeepsTheCurrentBattle()
+		{
+			client.EnsureSignedIn();
+			var before = new BattleVO();
+			App.core.currentBattleVO = before;
+			client.Server.SetAnswer("/api/battles/start.json", "{}", 1, "Not enough AP");
+			try
+			{
+				var started = false;
+				var refused = false;
+				App.proxy.battleProxy.Start("11011", 0, new List<int> { 1 }, null, false, () => started = true, www => refused = true);
+				Assert.True(client.RunUntil(() => refused));
+				Assert.False(started);
+				Assert.Same(before, App.core.currentBattleVO);
+				Assert.Null(client.Server.Requests.Last(r => r.Path == "/api/battles/start.json").Form["support_unit_ids"]);
+			}
+			finally
+			{
+				client.Server.SetAnswer("/api/battles/start.json", null);
+			}
+		}
+
+		[Fact]
+		public void SpeedTicketGivesEveryListedUnitTheExpOfAllRewardsAndUsesUpTheTickets()
+		{
+			client.EnsureSignedIn();
+			var player = App.core.playerVO;
+			var rank = player.rank;
+			player.rank = 3;
+			try
+			{
+				var unit = App.core.unitVOs.First(u => u.id == 1);
+				unit.job_level = 1;
+				unit.exp = 0;
+				var other = App.core.unitVOs.First(u => u.id == 2);
+				var otherLevel = other.job_level;
+				var otherExp = other.exp;
+				App.proxy.inventoryProxy.AddItemVO("1901", 5);
+				var money = player.money;
+				var ap = player.ap;
+
+				List<BattleRewardVO> rewards = null;
+				App.proxy.battleProxy.UseSpeedTicket(new List<int> { 1 }, new List<int>(), "11011", 3, r => rewards = r);
+				Assert.True(client.RunUntil(() => rewards != null));
+
+				Assert.Equal(3, rewards.Count);
+				Assert.Equal(money + 30, player.money);
+				Assert.Equal(ap - 6, player.ap);
+				Assert.Equal(2, Jalriren.Proxy.InventoryProxy.GetItemTotalNum("1901"));
+				// 60 exp in all: level 1 needs 0 and level 2 needs 50, so 10 are left at level 3
+				Assert.Equal((3, 10), (unit.job_level, unit.exp));
+				Assert.Equal((otherLevel, otherExp), (other.job_level, other.exp));
+				var sent = client.Server.Requests.Last(r => r.Path == "/api/battles/use_speed_ticket.json");
+				Assert.Equal(("11011", "3", "[1]"), (sent.Form["quest_code"], sent.Form["num"], sent.Form["unit_ids"]));
+			}
+			finally
+			{
+				player.rank = rank;
+			}
+		}
+	}
+}

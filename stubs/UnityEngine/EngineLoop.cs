@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop. Unity itself runs the frames; here RunFrame runs one frame
-// (only host/ and tests call it): Start of new behaviours, Update, the coroutines, LateUpdate,
-// the end-of-frame coroutines, then the objects destroyed during the frame.
+// (only host/ and tests call it): Start of new behaviours, FixedUpdate once per fixed time step
+// (Time.fixedDeltaTime) passed, Update, the coroutines, LateUpdate, the end-of-frame coroutines,
+// then the objects destroyed during the frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ namespace UnityEngine
 		/// Time.maximumDeltaTime).
 		const float maximumDeltaTime = 1f / 3f;
 		static float lastFrameAt = -1f;
+		static float fixedTimeLeft;
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Behaviour> liveBehaviours = new List<Behaviour>();
@@ -41,6 +43,8 @@ namespace UnityEngine
 					else Send(b, "Start");
 				}
 			}
+			for (fixedTimeLeft += Time.deltaTime; fixedTimeLeft >= Time.fixedDeltaTime; fixedTimeLeft -= Time.fixedDeltaTime)
+				foreach (var b in liveBehaviours.ToArray()) if (b.live && b.started) Send(b, "FixedUpdate");
 			foreach (var b in liveBehaviours.ToArray()) if (b.live && b.started) Send(b, "Update");
 			Updated?.Invoke();
 			foreach (var c in running.ToArray()) if (!c.done && !(c.waitingOn is WaitForEndOfFrame) && Ready(c)) Step(c);

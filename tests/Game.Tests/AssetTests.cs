@@ -1,0 +1,85 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Jalriren.Core;
+using Jalriren.Core.AssetBundle;
+using Jalriren.SceneController;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// J22: asset download from the stand-in CDN (data/assetbundles/Android).
+	[Collection("client")]
+	public class AssetTests
+	{
+		static readonly string[] Bundles = { AssetBundlePaths.bgm_path + "bgm_title", AssetBundlePaths.char_chip_path + "101" };
+		readonly ClientFixture client;
+		public AssetTests(ClientFixture client) { this.client = client; }
+
+		/// Loads the bundles as the scene loader does (AssetDownloader.LoadAssetBundlesAsyncInternal on
+		/// a behaviour's coroutine) and returns once the load has ended.
+		Dictionary<string, Object> Load(params string[] names)
+		{
+			var assets = new Dictionary<string, Object>();
+			var ended = false;
+			AssetBundleManager.Instance.StartCoroutine(LoadRoutine(names, assets, () => ended = true));
+			Assert.True(client.RunUntil(() => ended), "the bundle load did not end");
+			return assets;
+		}
+
+		static IEnumerator LoadRoutine(string[] names, Dictionary<string, Object> assets, System.Action ended)
+		{
+			yield return AssetDownloader.LoadAssetBundlesAsyncInternal(names.ToList(), assets);
+			ended();
+		}
+
+		[Fact]
+		public void TheManifestGivesTheDownloadSizeAndOnceFetchedNoBundleIsLeftToFetch()
+		{
+			client.EnsureSignedIn();
+			Caching.ClearCache();
+			var manifestDownload = AssetBundleManager.DownloadManifest();
+			Assert.True(client.RunUntil(() => manifestDownload.IsDone()));
+			Assert.Equal(new[] { "masters/masters" }.Concat(Bundles), AssetBundleManager.AssetBundleManifest.GetAllAssetBundles());
+
+			long size = -1;
+			AssetBundleSizer.LoadDownloadSize(Bundles.ToList(), bytes => size = bytes);
+			Assert.True(client.RunUntil(() => size >= 0));
+			var cdn = Path.Combine(client.Server.DataDir, "assetbundles", "Android");
+			Assert.Equal(Bundles.Sum(b => new FileInfo(Path.Combine(cdn, b)).Length), size);
+
+			var assets = Load(Bundles);
+			Assert.Equal(Bundles, assets.Keys);
+			Assert.Equal(new[] { "bgm_title", "101" }, assets.Values.Select(a => ((GameObject)a).name));
+
+			// The download screen's list of what is still to fetch is now empty, so it is skipped.
+			var skipped = false;
+			AssetBundleDownloadSceneController.Load(() => { }, () => skipped = true);
+			Assert.True(skipped);
+		}
+
+		[Fact]
+		public void ABundleTheCdnDoesNotHaveEndsTheLoadWithTheReturnToTitleDialog()
+		{
+			client.EnsureSignedIn();
+			Dialogs.Ensure();
+			try
+			{
+				var assets = Load(AssetBundlePaths.char_chip_path + "999");
+				Assert.Empty(assets);
+				Assert.True(App.core.isCancelLoadAssetBundle);
+				var dialog = Dialogs.Open().Single();
+				Assert.Equal("エラーが発生しました。\nタイトルに戻ります。", Dialogs.Text(dialog));
+			}
+			finally
+			{
+				// What the return to the title does after this dialog.
+				AssetBundleManager.ResetAssetBundleLoader();
+				App.core.isCancelLoadAssetBundle = false;
+				Dialogs.CloseAll();
+			}
+		}
+	}
+}

@@ -13,6 +13,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -34,7 +35,7 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(json)) return null;
 			if (typeof(Object).IsAssignableFrom(type))
 				throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-			var target = Activator.CreateInstance(type);
+			var target = New(type);
 			return Read(json, target);
 		}
 
@@ -91,7 +92,7 @@ namespace UnityEngine
 		static bool IsUnityValue(Type t) { return t.IsValueType && t.Namespace == "UnityEngine"; }
 		static bool IsComposite(Type t) {
 			return IsUnityValue(t) || !t.IsAbstract && !t.IsGenericType && !typeof(Object).IsAssignableFrom(t) && !IsPrimitive(t)
-				&& t.Assembly != typeof(object).Assembly && t.IsDefined(typeof(SerializableAttribute), false) && (t.IsValueType || t.GetConstructor(Type.EmptyTypes) != null);
+				&& t.Assembly != typeof(object).Assembly && t.IsDefined(typeof(SerializableAttribute), false);
 		}
 		static bool IsElement(Type t) { return IsPrimitive(t) || IsComposite(t); }
 		static Type ListElement(Type t) {
@@ -116,10 +117,18 @@ namespace UnityEngine
 			return target;
 		}
 
+		/// A new object of the type: through its parameterless constructor, or, as Unity makes a
+		/// serializable class that has none, with no constructor run.
+		static object New(Type type) {
+			if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				return Activator.CreateInstance(type, true);
+			return RuntimeHelpers.GetUninitializedObject(type);
+		}
+
 		/// An empty value for a field Unity never leaves null (arrays, lists, serializable classes).
 		static object Empty(Type type, int depth) {
 			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-			var o = Activator.CreateInstance(type);
+			var o = New(type);
 			if (ListElement(type) != null) return o;
 			foreach (var f in Fields(type))
 				if (f.GetValue(o) == null && depth + 1 < DepthLimit && !IsPrimitive(f.FieldType)) f.SetValue(o, Empty(f.FieldType, depth + 1));
@@ -173,7 +182,7 @@ namespace UnityEngine
 			if (json.ValueKind == JsonValueKind.Null) { result = current ?? Empty(type, depth); return true; }
 			if (json.ValueKind != JsonValueKind.Object) return false;
 			if (depth >= DepthLimit) return false;
-			result = ReadObject(json, current ?? Activator.CreateInstance(type), depth);
+			result = ReadObject(json, current ?? New(type), depth);
 			return true;
 		}
 
@@ -212,7 +221,7 @@ namespace UnityEngine
 				case char c: w.WriteNumberValue(c); return;
 				case IConvertible _ when type.IsPrimitive || type.IsEnum: w.WriteNumberValue(Convert.ToInt64(v)); return;
 			}
-			WriteObject(w, v ?? Activator.CreateInstance(type), depth);
+			WriteObject(w, v ?? New(type), depth);
 		}
 	}
 }

@@ -48,8 +48,9 @@ namespace WebSocketSharp
 				}
 				state = State.Connecting;
 				thread = new Thread(Run) { IsBackground = true, Name = "WebSocket " + uri };
+				// Started under the lock, so that a Close on another thread never joins it unstarted.
+				thread.Start();
 			}
-			thread.Start();
 		}
 
 		/// Sends a text message and returns once it is written; a failure is logged and raised as

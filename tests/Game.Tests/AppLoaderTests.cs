@@ -21,7 +21,7 @@ namespace Game.Tests
 		public AppLoaderTests(ClientFixture client)
 		{
 			this.client = client;
-			Dialogs.Ensure();
+			SceneParts.Ensure();
 		}
 
 		void Get(string host = null)
@@ -44,24 +44,24 @@ namespace Game.Tests
 				var answered = false;
 				WWW failed = null;
 				App.loader.GetJSON(Path, null, _ => answered = true, withErrorCallback ? www => failed = www : (AppLoader.ErrorCallback)null);
-				Assert.True(client.RunUntil(() => failed != null || Dialogs.Open().Count > 0));
+				Assert.True(client.RunUntil(() => failed != null || SceneParts.OpenDialogs().Count > 0));
 				Assert.False(answered);
 				if (withErrorCallback)
 				{
 					Assert.Equal(status.ToString(), failed.responseHeaders["App-Status"]);
-					Assert.Empty(Dialogs.Open());
+					Assert.Empty(SceneParts.OpenDialogs());
 				}
 				else
 				{
-					var dialog = Dialogs.Open().Single();
-					Assert.Equal(title, Dialogs.Title(dialog));
-					Assert.Equal(text, Dialogs.Text(dialog));
+					var dialog = SceneParts.OpenDialogs().Single();
+					Assert.Equal(title, SceneParts.Title(dialog));
+					Assert.Equal(text, SceneParts.Text(dialog));
 				}
 			}
 			finally
 			{
 				client.Server.SetAnswer(Path, null);
-				Dialogs.CloseAll();
+				SceneParts.CloseDialogs();
 			}
 		}
 
@@ -85,19 +85,19 @@ namespace Game.Tests
 			App.loader.GetJSON("/api/tests/nothing_here", null, _ => answered = true, www => failed = www, host);
 			try
 			{
-				Assert.True(client.RunUntil(() => Dialogs.Open().Count > 0));
-				var dialog = Dialogs.Open().Single();
-				Assert.Equal("エラー", Dialogs.Title(dialog));
-				Assert.Equal(text, Dialogs.Text(dialog));
+				Assert.True(client.RunUntil(() => SceneParts.OpenDialogs().Count > 0));
+				var dialog = SceneParts.OpenDialogs().Single();
+				Assert.Equal("エラー", SceneParts.Title(dialog));
+				Assert.Equal(text, SceneParts.Text(dialog));
 				Assert.Null(failed);
 				Assert.True(client.RunUntil(() => dialog.mode == DialogBase.Mode.Opened));
-				Dialogs.Confirm(dialog);
+				SceneParts.Confirm(dialog);
 				Assert.NotNull(failed);
 				Assert.False(answered);
 			}
 			finally
 			{
-				Dialogs.CloseAll();
+				SceneParts.CloseDialogs();
 			}
 		}
 

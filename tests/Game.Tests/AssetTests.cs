@@ -64,22 +64,29 @@ namespace Game.Tests
 		public void ABundleTheCdnDoesNotHaveEndsTheLoadWithTheReturnToTitleDialog()
 		{
 			client.EnsureSignedIn();
-			Dialogs.Ensure();
+			SceneParts.Ensure();
 			try
 			{
 				var assets = Load(AssetBundlePaths.char_chip_path + "999");
 				Assert.Empty(assets);
 				Assert.True(App.core.isCancelLoadAssetBundle);
-				var dialog = Dialogs.Open().Single();
-				Assert.Equal("エラーが発生しました。\nタイトルに戻ります。", Dialogs.Text(dialog));
+				var dialog = SceneParts.OpenDialogs().Single();
+				Assert.Equal("エラーが発生しました。\nタイトルに戻ります。", SceneParts.Text(dialog));
 			}
 			finally
 			{
-				// What the return to the title does after this dialog.
-				AssetBundleManager.ResetAssetBundleLoader();
-				App.core.isCancelLoadAssetBundle = false;
-				Dialogs.CloseAll();
+				UndoLoadError();
 			}
+		}
+
+		/// What the return to the title after a load's error dialog undoes: the loads waited on, the
+		/// loader's state, the flag that stops further loads, and the dialog.
+		internal static void UndoLoadError()
+		{
+			SceneLoader.Instance.CancelLoadingAsset();
+			AssetBundleManager.ResetAssetBundleLoader();
+			App.core.isCancelLoadAssetBundle = false;
+			SceneParts.CloseDialogs();
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System.Reflection;
 using Jalriren.Battle;
 using Jalriren.Battle.Unit;
 using Jalriren.Core;
+using Jalriren.Core.AssetBundle;
 using Jalriren.Proxy.Faye;
 using Jalriren.Sound;
 using Jalriren.Util;
@@ -157,13 +158,8 @@ namespace Game.Tests
 		public void SoloBattleFinishedByTheServerReportsItAndEndsWithItsOwnWinOrLoss(bool won)
 		{
 			client.EnsureSignedIn();
-			var sound = SoundManager.Instance;
-			if (sound.transform.Find("SE") == null)
-			{
-				var se = new GameObject("SE");
-				se.transform.SetParent(sound.transform, false);
-				se.AddComponent<SEPlayer>();
-			}
+			SceneParts.EnsureSoundPlayer<SEPlayer>("SE");
+			var before = (App.core.currentBattleVO, App.core.currentRaidBattle, Time.timeScale);
 			App.core.currentBattleVO = new BattleVO { battleType = BattleVO.BattleType.SOLO, quest_code = "11011" };
 			App.core.currentRaidBattle = null;
 			var battle = new SoloBattle();
@@ -188,11 +184,16 @@ namespace Game.Tests
 				Assert.Equal(finishes + 1, Finishes());
 				// the server's result says won; the battle's own outcome is what is kept
 				Assert.Equal(won, App.core.currentBattleVO.battleResultVO.won);
+				// the win's BGM load has ended (the stand-in CDN lacks it, so it ends in the load's error dialog)
+				if (won) Assert.True(client.RunUntil(() => App.core.isCancelLoadAssetBundle
+					|| SceneLoader.Instance.assetBundleNameToAssetMap.ContainsKey(AssetBundlePaths.bgm_path + "bgm_battle_win01")));
 			}
 			finally
 			{
+				AssetTests.UndoLoadError();
 				Object.Destroy(scene.gameObject);
 				App.core.currentSoloBattle = null;
+				(App.core.currentBattleVO, App.core.currentRaidBattle, Time.timeScale) = before;
 			}
 		}
 
@@ -205,6 +206,7 @@ namespace Game.Tests
 		public void BattleMessagesApplyToASoloBattleAtOnceButToARaidOnlyOnceItStartedAndWasJoined()
 		{
 			client.EnsureSignedIn();
+			var battleVO = App.core.currentBattleVO;
 			try
 			{
 				App.core.currentBattleVO = new BattleVO { battleType = BattleVO.BattleType.SOLO };
@@ -235,6 +237,7 @@ namespace Game.Tests
 			{
 				App.core.currentSoloBattle = null;
 				App.core.currentRaidBattle = null;
+				App.core.currentBattleVO = battleVO;
 			}
 		}
 

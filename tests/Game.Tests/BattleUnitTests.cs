@@ -25,6 +25,7 @@ namespace Game.Tests
 		void WithUnit(System.Action<PlayerBattleUnit, SoloBattle> test)
 		{
 			client.EnsureSignedIn();
+			var battleVO = App.core.currentBattleVO;
 			App.core.currentBattleVO = new BattleVO { battleType = BattleVO.BattleType.SOLO };
 			App.core.currentRaidBattle = null;
 			var battle = new SoloBattle();
@@ -51,6 +52,7 @@ namespace Game.Tests
 				Object.Destroy(chip);
 				BattleAssets.Instance.Clear();
 				App.core.currentSoloBattle = null;
+				App.core.currentBattleVO = battleVO;
 			}
 		}
 
@@ -134,6 +136,7 @@ namespace Game.Tests
 		public void AtbGaugeFollowsTheServersTurnTimeIsFullWhenDueEmptyWhenStunnedAndNoneWithoutTurns()
 		{
 			client.EnsureSignedIn();
+			var battleVO = App.core.currentBattleVO;
 			App.core.currentBattleVO = new BattleVO { battleType = BattleVO.BattleType.SOLO };
 			App.core.currentSoloBattle = new SoloBattle();
 			try
@@ -165,6 +168,7 @@ namespace Game.Tests
 			finally
 			{
 				App.core.currentSoloBattle = null;
+				App.core.currentBattleVO = battleVO;
 			}
 		}
 	}

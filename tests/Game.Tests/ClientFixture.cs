@@ -26,7 +26,9 @@ namespace Game.Tests
 			Servers = new StandIns();
 			ServerConfig.Instance.SetConfigFromDebugInput(Server.Url);
 			Boot.BuildInitializeScene();
-			EngineLoop.RunFrame();
+			// The Initialize scene moves on to the title (TapStart) after its black-out; that load
+			// destroys the scene's objects, so it must be over before a test builds any.
+			Assert.True(RunUntil(() => SceneLoader.Instance.currentSceneName == "TapStart"), "the start did not reach the title");
 		}
 
 		/// Runs frames until done() holds; false if it still does not after the given time.

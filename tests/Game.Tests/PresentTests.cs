@@ -76,6 +76,7 @@ namespace Game.Tests
 			finally
 			{
 				client.Server.SetAnswer("/api/present_boxes/11/receive.json", null);
+				SceneParts.CloseDialogs();
 			}
 		}
 

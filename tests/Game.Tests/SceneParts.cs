@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Jalriren.Core;
 using Jalriren.SceneController;
@@ -10,38 +12,58 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// Objects of the game's scenes that the shop, market and payment paths reach and the
+	/// Objects of the game's scenes that the error, shop, market and payment paths reach and the
 	/// Initialize scene of host/ does not build, set up as the engine would from the scene: the
-	/// DialogManager with its confirm dialog and backdrop prefabs, the ShortMessage toast (and the
-	/// SE player its sound plays on), and the billing object under App (InAppBilling, inactive
-	/// until the first purchase wakes it).
+	/// DialogManager with its confirm dialog and backdrop prefabs, the ShortMessage toast, the
+	/// SoundManager's SE and voice players, and the billing object under App (InAppBilling,
+	/// inactive until the first purchase wakes it).
 	static class SceneParts
 	{
+		/// Builds what is missing and closes the dialogs an earlier test's path left open.
 		public static void Ensure()
 		{
 			if (DialogManager.instance == null) BuildDialogManager();
 			if (ShortMessage.instance == null) BuildShortMessage();
 			if (App.Instance.FindDeep("InAppBilling", true) == null) BuildInAppBilling();
+			CloseDialogs();
+		}
+
+		/// The confirm dialogs under the DialogManager (opening, open or closing), oldest first.
+		public static List<ConfirmDialog> OpenDialogs()
+		{
+			return DialogManager.instance.GetComponentsInChildren<ConfirmDialog>().ToList();
+		}
+
+		public static string Title(ConfirmDialog dialog) { return Get<Text>(dialog, "_titleText").text; }
+		public static string Text(ConfirmDialog dialog) { return Get<Text>(dialog, "_mainText").text; }
+		public static void Confirm(ConfirmDialog dialog) { Get<Button>(dialog, "_confirmButton").onClick.Invoke(); }
+
+		/// Destroys the open dialogs and their backdrops (at the end of the frame it runs).
+		public static void CloseDialogs()
+		{
+			if (DialogManager.instance == null) return;
+			DialogManager.DestroyChildObjects();
+			EngineLoop.RunFrame();
+		}
+
+		/// The confirm dialog that has opened and waits for the player, or null.
+		static ConfirmDialog Opened()
+		{
+			return OpenDialogs().LastOrDefault(d => d.mode == DialogBase.Mode.Opened);
 		}
 
 		/// Whether a confirm dialog has opened (and waits for the player).
-		public static bool ConfirmDialogOpen()
-		{
-			var dialog = Object.FindObjectOfType<ConfirmDialog>();
-			return dialog != null && dialog.mode == DialogBase.Mode.Opened;
-		}
+		public static bool ConfirmDialogOpen() { return Opened() != null; }
 
 		/// The message of the open confirm dialog.
-		public static string ConfirmDialogText()
-		{
-			return Object.FindObjectOfType<ConfirmDialog>().FindDeep("Main", true).GetComponent<Text>().text;
-		}
+		public static string ConfirmDialogText() { return Text(Opened()); }
 
 		/// Taps the open confirm dialog as the player confirms it; false if none is open.
 		public static bool ConfirmOpenDialog()
 		{
-			if (!ConfirmDialogOpen()) return false;
-			Object.FindObjectOfType<ConfirmDialog>().onClickModal();
+			var dialog = Opened();
+			if (dialog == null) return false;
+			dialog.onClickModal();
 			return true;
 		}
 
@@ -78,10 +100,16 @@ namespace Game.Tests
 			Set(manager, "_modalPrefab", modalGO);
 		}
 
+		/// A player of the SoundManager that the start does not build (only the BGM one); the
+		/// SoundManager finds the others by these names.
+		public static void EnsureSoundPlayer<T>(string name) where T : SoundPlayer
+		{
+			if (SoundManager.Instance.transform.Find(name) == null) Child(SoundManager.Instance.gameObject, name).AddComponent<T>();
+		}
+
 		static void BuildShortMessage()
 		{
-			var soundManager = Object.FindObjectOfType<SoundManager>();
-			if (soundManager.FindDeep("SE", true) == null) Child(soundManager.gameObject, "SE").AddComponent<SEPlayer>();
+			EnsureSoundPlayer<SEPlayer>("SE");
 
 			var go = new GameObject("ShortMessage");
 			Object.DontDestroyOnLoad(go);
@@ -126,13 +154,16 @@ namespace Game.Tests
 			return go;
 		}
 
-		static void Set(object target, string field, object value)
+		static FieldInfo Field(object target, string field)
 		{
 			for (var t = target.GetType(); t != null; t = t.BaseType) {
 				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(target, value); return; }
+				if (f != null) return f;
 			}
 			throw new MissingFieldException(target.GetType().Name + "." + field);
 		}
+
+		static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
+		static T Get<T>(object target, string field) { return (T)Field(target, field).GetValue(target); }
 	}
 }

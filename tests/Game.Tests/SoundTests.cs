@@ -18,17 +18,8 @@ namespace Game.Tests
 		{
 			this.client = client;
 			// The start builds only the BGM player; SoundManager finds the others by these names.
-			AddPlayer<SEPlayer>("SE");
-			AddPlayer<VoicePlayer>("Voice");
-		}
-
-		static void AddPlayer<T>(string name) where T : SoundPlayer
-		{
-			var manager = SoundManager.Instance;
-			if (manager.transform.Find(name) != null) return;
-			var go = new GameObject(name);
-			go.transform.SetParent(manager.transform, false);
-			go.AddComponent<T>();
+			SceneParts.EnsureSoundPlayer<SEPlayer>("SE");
+			SceneParts.EnsureSoundPlayer<VoicePlayer>("Voice");
 		}
 
 		/// A sound prefab as an asset bundle holds it: the data component, its clip of the same name,

@@ -19,6 +19,9 @@ namespace Game.Tests
 
 		static UnitVO Unit(int id) { return App.core.unitVOs.Single(u => u.id == id); }
 
+		/// The held count of the item weapons sell for (the market coin).
+		static int Coins() { return MasterVO.Instance.ItemMasterDic[WeaponVO.SELL_CURRENCY_CODE].have_num; }
+
 		/// A weapon the player owns, on the unit given (0 for none).
 		static WeaponVO Owned(int id, string code, int unitId, int level = 1)
 		{
@@ -29,7 +32,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void EquippingMovesAWeaponBetweenUnitsAndSellingRemovesItForMoney()
+		public void EquippingMovesAWeaponBetweenUnitsAndSellingRemovesItForCoins()
 		{
 			var unit = Unit(1);
 			var moved = Owned(401, "4", 2);                  // attribute group 1, level 1: physical offence 10
@@ -52,20 +55,20 @@ namespace Game.Tests
 			Assert.Equal(0, moved.unit_id);
 			Assert.Equal(offence - 20, unit.statusVO.physical_offence);
 
-			var money = App.core.playerVO.money;
+			var coins = Coins();
 			done = false;
 			App.proxy.weaponProxy.SellWeapons(new List<int> { 401, 402 }, () => done = true);
 			Assert.True(client.RunUntil(() => done));
 			Assert.Equal("[401,402]", client.Server.Requests.Last(r => r.Path == "/api/weapons/sell.json").Form["ids"]);
 			Assert.DoesNotContain(App.core.playerVO.weapons, w => w.id == 401 || w.id == 402);
-			Assert.Equal(money + 150 + 100, App.core.playerVO.money);
+			Assert.Equal(coins + 150 + 100, Coins());
 		}
 
 		[Fact]
-		public void ASaleTheServerRefusesKeepsTheWeaponAndTheMoney()
+		public void ASaleTheServerRefusesKeepsTheWeaponAndTheCoins()
 		{
 			Owned(403, "1", 0);
-			var money = App.core.playerVO.money;
+			var coins = Coins();
 			bool sold = false, failed = false;
 			client.Server.SetAnswer("/api/weapons/sell.json", "{}", 1, "Cannot sell.");
 			try {
@@ -76,7 +79,7 @@ namespace Game.Tests
 			}
 			Assert.False(sold);
 			Assert.Contains(App.core.playerVO.weapons, w => w.id == 403);
-			Assert.Equal(money, App.core.playerVO.money);
+			Assert.Equal(coins, Coins());
 			App.core.playerVO.weapons.RemoveAll(w => w.id == 403);
 		}
 

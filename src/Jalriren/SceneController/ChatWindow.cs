@@ -32,7 +32,7 @@ namespace Jalriren.SceneController
 			Group,
 			Clan,
 			Beginner,
-			Personal
+			Personal = 10
 		}
 		private const float THRESHOLD_FIX_SCROLL_Y = -100f;
 

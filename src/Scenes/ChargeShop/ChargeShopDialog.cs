@@ -203,7 +203,7 @@ namespace Scenes.ChargeShop
 
             string key = "YOUR_GOOGLE_PLAY_LICENSE_KEY";
         
-            var InAppBillingGO = App.Instance.gameObject.FindDeep("InAppBilling");
+            var InAppBillingGO = App.Instance.gameObject.FindDeep("InAppBilling", true);
             InAppBillingGO.GetComponent<Prime31.AppIABEventListener>().SetPowerItemVOList(vos);
             // Billing is set up only the first time; later opens only query the inventory again.
             if (InAppBillingGO.activeSelf == false)

@@ -217,7 +217,7 @@ namespace Scenes.Shared
 			SceneLoader.Instance.ShowHTTPConnectionModal(AppLoader.MODAL_TYPE.NORMAL);
 
 			string key = "YOUR_GOOGLE_PLAY_PUBLIC_KEY";
-			var InAppBillingGO = App.Instance.FindDeep("InAppBilling");
+			var InAppBillingGO = App.Instance.FindDeep("InAppBilling", true);
 
 			//必要な商品情報を渡す
 			InAppBillingGO.GetComponent<AppIABEventListener>().SetPowerItemVOList(vos);

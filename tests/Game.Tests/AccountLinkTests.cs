@@ -28,7 +28,6 @@ namespace Game.Tests
 			LoginId.SetAccountRecover(false);
 		}
 
-		GameServer.Request Last(string path) { return client.Server.Requests.Last(r => r.Path == path); }
 		int Count(string path) { return client.Server.Requests.Count(r => r.Path == path); }
 
 		void Run(System.Action<System.Action> call)
@@ -53,8 +52,8 @@ namespace Game.Tests
 				FB.TestSignIn("fb-77c1");
 				Run(done => App.proxy.userProxy.SetTwitterLink(LoginId.twitterToken, done));
 				Run(done => App.proxy.userProxy.SetFacebookLink(LoginId.facebookToken, done));
-				Assert.Equal("tw-3f9a", Last("/api/users/twitter_cooperation.json").Form["twitter_token"]);
-				Assert.Equal("fb-77c1", Last("/api/users/facebook_cooperation.json").Form["facebook_token"]);
+				Assert.Equal("tw-3f9a", client.Sent("/api/users/twitter_cooperation.json").Form["twitter_token"]);
+				Assert.Equal("fb-77c1", client.Sent("/api/users/facebook_cooperation.json").Form["facebook_token"]);
 				LoginId.Save();
 				Assert.Contains("tw-3f9a", PlayerPrefs.GetString("LoginID"));
 				Assert.Contains("fb-77c1", PlayerPrefs.GetString("LoginID"));
@@ -65,7 +64,7 @@ namespace Game.Tests
 				var finished = false;
 				App.Instance.UuidLoginStart(() => finished = true);
 				Assert.True(client.RunUntil(() => finished && !LoginId.CanLoginTwitter() && !LoginId.CanLoginFacebook()));
-				var login = Last("/api/users/login");
+				var login = client.Sent("/api/users/login");
 				Assert.Equal("tw-3f9a", login.Form["twitter_token"]);
 				Assert.Equal("fb-77c1", login.Form["facebook_token"]);
 				Assert.Equal(twitterResets + 1, Count("/api/users/reset_twitter_cooperation"));
@@ -110,7 +109,7 @@ namespace Game.Tests
 				string token = null;
 				App.proxy.userProxy.SetPortalLink("rook@example.com", "s3cret", t => { LoginId.portalToken = t; LoginId.Save(); token = t; });
 				Assert.True(client.RunUntil(() => token != null));
-				var link = Last("/api/users/portal_cooperation.json");
+				var link = client.Sent("/api/users/portal_cooperation.json");
 				Assert.Equal("rook@example.com", link.Form["email"]);
 				Assert.Equal("s3cret", link.Form["password"]);
 				Assert.Equal("9c1e4b7a2d5f4e8a", LoginId.portalToken);
@@ -118,13 +117,13 @@ namespace Game.Tests
 
 				// Unlike the SNS tokens, it goes with a login while tokens are not in use.
 				client.SignIn();
-				Assert.Equal("9c1e4b7a2d5f4e8a", Last("/api/users/login").Form["portal_token"]);
+				Assert.Equal("9c1e4b7a2d5f4e8a", client.Sent("/api/users/login").Form["portal_token"]);
 
 				var resets = Count("/api/users/reset_portal_cooperation");
 				Run(done => App.proxy.userProxy.ResetPortalLink(() => { LoginId.ClearPortalToken(); done(); }));
 				Assert.Equal(resets + 1, Count("/api/users/reset_portal_cooperation"));
 				client.SignIn();
-				Assert.Null(Last("/api/users/login").Form["portal_token"]);
+				Assert.Null(client.Sent("/api/users/login").Form["portal_token"]);
 			}
 			finally
 			{
@@ -144,7 +143,7 @@ namespace Game.Tests
 
 				var resets = Count("/api/users/reset_twitter_cooperation");
 				client.SignIn();
-				var login = Last("/api/users/login");
+				var login = client.Sent("/api/users/login");
 				Assert.Null(login.Form["twitter_token"]);
 				Assert.Null(login.Form["facebook_token"]);
 				Assert.True(client.RunUntil(() => Twitter.Session == null), "the Twitter link was not reset");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Host;
 using Jalriren.Core;
@@ -42,6 +43,29 @@ namespace Game.Tests
 				Thread.Sleep(2);
 			}
 			return true;
+		}
+
+		/// Runs a client call that reports its end through a callback, until it has.
+		public void Call(Action<Action> call)
+		{
+			var done = false;
+			call(() => done = true);
+			Assert.True(RunUntil(() => done), "the call did not finish");
+		}
+
+		/// Runs a client call until its callback has given a result, and returns it.
+		public T Call<T>(Action<Action<T>> call) where T : class
+		{
+			T result = null;
+			call(r => result = r);
+			Assert.True(RunUntil(() => result != null), "the call gave no result");
+			return result;
+		}
+
+		/// The last request the client sent to the game server on this path.
+		public GameServer.Request Sent(string path)
+		{
+			return Server.Requests.Last(r => r.Path == path);
 		}
 
 		/// Runs the client's own sign-in chain (App.UuidLoginStart, what the title's tap calls) to its end.

@@ -16,18 +16,6 @@ namespace Game.Tests
 		readonly ClientFixture client;
 		public EventTests(ClientFixture client) { this.client = client; }
 
-		void Call(Action<Action> call)
-		{
-			var done = false;
-			call(() => done = true);
-			Assert.True(client.RunUntil(() => done));
-		}
-
-		GameServer.Request Sent(string path)
-		{
-			return client.Server.Requests.Last(a => a.Path == path);
-		}
-
 		[Fact]
 		public void AnEventIsTakenIntoThePlayerAVoteIsCountedAndAchievementsInAnAnswerAreUpdated()
 		{
@@ -42,8 +30,8 @@ namespace Game.Tests
 
 			App.proxy.inventoryProxy.AddItemVO("6901", 10);
 			var tickets = InventoryProxy.GetItemTotalNum("6901");
-			Call(cb => App.proxy.voteProxy.Vote("6901", (int)KindVO.Unit, "101", 3, cb));
-			var form = Sent("/api/votes/vote.json").Form;
+			client.Call(cb => App.proxy.voteProxy.Vote("6901", (int)KindVO.Unit, "101", 3, cb));
+			var form = client.Sent("/api/votes/vote.json").Form;
 			Assert.Equal(new[] { "6901", "1", "101", "3" }, new[] { form["vote_code"], form["kind"], form["kind_code"], form["amount"] });
 			Assert.Equal(tickets - 3, InventoryProxy.GetItemTotalNum("6901"));
 
@@ -51,7 +39,7 @@ namespace Game.Tests
 			var lastReceived = -1;
 			App.proxy.voteProxy.Load("6901", (v, last) => { votes = v; lastReceived = last; });
 			Assert.True(client.RunUntil(() => votes != null));
-			Assert.Equal("6901", Sent("/api/votes.json").Query["vote_code"]);
+			Assert.Equal("6901", client.Sent("/api/votes.json").Query["vote_code"]);
 			Assert.Equal(new[] { "101", "1" }, votes.Select(a => a.kind_code));
 			Assert.Equal(new[] { 37, 5 }, votes.Select(a => a.amount));
 			Assert.Equal(120, lastReceived);
@@ -61,7 +49,7 @@ namespace Game.Tests
 			var held = App.core.playerVO.achievements[0];
 			client.Server.SetAnswer("/api/quests/deliver.json", "{\"updated_achievements\": [{\"id\": 1, \"achievement_code\": \"6901\", \"status\": 2, \"kind_amount\": 1}, {\"id\": 3, \"achievement_code\": \"6902\", \"status\": 1, \"kind_amount\": 2}]}");
 			try {
-				Call(cb => App.proxy.questProxy.Delivery("11011", cb));
+				client.Call(cb => App.proxy.questProxy.Delivery("11011", cb));
 			} finally {
 				client.Server.SetAnswer("/api/quests/deliver.json", null);
 			}
@@ -109,7 +97,7 @@ namespace Game.Tests
 			List<BingoResultItemVO> received = null;
 			App.proxy.bingoProxy.LoadRewards(6901, (r, n) => received = r);
 			Assert.True(client.RunUntil(() => received != null));
-			Assert.Equal("6901", Sent("/api/bingos.json").Query["bingo_code"]);
+			Assert.Equal("6901", client.Sent("/api/bingos.json").Query["bingo_code"]);
 			Assert.Single(received);
 
 			var empty = App.proxy.bingoProxy.BuildEmptyBingoVO(6901);
@@ -128,7 +116,7 @@ namespace Game.Tests
 			AchievementMasterVO.CachesReset();
 			Assert.Equal((int)AchievementVO.STATUS.UNACHIEVED, master.status);
 
-			Call(cb => App.proxy.achievementProxy.LoadAchievements(cb));
+			client.Call(cb => App.proxy.achievementProxy.LoadAchievements(cb));
 			Assert.Equal(new[] { "6901", "6902" }, App.core.playerVO.achievements.Select(a => a.achievement_code));
 			Assert.Equal((int)AchievementVO.STATUS.ACHIEVED, master.status);
 			Assert.Equal(77, App.core.playerVO.displayable_bounties.Single().id);
@@ -137,7 +125,7 @@ namespace Game.Tests
 			var rank = 0;
 			App.proxy.achievementProxy.Complete(master.achievement, r => rank = r);
 			Assert.True(client.RunUntil(() => rank != 0));
-			Assert.Equal("POST", Sent("/api/achievements/1/complete.json").Method);
+			Assert.Equal("POST", client.Sent("/api/achievements/1/complete.json").Method);
 			Assert.Equal((int)AchievementVO.STATUS.COMPLETED, master.status);
 			Assert.Equal(souls + 2, InventoryProxy.GetItemTotalNum("2001"));
 			Assert.Equal(App.core.playerVO.GetWillRank, rank);
@@ -149,19 +137,19 @@ namespace Game.Tests
 			client.EnsureSignedIn();
 			var bounty = new BountyVO { id = 77, bounty_code = "6901", status = (int)BountyVO.STATUS.ACHIEVED };
 			var souls = InventoryProxy.GetItemTotalNum("2001");
-			Call(cb => App.proxy.bountyProxy.Complete(bounty, cb));
-			Assert.Equal("POST", Sent("/api/bounties/77/complete.json").Method);
+			client.Call(cb => App.proxy.bountyProxy.Complete(bounty, cb));
+			Assert.Equal("POST", client.Sent("/api/bounties/77/complete.json").Method);
 			Assert.Equal((int)BountyVO.STATUS.COMPLETED, bounty.status);
 			Assert.Equal(souls + 3, InventoryProxy.GetItemTotalNum("2001"));
 
-			Call(cb => App.proxy.titleProxy.Set("6901", cb));
-			Assert.Equal("6901", Sent("/api/titles/set_title.json").Form["title_code"]);
+			client.Call(cb => App.proxy.titleProxy.Set("6901", cb));
+			Assert.Equal("6901", client.Sent("/api/titles/set_title.json").Form["title_code"]);
 			Assert.Equal("6901", App.core.playerVO.title_code);
-			Call(cb => App.proxy.titleProxy.Remove(cb));
+			client.Call(cb => App.proxy.titleProxy.Remove(cb));
 			Assert.Equal("", App.core.playerVO.title_code);
 
-			Call(cb => App.proxy.blockProxy.Block(9, BlockVO.REASONS.CHEAT, cb));
-			var form = Sent("/api/blocks.json").Form;
+			client.Call(cb => App.proxy.blockProxy.Block(9, BlockVO.REASONS.CHEAT, cb));
+			var form = client.Sent("/api/blocks.json").Form;
 			Assert.Equal(new[] { "9", "2" }, new[] { form["id"], form["reason"] });
 		}
 	}

@@ -16,34 +16,14 @@ namespace Game.Tests
 		readonly ClientFixture client;
 		public GuildTests(ClientFixture client) { this.client = client; }
 
-		T Call<T>(Action<Action<T>> call) where T : class
-		{
-			T result = null;
-			call(r => result = r);
-			Assert.True(client.RunUntil(() => result != null));
-			return result;
-		}
-
-		void Call(Action<Action> call)
-		{
-			var done = false;
-			call(() => done = true);
-			Assert.True(client.RunUntil(() => done));
-		}
-
-		GameServer.Request Sent(string path)
-		{
-			return client.Server.Requests.Last(a => a.Path == path);
-		}
-
 		[Fact]
 		public void CreatingAGuildTakesItFromTheAnswerAndJoiningAFoundOneAddsThePlayerAsAMember()
 		{
 			client.EnsureSignedIn();
 			App.core.playerVO.UpdateGuildInfo(0, "未所属");
 
-			var created = Call<GuildVO>(cb => App.proxy.guildProxy.CreateGuild("Night Owls", (int)GuildVO.POLICY.PRIVATE, "guild_icon_2", cb));
-			var form = Sent("/api/guilds.json").Form;
+			var created = client.Call<GuildVO>(cb => App.proxy.guildProxy.CreateGuild("Night Owls", (int)GuildVO.POLICY.PRIVATE, "guild_icon_2", cb));
+			var form = client.Sent("/api/guilds.json").Form;
 			Assert.Equal(new[] { "Night Owls", "1", "guild_icon_2" }, new[] { form["name"], form["policy"], form["icon_name"] });
 			Assert.Equal(6901, created.id);
 			Assert.True(created.is_private);
@@ -57,13 +37,13 @@ namespace Game.Tests
 			Assert.Equal("Night Owls", App.core.playerVO.guild_name);
 
 			// The search answer ends with a null entry, which is skipped.
-			var found = Call<List<GuildVO>>(cb => App.proxy.guildProxy.SearchGuild("Early", "", cb));
-			Assert.Equal("Early", Sent("/api/guilds/search.json").Query["name"]);
+			var found = client.Call<List<GuildVO>>(cb => App.proxy.guildProxy.SearchGuild("Early", "", cb));
+			Assert.Equal("Early", client.Sent("/api/guilds/search.json").Query["name"]);
 			var other = Assert.Single(found);
 			Assert.Equal(DateTime.MinValue, other.message_updated_at);
 			Assert.False(other.is_my_guild);
 
-			var joined = Call<GuildVO>(cb => App.proxy.guildProxy.Join(other, cb));
+			var joined = client.Call<GuildVO>(cb => App.proxy.guildProxy.Join(other, cb));
 			Assert.Contains(client.Server.Requests, a => a.Method == "POST" && a.Path == "/api/guilds/6902/join.json");
 			Assert.Equal(2, joined.member_count);
 			Assert.Same(App.core.playerVO, joined.guild_member_vos.Last().player_vo);
@@ -78,32 +58,32 @@ namespace Game.Tests
 		{
 			client.EnsureSignedIn();
 			App.core.huntingStatus = (int)HuntingVO.STATUS.HUNTING;
-			var guild = Call<GuildVO>(cb => App.proxy.guildProxy.Load(6901, cb));
+			var guild = client.Call<GuildVO>(cb => App.proxy.guildProxy.Load(6901, cb));
 
-			Call<GuildVO>(cb => App.proxy.guildProxy.Authorize(guild, 7, cb));
-			Assert.Equal("7", Sent("/api/guilds/6901/authorize.json").Form["player_id"]);
+			client.Call<GuildVO>(cb => App.proxy.guildProxy.Authorize(guild, 7, cb));
+			Assert.Equal("7", client.Sent("/api/guilds/6901/authorize.json").Form["player_id"]);
 			Assert.Equal(GuildMemberVO.ADMIN, guild.guild_member_vos.Single(a => a.player_vo.id == 7).role);
 
-			var players = Call<List<PlayerVOBase>>(cb => App.proxy.guildProxy.SearchPlayers("Newbie", "", cb));
-			Assert.Equal("Newbie", Sent("/api/guilds/search_players.json").Query["player_name"]);
-			Call<GuildVO>(cb => App.proxy.guildProxy.InvitePlayer(guild, players.Single().id, cb));
-			Assert.Equal("9", Sent("/api/guilds/6901/invite.json").Form["recipient_id"]);
+			var players = client.Call<List<PlayerVOBase>>(cb => App.proxy.guildProxy.SearchPlayers("Newbie", "", cb));
+			Assert.Equal("Newbie", client.Sent("/api/guilds/search_players.json").Query["player_name"]);
+			client.Call<GuildVO>(cb => App.proxy.guildProxy.InvitePlayer(guild, players.Single().id, cb));
+			Assert.Equal("9", client.Sent("/api/guilds/6901/invite.json").Form["recipient_id"]);
 			var invitation = guild.guild_invitation_vos.Last();
 			Assert.Equal(new[] { 6901, 9, App.core.playerVO.id }, new[] { invitation.guild_id, invitation.recipient_id, invitation.sender_id });
 
-			Call<GuildVO>(cb => App.proxy.guildProxy.Kick(guild, 7, cb));
-			Assert.Equal("7", Sent("/api/guilds/6901/kick.json").Form["player_id"]);
+			client.Call<GuildVO>(cb => App.proxy.guildProxy.Kick(guild, 7, cb));
+			Assert.Equal("7", client.Sent("/api/guilds/6901/kick.json").Form["player_id"]);
 			Assert.DoesNotContain(guild.guild_member_vos, a => a.player_vo.id == 7);
 			Assert.Equal(1, guild.member_count);
 
-			Call(cb => App.proxy.guildProxy.UpdatePolicy(6901, GuildVO.POLICY.PUBLIC, cb));
-			Assert.Equal("0", Sent("/api/guilds/6901/policy.json").Form["policy"]);
-			Call(cb => App.proxy.guildProxy.UpdateMessage(6901, "Hunt at nine", cb));
-			Assert.Equal("Hunt at nine", Sent("/api/guilds/6901/message.json").Form["message"]);
-			Call(cb => App.proxy.guildProxy.UpdateIconImage(6901, "guild_icon_3", cb));
-			Assert.Equal("guild_icon_3", Sent("/api/guilds/6901/icon.json").Form["icon_name"]);
+			client.Call(cb => App.proxy.guildProxy.UpdatePolicy(6901, GuildVO.POLICY.PUBLIC, cb));
+			Assert.Equal("0", client.Sent("/api/guilds/6901/policy.json").Form["policy"]);
+			client.Call(cb => App.proxy.guildProxy.UpdateMessage(6901, "Hunt at nine", cb));
+			Assert.Equal("Hunt at nine", client.Sent("/api/guilds/6901/message.json").Form["message"]);
+			client.Call(cb => App.proxy.guildProxy.UpdateIconImage(6901, "guild_icon_3", cb));
+			Assert.Equal("guild_icon_3", client.Sent("/api/guilds/6901/icon.json").Form["icon_name"]);
 
-			Call(cb => App.proxy.guildProxy.Quit(6901, cb));
+			client.Call(cb => App.proxy.guildProxy.Quit(6901, cb));
 			Assert.Equal(0, App.core.playerVO.guild_id);
 			Assert.Equal("未所属", App.core.playerVO.guild_name);
 			Assert.Equal(0, App.core.huntingStatus);
@@ -138,8 +118,8 @@ namespace Game.Tests
 				client.Server.SetAnswer("/api/huntings.json", null);
 			}
 
-			var supplied = Call<HuntingVO>(cb => App.proxy.huntingProxy.Supply(5, cb));
-			Assert.Equal("5", Sent("/api/huntings/supply.json").Form["amount"]);
+			var supplied = client.Call<HuntingVO>(cb => App.proxy.huntingProxy.Supply(5, cb));
+			Assert.Equal("5", client.Sent("/api/huntings/supply.json").Form["amount"]);
 			Assert.Equal(35, supplied.item_num);
 			Assert.Equal((int)HuntingVO.STATUS.SUPPLYING, supplied.status);
 		}

@@ -20,8 +20,6 @@ namespace Game.Tests
 			client.EnsureSignedIn();
 		}
 
-		GameServer.Request Sent(string path) { return client.Server.Requests.Last(r => r.Path == path); }
-
 		[Fact]
 		public void PartiesAreSentAndRecommendedFromTheAnswerAndAPresetIsSavedAndReadBack()
 		{
@@ -31,12 +29,12 @@ namespace Game.Tests
 			var done = false;
 			App.proxy.partyProxy.UpdateParty(party, () => done = true);
 			Assert.True(client.RunUntil(() => done));
-			Assert.Equal("[1,3]", Sent("/api/parties/0.json").Form["unit_ids"]);
+			Assert.Equal("[1,3]", client.Sent("/api/parties/0.json").Form["unit_ids"]);
 
 			List<PartyVO> recommended = null;
 			App.proxy.partyProxy.Recommend(0, "11011", new List<int>(), parties => recommended = parties);
 			Assert.True(client.RunUntil(() => recommended != null));
-			Assert.Null(Sent("/api/parties/recommend.json").Form["groups"]);
+			Assert.Null(client.Sent("/api/parties/recommend.json").Form["groups"]);
 			Assert.Equal(new List<int> { 2, 0, 1, 0 }, recommended.Single().unitIdsFillZero);
 
 			List<int> supporters = null;

@@ -16,27 +16,14 @@ namespace Game.Tests
 		readonly ClientFixture client;
 		public RankingTowerTests(ClientFixture client) { this.client = client; }
 
-		T Call<T>(Action<Action<T>> call) where T : class
-		{
-			T result = null;
-			call(r => result = r);
-			Assert.True(client.RunUntil(() => result != null));
-			return result;
-		}
-
-		GameServer.Request Sent(string path)
-		{
-			return client.Server.Requests.Last(a => a.Path == path);
-		}
-
 		[Fact]
 		public void RankingRowsAndTheTowerAfterAnAttackComeFromTheAnswers()
 		{
 			client.EnsureSignedIn();
 			var category = MasterVO.Instance.RankingCategoryMasterDic[6901];
 
-			var ranking = Call<RankingResultVO>(cb => App.proxy.rankingProxy.LoadRanking(category, "1", 0, cb));
-			var query = Sent("/api/rankings.json").Query;
+			var ranking = client.Call<RankingResultVO>(cb => App.proxy.rankingProxy.LoadRanking(category, "1", 0, cb));
+			var query = client.Sent("/api/rankings.json").Query;
 			Assert.Equal(new[] { "1", "1", "6901", null }, new[] { query["kind"], query["kind_code"], query["category"], query["count"] });
 			Assert.Equal(4, ranking.count);
 			Assert.Equal(12, ranking.self_ranking.rank);
@@ -48,12 +35,12 @@ namespace Game.Tests
 			Assert.Equal(DateTime.Parse("2024-01-08T03:59:59+09:00"), ranking.end_at);
 
 			App.core.playerVO.towers.Clear();
-			var entered = Call<TowerVO>(cb => App.proxy.towerProxy.EnterTower("1", cb));
+			var entered = client.Call<TowerVO>(cb => App.proxy.towerProxy.EnterTower("1", cb));
 			Assert.Equal(1000, entered.current_wall_hp);
 			Assert.Same(entered, App.core.playerVO.towers.Single());
 
-			var attacked = Call<TowerVO>(cb => App.proxy.towerProxy.AttackWall("103", new List<int> { 1, 2 }, cb));
-			var form = Sent("/api/towers/attack_wall.json").Form;
+			var attacked = client.Call<TowerVO>(cb => App.proxy.towerProxy.AttackWall("103", new List<int> { 1, 2 }, cb));
+			var form = client.Sent("/api/towers/attack_wall.json").Form;
 			Assert.Equal("103", form["step_code"]);
 			Assert.Equal("1,2", form["unit_ids[]"]);
 			Assert.Equal(400, attacked.current_wall_hp);
@@ -80,8 +67,8 @@ namespace Game.Tests
 			App.core.playerVO.rank = 1;
 			Assert.Equal(6902, category.code);
 
-			var tiers = Call<List<RankingRewardMasterVO>>(cb => App.proxy.rankingProxy.LoadRankingRewards(category, "1", cb));
-			Assert.Equal("6902", Sent("/api/rankings/reward.json").Query["category"]);
+			var tiers = client.Call<List<RankingRewardMasterVO>>(cb => App.proxy.rankingProxy.LoadRankingRewards(category, "1", cb));
+			Assert.Equal("6902", client.Sent("/api/rankings/reward.json").Query["category"]);
 			Assert.Equal(new[] { 1, 2 }, tiers.Select(a => a.top_rank));
 			Assert.Equal(new[] { 1, 10 }, tiers.Select(a => a.worst_rank));
 			Assert.Equal(new[] { "2001", "1001" }, tiers[0].items.Select(a => a.item_code));
@@ -91,8 +78,8 @@ namespace Game.Tests
 			// A player out of the ranking and a period with no dates; a count asked for is sent.
 			client.Server.SetAnswer("/api/rankings.json", "{\"count\": 5, \"self_ranking\": null, \"rankings\": [], \"beginning_at\": null, \"end_at\": null}");
 			try {
-				var ranking = Call<RankingResultVO>(cb => App.proxy.rankingProxy.LoadRanking(category, "1", 50, cb));
-				Assert.Equal("50", Sent("/api/rankings.json").Query["count"]);
+				var ranking = client.Call<RankingResultVO>(cb => App.proxy.rankingProxy.LoadRanking(category, "1", 50, cb));
+				Assert.Equal("50", client.Sent("/api/rankings.json").Query["count"]);
 				Assert.Null(ranking.self_ranking);
 				Assert.Empty(ranking.rankings);
 				Assert.Equal(DateTime.MaxValue, ranking.beginning_at);
@@ -106,13 +93,13 @@ namespace Game.Tests
 		public void AnOpenedChestAddsItsRewardsAndRevivedUnitsGetTheirBaseHpAndMpBack()
 		{
 			client.EnsureSignedIn();
-			var tower = Call<TowerVO>(cb => App.proxy.towerProxy.EnterTower("1", cb));
+			var tower = client.Call<TowerVO>(cb => App.proxy.towerProxy.EnterTower("1", cb));
 			var chest = tower.chests.Single();
 			Assert.True(chest.CanReceive());
 
 			var souls = InventoryProxy.GetItemTotalNum("2001");
-			var items = Call<List<ItemVO>>(cb => App.proxy.towerProxy.OpenChest(chest.id, cb));
-			Assert.Equal("21", Sent("/api/towers/open_chest.json").Form["tower_chest_id"]);
+			var items = client.Call<List<ItemVO>>(cb => App.proxy.towerProxy.OpenChest(chest.id, cb));
+			Assert.Equal("21", client.Sent("/api/towers/open_chest.json").Form["tower_chest_id"]);
 			var item = Assert.Single(items);
 			Assert.Equal("2001", item.item_code);
 			Assert.Equal(2, item.num);
@@ -123,7 +110,7 @@ namespace Game.Tests
 			var revived = false;
 			App.proxy.towerProxy.ReviveUnit(tower, wounded, () => revived = true);
 			Assert.True(client.RunUntil(() => revived));
-			Assert.Equal("11,12", Sent("/api/towers/revive_unit.json").Form["tower_unit_id[]"]);
+			Assert.Equal("11,12", client.Sent("/api/towers/revive_unit.json").Form["tower_unit_id[]"]);
 			foreach (var unit in wounded) {
 				Assert.Equal(unit.unitVO.noEquipstatusVO.hp, unit.hp);
 				Assert.Equal(unit.unitVO.noEquipstatusVO.mp, unit.mp);
@@ -136,7 +123,7 @@ namespace Game.Tests
 		public void SpeedRunsAreReadWithTheirPeriodMissionAndEnemyGroups()
 		{
 			client.EnsureSignedIn();
-			var runs = Call<List<SpeedRunVO>>(cb => App.proxy.speedRunProxy.LoadSpeedRun(cb));
+			var runs = client.Call<List<SpeedRunVO>>(cb => App.proxy.speedRunProxy.LoadSpeedRun(cb));
 			Assert.Equal(new[] { 1, 2 }, runs.Select(a => a.code));
 			var sprint = runs[0];
 			Assert.Equal(new[] { 180000, 3, 95000 }, new[] { sprint.limit_time, sprint.party_num, sprint.best_time });
@@ -157,13 +144,13 @@ namespace Game.Tests
 		public void MageWarsRankingAsksForTheForceAndPeriodAndTheReloadTakesTheRankingAndNextBattleTime()
 		{
 			client.EnsureSignedIn();
-			var rows = Call<List<RankingVO>>(cb => App.proxy.mageWarsProxy.LoadMageWarsRanking(2, true, 1, cb));
-			var query = Sent("/api/rankings.json").Query;
+			var rows = client.Call<List<RankingVO>>(cb => App.proxy.mageWarsProxy.LoadMageWarsRanking(2, true, 1, cb));
+			var query = client.Sent("/api/rankings.json").Query;
 			Assert.Equal(new[] { "2", "2", "1" }, new[] { query["kind"], query["kind_code"], query["category"] });
 			Assert.Equal(new[] { 1, 2 }, rows.Select(a => a.rank));
 			Assert.Equal(new[] { 40, 38 }, rows.Select(a => a.ranker_rank));
-			Call<List<RankingVO>>(cb => App.proxy.mageWarsProxy.LoadMageWarsRanking(2, false, 1, cb));
-			Assert.Equal("1", Sent("/api/rankings.json").Query["kind"]);
+			client.Call<List<RankingVO>>(cb => App.proxy.mageWarsProxy.LoadMageWarsRanking(2, false, 1, cb));
+			Assert.Equal("1", client.Sent("/api/rankings.json").Query["kind"]);
 
 			App.core.playerVO.guardian_battle_possible_at_as_date_time = new DateTime(2000, 1, 1);
 			var reloaded = false;

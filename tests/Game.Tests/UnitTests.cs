@@ -26,8 +26,6 @@ namespace Game.Tests
 
 		static UnitVO Unit(int id) { return App.core.unitVOs.Single(u => u.id == id); }
 
-		GameServer.Request Sent(string path) { return client.Server.Requests.Last(r => r.Path == path); }
-
 		[Fact]
 		public void LevelUpWithMoneySpendsTheMoneyAndAnAvatarTakesTheUnitFromTheAnswer()
 		{
@@ -36,7 +34,7 @@ namespace Game.Tests
 			var done = false;
 			App.proxy.unitProxy.LevelUpWithMoney(unit, 120, 3, (u, voice) => done = true);
 			Assert.True(client.RunUntil(() => done));
-			Assert.Equal("120", Sent("/api/units/1/level_up_with_money.json").Form["money"]);
+			Assert.Equal("120", client.Sent("/api/units/1/level_up_with_money.json").Form["money"]);
 			Assert.Equal(money - 120, App.core.playerVO.money);
 			Assert.Equal(3, unit.job_level);
 			Assert.Equal(0, unit.exp);
@@ -44,7 +42,7 @@ namespace Game.Tests
 			done = false;
 			App.proxy.avatarProxy.SetAvatar(1, 7, () => done = true);
 			Assert.True(client.RunUntil(() => done));
-			Assert.Equal("1", Sent("/api/avatars/7/equip").Form["unit_id"]);
+			Assert.Equal("1", client.Sent("/api/avatars/7/equip").Form["unit_id"]);
 			Assert.Equal(7, Unit(1).avatar_id);
 			Assert.Equal(1, Unit(1).job_level);
 			Assert.Equal(new List<int> { 1 }, Unit(1).unlocked_active_ability_positions);
@@ -95,7 +93,7 @@ namespace Game.Tests
 			var steps = new List<EnhancementMasterVO> { App.core.enhancementMasterDic[1011] };
 			App.proxy.enhancementProxy.Update(unit, 1011, steps, (u, voice) => done = true);
 			Assert.True(client.RunUntil(() => done));
-			Assert.Equal("1011", Sent("/api/enhancements/0.json").Form["enhancement_code"]);
+			Assert.Equal("1011", client.Sent("/api/enhancements/0.json").Form["enhancement_code"]);
 			Assert.Equal(crystals - 3, InventoryProxy.GetItemTotalNum("5002"));
 			Assert.Equal(1, unit.enhancement_level);
 			Assert.Equal(2, unit.max_weapon_count);

@@ -134,6 +134,7 @@ namespace Game.Tests
 			client.EnsureSignedIn();
 			Assert.Equal(10, App.core.gameInfoVO.market_tax);
 			Assert.Equal(330, new MarketItemVO { price = 100, count = 3 }.priceWithMargin);
+			Assert.Equal(17, new MarketItemVO { price = 5, count = 3 }.priceWithMargin);
 			Assert.Equal("12", MarketItemVO.GetCurrencyMaster(Sword).code);
 			Assert.Equal("1", MarketItemVO.GetCurrencyMaster(Soul).code);
 

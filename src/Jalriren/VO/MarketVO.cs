@@ -46,9 +46,8 @@ namespace Jalriren.VO
 
         public int GetPriceWithMargin(int num)
         {
-            // Integer math: price*num*tax/100 truncates before CeilToInt, so rounding up has no
-            // effect. E.g. price 10, num 3, tax 5: 30 + 150/100 = 31.
-            return Mathf.CeilToInt(price * num + price * num * App.core.gameInfoVO.market_tax / 100);
+            // The tax is rounded up. E.g. price 10, num 3, tax 5: 30 + 1.5 = 32.
+            return Mathf.CeilToInt(price * num + price * num * App.core.gameInfoVO.market_tax / 100f);
         }
 
         private ItemMasterVO _currencyMaster;

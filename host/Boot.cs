@@ -1,12 +1,16 @@
 // Plays the part of Unity's scene loading for the first scene, "Initialize": builds its objects
-// with the client's real classes and sets the [SerializeField] references that the boot path
+// with the client's real classes, among them those kept under App that the client finds later by
+// name or by FindObjectOfType (dialogs, toast, story, quest and tutorial players, sound players,
+// billing, chat balloon), and sets the [SerializeField] references that the client's code
 // dereferences, as the engine would from the scene, then activates them (Awake, OnEnable).
 using System.Reflection;
 using Jalriren.Core;
 using Jalriren.Core.AssetBundle;
+using Jalriren.Core.Tutorial;
 using Jalriren.SceneController;
 using Jalriren.Sound;
 using Jalriren.UI;
+using Prime31;
 using Scenes.Shared;
 using Scenes.Shared.Icon;
 using Shared;
@@ -71,6 +75,14 @@ namespace Host
 			Set(chat, "_sendButton", Child(chatGO, "SendButton").AddComponent<MyButton>());
 			Set(chat, "_stampButton", Child(chatGO, "StampButton").AddComponent<MyButton>());
 			Set(chat, "_input", Child(chatGO, "Input").AddComponent<InputField>());
+			var balloonGO = Child(globalMenuGO, "ChatBalloon");
+			balloonGO.AddComponent<CanvasGroup>();
+			var balloon = balloonGO.AddComponent<ChatBalloon>();
+			var containerGO = Child(balloonGO, "Container");
+			Set(balloon, "_container", containerGO);
+			Set(balloon, "_textField", Child(containerGO, "Text").AddComponent<Text>());
+			Set(balloon, "_badge", Child(balloonGO, "Badge"));
+			Set(chat, "_chatBaloon", balloon);
 			Set(globalMenu, "_chatWindow", chat);
 			Set(globalMenu, "_manaText", Child(headerGO, "ManaText").AddComponent<Text>());
 			Set(globalMenu, "_gemText", Child(headerGO, "GemText").AddComponent<Text>());
@@ -88,6 +100,9 @@ namespace Host
 			soundGO.tag = "SoundManager";
 			soundGO.AddComponent<SoundManager>();
 			Child(soundGO, "BGM").AddComponent<BGMPlayer>();
+			Child(soundGO, "SE").AddComponent<SEPlayer>();
+			Child(soundGO, "Voice").AddComponent<VoicePlayer>();
+			Child(soundGO, "Jingle").AddComponent<JinglePlayer>();
 
 			var canvasModalGO = Child(appGO, "CanvasModal");
 			var canvasModal = canvasModalGO.AddComponent<CanvasModal>();
@@ -97,6 +112,18 @@ namespace Host
 			Child(appGO, "RateBoxManager").AddComponent<RateBoxManager>();
 			Child(appGO, "AssetBundleManager").AddComponent<AssetBundleManager>();
 			Child(appGO, "SnsPushNotifier").AddComponent<SnsPushNotifier>();
+			var billingGO = Child(appGO, "InAppBilling");
+			billingGO.SetActive(false);
+			billingGO.AddComponent<VersionChecker>();
+			billingGO.AddComponent<PaymentChecker>();
+			billingGO.AddComponent<AppIABEventListener>();
+			BuildStoryManager(appGO);
+			var questGO = Child(appGO, "QuestPlayer");
+			questGO.AddComponent<Image>();
+			questGO.AddComponent<QuestPlayer>();
+			BuildTutorialPlayer(appGO);
+			BuildDialogManager(appGO);
+			BuildShortMessage(appGO);
 
 			appGO.SetActive(true);
 			var canvasGO = new GameObject("Canvas");
@@ -104,6 +131,127 @@ namespace Host
 			new GameObject("EventSystem").AddComponent<EventSystem>();
 			Child(canvasGO, "Initialize").AddComponent<InitializeSceneController>();
 			return app;
+		}
+
+		/// StoryManager and its StoryPlayer, with what their reset (ForceStopStory, on the way back
+		/// to the title) and the player's Awake dereference.
+		static void BuildStoryManager(GameObject appGO)
+		{
+			var storyGO = Child(appGO, "StoryManager");
+			storyGO.AddComponent<CanvasGroup>();
+			var story = storyGO.AddComponent<StoryManager>();
+			Set(story, "_backgroundPanelGO", Child(storyGO, "BackgroundPanel"));
+			Set(story, "_skipButtonGO", Child(storyGO, "SkipButton").AddComponent<Button>().gameObject);
+			Set(story, "_blackPanel", Child(storyGO, "BlackPanel").AddComponent<Image>());
+			var playerGO = Child(storyGO, "StoryPlayer");
+			var player = playerGO.AddComponent<StoryPlayer>();
+			foreach (var side in new[] { "_leftSpeechModule", "_centerSpeechModule", "_rightSpeechModule", "_bossSpeechModule" })
+			{
+				var speechGO = Child(playerGO, side);
+				var speech = speechGO.AddComponent<SpeechModule>();
+				Set(speech, "_characterStoryFaceParent", Child(speechGO, "FaceParent").AddComponent<RectTransform>());
+				Set(player, side, speech);
+			}
+			foreach (var part in new[] { "_scenarioText", "_characterDescription", "_stageDescription" })
+			{
+				Set(player, part + "Animator", Child(playerGO, part).AddComponent<Animator>());
+				Set(player, part + "Text", Child(playerGO, part + "Text").AddComponent<Text>());
+			}
+			Set(player, "_characterDescriptionNameText", Child(playerGO, "CharacterDescriptionName").AddComponent<Text>());
+			Set(player, "_characterDescriptionStoryFaceParent", Child(playerGO, "CharacterDescriptionFace").transform);
+			Set(player, "_stageDescriptionNameText", Child(playerGO, "StageDescriptionName").AddComponent<Text>());
+			Set(player, "_bgParentRT", Child(playerGO, "BgParent").AddComponent<RectTransform>());
+			Set(player, "_backGroundParent", Child(playerGO, "BackGround").transform);
+			Set(player, "_prevBackGroundParent", Child(playerGO, "PrevBackGround").transform);
+			// The effect panels lie outside the StoryManager object, which its Dispose deactivates
+			// before the player's reset looks for their "Monochrome" images among active objects.
+			foreach (var panel in new[] { "_effectPanel", "_frontEffectPanel" })
+			{
+				var panelGO = Child(appGO, "Story" + panel);
+				Child(panelGO, "Monochrome").AddComponent<Image>();
+				Set(player, panel, panelGO);
+			}
+			var poemSkipGO = Child(playerGO, "PoemSkipButton");
+			poemSkipGO.AddComponent<RectTransform>();
+			Set(player, "_poemSkipButtonAnimator", poemSkipGO.AddComponent<Animator>());
+			Set(player, "_battleFadeImage", Child(playerGO, "BattleFade").AddComponent<FadeImage>());
+			Set(story, "_storyPlayer", player);
+		}
+
+		/// The tutorial player (found by FindObjectOfType) with what its forced stop dereferences.
+		static void BuildTutorialPlayer(GameObject appGO)
+		{
+			var tutorialGO = Child(appGO, "TutorialPlayer");
+			var tutorial = tutorialGO.AddComponent<TutorialPlayer>();
+			Set(tutorial, "_dialogGO", Child(tutorialGO, "Dialog"));
+			Set(tutorial, "_prefabParent", Child(tutorialGO, "PrefabParent").transform);
+			var modalGO = Child(tutorialGO, "TutorialModal");
+			var modal = modalGO.AddComponent<TutorialModalManager>();
+			Set(modal, "_tutorialModalTr", Child(modalGO, "Overlay").transform);
+			Set(tutorial, "_modalManager", modal);
+		}
+
+		/// The DialogManager (found by FindObjectOfType) with the prefabs of the confirm and yes/no
+		/// dialogs and of the backdrop, each with the fields that its Build and Open set.
+		static void BuildDialogManager(GameObject appGO)
+		{
+			var prefabs = Child(appGO, "DialogPrefabs");
+			prefabs.SetActive(false);
+
+			var confirm = Dialog<ConfirmDialog>(prefabs, "ConfirmDialog");
+			Set(confirm, "_titleText", Child(confirm.gameObject, "Title").AddComponent<Text>());
+			Set(confirm, "_mainText", Child(confirm.gameObject, "Main").AddComponent<Text>());
+			Set(confirm, "_confirmButton", Child(confirm.gameObject, "Confirm").AddComponent<Button>());
+			Set(confirm, "_confirmButtonLabel", Child(confirm.gameObject, "ConfirmLabel").AddComponent<Text>());
+
+			var yesNo = Dialog<YesNoDialog>(prefabs, "YesNoDialog");
+			Set(yesNo, "_titleText", Child(yesNo.gameObject, "Title").AddComponent<Text>());
+			Set(yesNo, "_mainText", Child(yesNo.gameObject, "Main").AddComponent<Text>());
+			foreach (var button in new[] { "_yes", "_no" })
+			{
+				var buttonGO = Child(yesNo.gameObject, button);
+				buttonGO.AddComponent<Animator>();
+				Set(yesNo, button + "Button", buttonGO.AddComponent<Button>());
+				Set(yesNo, button + "ButtonLabel", Child(buttonGO, "Label").AddComponent<Text>());
+			}
+
+			var modalGO = Child(prefabs, "DialogModal");
+			modalGO.AddComponent<RectTransform>();
+			modalGO.AddComponent<CanvasGroup>();
+			var modal = modalGO.AddComponent<DialogModal>();
+			foreach (var side in new[] { "_left", "_right", "_top", "_bottom" })
+				Set(modal, side, Child(modalGO, side).AddComponent<RectTransform>());
+			Set(modal, "_button", Child(modalGO, "Button").AddComponent<Button>());
+
+			var manager = Child(appGO, "DialogManager").AddComponent<DialogManager>();
+			Set(manager, "_confirmDialogPrefab", confirm.gameObject);
+			Set(manager, "_yesNoDialogPrefab", yesNo.gameObject);
+			Set(manager, "_modalPrefab", modalGO);
+		}
+
+		/// A dialog prefab: its first child is the frame whose size the backdrop leaves open.
+		static T Dialog<T>(GameObject prefabs, string name) where T : DialogBase
+		{
+			var go = Child(prefabs, name);
+			go.AddComponent<RectTransform>();
+			go.AddComponent<Animator>();
+			Child(go, "Frame").AddComponent<RectTransform>();
+			return go.AddComponent<T>();
+		}
+
+		/// The toast (found by FindObjectOfType), with the sound effect it plays.
+		static void BuildShortMessage(GameObject appGO)
+		{
+			var messageGO = Child(appGO, "ShortMessage");
+			var message = messageGO.AddComponent<ShortMessage>();
+			var animGO = Child(messageGO, "Anim");
+			Set(message, "_animator", animGO.AddComponent<Animator>());
+			Set(message, "_text", Child(animGO, "Text").AddComponent<Text>());
+			var se = (SEData)Resources.Load("se_short_message", typeof(SEData));
+			Set(se, "_audioClip", Resources.Load("se_short_message", typeof(AudioClip)));
+			Set(se, "_polyphony", 1);
+			Set(se, "_priority", 1);
+			Set(message, "_se", se);
 		}
 
 		static GameObject Child(GameObject parent, string name)
@@ -121,7 +269,9 @@ namespace Host
 
 		static void Set(object target, string field, object value)
 		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+			var type = target.GetType();
+			while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) == null) type = type.BaseType;
+			type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly).SetValue(target, value);
 		}
 	}
 }

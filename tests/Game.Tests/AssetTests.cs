@@ -64,7 +64,7 @@ namespace Game.Tests
 		public void ABundleTheCdnDoesNotHaveEndsTheLoadWithTheReturnToTitleDialog()
 		{
 			client.EnsureSignedIn();
-			SceneParts.Ensure();
+			SceneParts.CloseDialogs();
 			try
 			{
 				var assets = Load(AssetBundlePaths.char_chip_path + "999");

@@ -158,7 +158,6 @@ namespace Game.Tests
 		public void SoloBattleFinishedByTheServerReportsItAndEndsWithItsOwnWinOrLoss(bool won)
 		{
 			client.EnsureSignedIn();
-			SceneParts.EnsureSoundPlayer<SEPlayer>("SE");
 			var before = (App.core.currentBattleVO, App.core.currentRaidBattle, Time.timeScale);
 			App.core.currentBattleVO = new BattleVO { battleType = BattleVO.BattleType.SOLO, quest_code = "11011" };
 			App.core.currentRaidBattle = null;

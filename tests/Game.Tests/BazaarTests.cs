@@ -109,7 +109,7 @@ namespace Game.Tests
 		public void APurchaseTheServerRefusesShowsItsMessageAndMovesNothing()
 		{
 			client.EnsureSignedIn();
-			SceneParts.Ensure();
+			SceneParts.CloseDialogs();
 			var listing = Wait<List<MarketItemVO>>(cb => App.proxy.bazaarProxy.GetIndex(Soul, cb)).Single(l => l.id == 31);
 			var money = App.core.playerVO.money;
 			var souls = InventoryProxy.GetItemTotalNum(Soul);

@@ -3,6 +3,7 @@ using System.Linq;
 using Jalriren.Core;
 using Jalriren.VO;
 using LitJson;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -18,6 +19,7 @@ namespace Game.Tests
 		public void MessagesPublishedOnTheChatChannelsReachTheirMessageLists()
 		{
 			client.EnsureSignedIn();
+			Settings.Instance.showChatBalloon = true;
 			using (var server = new ChannelPublisher(client))
 			{
 				server.Publish("/chat/world", @"{""id"":201,""message_type"":1,""content"":""Raid at nine?"",""time"":""2024/01/01 20:30"",""player"":{""id"":2,""name"":""Rook"",""rank"":3}}");
@@ -26,6 +28,8 @@ namespace Game.Tests
 				Assert.Equal("Raid at nine?", world.content);
 				Assert.Equal("Rook", world.playerVOBase.name);
 				Assert.Equal("20:30", world.display_time);
+				// With the chat window closed, the global menu's balloon shows it.
+				Assert.Equal("Rook：Raid at nine?", App.Instance.FindDeep("ChatBalloon").FindDeep("Text").GetComponent<Text>().text);
 
 				// A personal message on the player's private channel goes to the personal list only.
 				server.Publish(App.core.playerVO.player_private_chat_ch, @"{""id"":202,""message_type"":10,""receive_player_id"":1,""content"":""Thanks for the help"",""time"":""2024/01/01 20:31"",""player"":{""id"":2,""name"":""Rook"",""rank"":3}}");

@@ -71,6 +71,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARefusedDrawTakesNothingAndShowsTheServersMessage()
+		{
+			Balance(1000);
+			SceneParts.CloseDialogs();
+			client.Server.SetAnswer("/api/gachas.json", "{}", 1, "This gacha has ended.");
+			GachaResultVO result = null;
+			try {
+				App.proxy.gachaProxy.Gacha(1, r => result = r);
+				Assert.True(client.RunUntil(SceneParts.ConfirmDialogOpen), "no dialog opened");
+			} finally {
+				client.Server.SetAnswer("/api/gachas.json", null);
+			}
+			Assert.Equal("This gacha has ended.", SceneParts.ConfirmDialogText());
+			Assert.True(SceneParts.ConfirmOpenDialog());
+			Assert.Null(result);
+			Assert.Equal(1000, App.core.playerVO.power);
+		}
+
+		[Fact]
 		public void RewardsUnknownToTheMastersAreDroppedAndAnOwnedUnitIsNotAddedTwice()
 		{
 			var owned = App.core.unitVOs.Single(u => u.id == 1);

@@ -30,7 +30,7 @@ namespace Game.Tests
 		List<PaymentShopVO> OpenStore()
 		{
 			client.EnsureSignedIn();
-			SceneParts.Ensure();
+			SceneParts.CloseDialogs();
 			List<PaymentShopVO> packs = null;
 			App.proxy.paymentShopProxy.Load(vos => packs = vos);
 			Assert.True(client.RunUntil(() => packs != null), "the packs did not load");

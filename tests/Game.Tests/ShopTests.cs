@@ -74,7 +74,7 @@ namespace Game.Tests
 		public void APurchaseTheServerRefusesChangesNoCountAndShowsItsMessage()
 		{
 			client.EnsureSignedIn();
-			SceneParts.Ensure();
+			SceneParts.CloseDialogs();
 			var ticket = LoadShop(1).Single(i => i.id == 11);
 			var tickets = InventoryProxy.GetItemTotalNum("4001");
 			var coins = InventoryProxy.GetItemTotalNum("3101");

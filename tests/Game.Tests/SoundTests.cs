@@ -14,13 +14,7 @@ namespace Game.Tests
 	{
 		readonly ClientFixture client;
 
-		public SoundTests(ClientFixture client)
-		{
-			this.client = client;
-			// The start builds only the BGM player; SoundManager finds the others by these names.
-			SceneParts.EnsureSoundPlayer<SEPlayer>("SE");
-			SceneParts.EnsureSoundPlayer<VoicePlayer>("Voice");
-		}
+		public SoundTests(ClientFixture client) { this.client = client; }
 
 		/// A sound prefab as an asset bundle holds it: the data component, its clip of the same name,
 		/// and the [SerializeField] values set in the editor.

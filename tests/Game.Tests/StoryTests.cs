@@ -44,9 +44,7 @@ namespace Game.Tests
 			Assert.Null(scenes[2].background_name);
 
 			// The bundles the story manager loads before playing it, each once.
-			var storyManager = new GameObject("StoryManager").AddComponent<StoryManager>();
-			var bundles = storyManager.GetStoryAssetBundleList(story);
-			Object.Destroy(storyManager.gameObject);
+			var bundles = StoryManager.Instance.GetStoryAssetBundleList(story);
 			Assert.Equal(new[] {
 				AssetBundlePaths.bg_path + "00042",
 				AssetBundlePaths.se_path + "se_door",

@@ -3,6 +3,7 @@
 // name or by FindObjectOfType (dialogs, toast, story, quest and tutorial players, sound players,
 // billing, chat balloon), and sets the [SerializeField] references that the client's code
 // dereferences, as the engine would from the scene, then activates them (Awake, OnEnable).
+using System.Collections.Generic;
 using System.Reflection;
 using Jalriren.Core;
 using Jalriren.Core.AssetBundle;
@@ -175,6 +176,12 @@ namespace Host
 			poemSkipGO.AddComponent<RectTransform>();
 			Set(player, "_poemSkipButtonAnimator", poemSkipGO.AddComponent<Animator>());
 			Set(player, "_battleFadeImage", Child(playerGO, "BattleFade").AddComponent<FadeImage>());
+			var skipGO = Child(playerGO, "SkipButton");
+			var logOpenGO = Child(playerGO, "LogOpenButton");
+			Set(player, "_skipButton", skipGO);
+			Set(player, "_logOpenButton", logOpenGO);
+			Set(player, "_buttonGroup", new List<GameObject> { skipGO, logOpenGO });
+			Set(player, "_battleStartSE", SE("se_battle_start"));
 			Set(story, "_storyPlayer", player);
 		}
 
@@ -247,11 +254,17 @@ namespace Host
 			var animGO = Child(messageGO, "Anim");
 			Set(message, "_animator", animGO.AddComponent<Animator>());
 			Set(message, "_text", Child(animGO, "Text").AddComponent<Text>());
-			var se = (SEData)Resources.Load("se_short_message", typeof(SEData));
-			Set(se, "_audioClip", Resources.Load("se_short_message", typeof(AudioClip)));
+			Set(message, "_se", SE("se_short_message"));
+		}
+
+		/// A sound effect prefab (an asset): its SEData with a blank clip of the same name.
+		static SEData SE(string name)
+		{
+			var se = (SEData)Resources.Load(name, typeof(SEData));
+			Set(se, "_audioClip", Resources.Load(name, typeof(AudioClip)));
 			Set(se, "_polyphony", 1);
 			Set(se, "_priority", 1);
-			Set(message, "_se", se);
+			return se;
 		}
 
 		static GameObject Child(GameObject parent, string name)

@@ -1,6 +1,7 @@
 using System.Linq;
 using Jalriren.Core;
 using Jalriren.Core.AssetBundle;
+using Jalriren.SceneController;
 using Jalriren.VO;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,29 @@ namespace Game.Tests
 				AssetBundlePaths.story_face_path + "0012_03",
 				AssetBundlePaths.story_face_path + "0012_02",
 			}, bundles);
+		}
+
+		[Fact]
+		public void ALoginStoryPlaysToItsEndAndIsThenRememberedAsShown()
+		{
+			client.EnsureSignedIn();
+			var loginStory = MasterVO.Instance.login_story_masters.Single();
+			var shown = SavableSingleton<ShownData>.Instance.login_story_codes;
+			shown.Remove(loginStory.code);
+			var ended = false;
+			try
+			{
+				App.proxy.storyProxy.PlayLoginStory(loginStory, () => ended = true);
+				Assert.True(client.RunUntil(() => StoryManager.Instance.IsStoryPlaying()), "the story did not start");
+				// The player moves the story on with a tap on each line.
+				var player = StoryManager.Instance.FindDeep("StoryPlayer", true).GetComponent<StoryPlayer>();
+				Assert.True(client.RunUntil(() => { player.OnPointerClick(null); return ended; }), "the story did not end");
+				Assert.Contains(loginStory.code, shown);
+			}
+			finally
+			{
+				shown.Remove(loginStory.code);
+			}
 		}
 
 		[Fact]

@@ -26,6 +26,9 @@ namespace UnityEngine.Networking
 
 		public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, HttpMethod.Head); }
 
+		/// The HTTP status of the answer, 0 until one has come (or when none came).
+		public long responseCode { get; private set; }
+
 		/// The header's value as the server sent it (any case), null when it sent none.
 		public string GetResponseHeader(string name) { return headers.TryGetValue(name, out var v) ? v : null; }
 
@@ -37,8 +40,10 @@ namespace UnityEngine.Networking
 
 		async void Send(UnityWebRequestAsyncOperation op) {
 			var received = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			long code = 0;
 			try {
 				using (var response = await WWW.client.SendAsync(new HttpRequestMessage(method, url), cancel.Token)) {
+					code = (long)response.StatusCode;
 					foreach (var h in response.Headers) foreach (var v in h.Value) received[h.Key] = v;
 					foreach (var h in response.Content.Headers) foreach (var v in h.Value) received[h.Key] = v;
 				}
@@ -49,6 +54,7 @@ namespace UnityEngine.Networking
 			}
 			EngineLoop.Post(() => {
 				headers = received;
+				responseCode = code;
 				op.Finish();
 			});
 		}

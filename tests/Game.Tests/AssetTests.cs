@@ -44,8 +44,9 @@ namespace Game.Tests
 			Assert.True(client.RunUntil(() => manifestDownload.IsDone()));
 			Assert.Equal(new[] { "masters/masters" }.Concat(Bundles), AssetBundleManager.AssetBundleManifest.GetAllAssetBundles());
 
+			// A bundle the CDN does not have (its answer a 404) adds nothing to the size.
 			long size = -1;
-			AssetBundleSizer.LoadDownloadSize(Bundles.ToList(), bytes => size = bytes);
+			AssetBundleSizer.LoadDownloadSize(Bundles.Append(AssetBundlePaths.char_chip_path + "999").ToList(), bytes => size = bytes);
 			Assert.True(client.RunUntil(() => size >= 0));
 			var cdn = Path.Combine(client.Server.DataDir, "assetbundles", "Android");
 			Assert.Equal(Bundles.Sum(b => new FileInfo(Path.Combine(cdn, b)).Length), size);

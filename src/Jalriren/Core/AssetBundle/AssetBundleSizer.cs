@@ -13,8 +13,8 @@ namespace Jalriren.Core.AssetBundle
 	{
 		/// <summary>
 		/// Asks the CDN for each bundle's size (the Content-Length of a HEAD request to the URL the
-		/// bundle is downloaded from) and calls back with the sum in bytes. A bundle whose size is
-		/// not given counts as 0.
+		/// bundle is downloaded from) and calls back with the sum in bytes. A bundle whose answer is
+		/// not a success, or gives no size, counts as 0.
 		/// </summary>
 		public static void LoadDownloadSize(List<string> assetBundleNames, Action<long> callback)
 		{
@@ -30,7 +30,7 @@ namespace Jalriren.Core.AssetBundle
 					yield return request.SendWebRequest();
 
 					long length;
-					if (long.TryParse(request.GetResponseHeader("Content-Length"), out length)) {
+					if (request.responseCode == 200 && long.TryParse(request.GetResponseHeader("Content-Length"), out length)) {
 						size += length;
 					}
 				}

@@ -101,7 +101,7 @@ namespace Game.Tests
 			var limit = App.core.playerVO.max_market_item_count;
 			var power = App.core.playerVO.power;
 			Run(cb => App.proxy.bazaarProxy.Expand(cb));
-			Assert.Equal(limit + 1, App.core.playerVO.max_market_item_count);
+			Assert.Equal(limit + App.core.gameInfoVO.market_item_count_to_be_expanded, App.core.playerVO.max_market_item_count);
 			Assert.Equal(power - App.core.gameInfoVO.point_to_expand_market_item_count, App.core.playerVO.power);
 		}
 

@@ -114,10 +114,10 @@ namespace Jalriren.Proxy {
     public void Expand(System.Action callback) {
       loader.PostJSON("/api/markets/expand.json", null, (json) => {
         // The expansion cost is taken from the first item master with kind 3, and the slot limit
-        // goes up by one per call.
+        // goes up by market_item_count_to_be_expanded per call.
         string pointCode = MasterVO.Instance.item_masters.Find(a => a.kind == 3).code;
         App.proxy.inventoryProxy.ReduceItem(pointCode, App.core.gameInfoVO.point_to_expand_market_item_count);
-        App.core.playerVO.max_market_item_count++;
+        App.core.playerVO.max_market_item_count += App.core.gameInfoVO.market_item_count_to_be_expanded;
         callback();
       });
     }

@@ -1,5 +1,6 @@
 using System.Linq;
 using Jalriren.Core;
+using Jalriren.UI;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +31,36 @@ namespace Game.Tests
 			var subscribed = client.Servers.Subscribed;
 			foreach (var channel in new[] { "/players/1", "/matching/list/general", "/chat/world", "/system" })
 				Assert.Contains(channel, subscribed);
+		}
+
+		/// A refused login opens the login failure dialog, whose confirm sends the player back to the
+		/// title with the sign-in's touch blocker hidden.
+		[Fact]
+		public void ARefusedLoginReturnsToTheTitleWithTheTouchBlockerHidden()
+		{
+			SceneParts.Ensure();
+			var blocker = App.Instance.FindDeep("CanvasModal").GetComponent<InvisibleGraphic>();
+			var blackOut = SceneLoader.Instance.blackOutInLayer;
+			client.Server.SetAnswer("/api/users/login", "{}", 1);
+			try
+			{
+				App.Instance.UuidLoginStart(() => { });
+				Assert.True(client.RunUntil(SceneParts.ConfirmDialogOpen), "the refusal was not shown");
+				Assert.Equal("ログイン失敗", SceneParts.Title(SceneParts.OpenDialogs().Last()));
+				Assert.True(blocker.enabled);
+				SceneParts.ConfirmOpenDialog();
+				Assert.True(blackOut.IsBlackOut, "the return to the title did not begin");
+				Assert.False(blocker.enabled);
+			}
+			finally
+			{
+				client.Server.SetAnswer("/api/users/login", null);
+				// The title scene is not written, so its reload stops after the black-out; the
+				// screen is faded back in as the reloaded title does.
+				client.RunUntil(() => blackOut.GetComponent<CanvasGroup>().alpha == 1);
+				blackOut.BlackIn();
+				client.RunUntil(() => !blackOut.gameObject.activeSelf);
+			}
 		}
 	}
 }

@@ -48,8 +48,10 @@ namespace Jalriren.Proxy
 					}
 				}, (www) => {
 					// Any login failure sends the player back to the title screen once the dialog
-					// is confirmed.
+					// is confirmed. The sign-in chain is left pending, so its touch blocker is
+					// hidden here.
 					ConfirmDialog dialog = ConfirmDialog.Build("ログイン失敗", "ログインできませんでした。\nタイトル画面に戻ります。", () => {
+						Scenes.Shared.CanvasModal.Instance.Hide();
 						TapStartSceneController.Load(null);
 					}, "決定");
 					DialogManager.Open(dialog, true, false);

@@ -96,6 +96,9 @@ namespace Host
 			blackOutGO.AddComponent<CanvasGroup>();
 			blackOutGO.AddComponent<BlackOutInLayer>();
 			blackOutGO.SetActive(false);
+			var battleTipsGO = Child(sceneLoaderGO, "BattleLoadTips");
+			battleTipsGO.SetActive(false);
+			battleTipsGO.AddComponent<BattleLoadTipsControl>();
 
 			var soundGO = Child(appGO, "SoundManager");
 			soundGO.tag = "SoundManager";

@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using Jalriren.Core;
 using Jalriren.SceneController;
-using Scenes.Shared;
 using UnityEngine;
 using Xunit;
 
@@ -99,29 +98,6 @@ namespace Game.Tests
 			finally
 			{
 				SceneParts.CloseDialogs();
-			}
-		}
-
-		[Fact]
-		public void MaintenanceSendsThePlayerBackToTheTitleOnceItsDialogIsConfirmed()
-		{
-			client.EnsureSignedIn();
-			client.Server.SetAnswer(Path, "{}", 102, Message);
-			try
-			{
-				App.loader.GetJSON(Path, null, _ => { });
-				Assert.True(client.RunUntil(SceneParts.ConfirmDialogOpen));
-				Assert.Equal(Message, SceneParts.ConfirmDialogText());
-				Assert.True(CanvasModal.Instance.enabled);
-				// App.ReturnToTitle stops the story, quest and tutorial players before it turns the
-				// touch blocker off and loads the title.
-				Assert.True(SceneParts.ConfirmOpenDialog());
-				Assert.False(CanvasModal.Instance.enabled);
-			}
-			finally
-			{
-				client.Server.SetAnswer(Path, null);
-				client.SignIn();
 			}
 		}
 

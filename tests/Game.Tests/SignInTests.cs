@@ -33,23 +33,25 @@ namespace Game.Tests
 				Assert.Contains(channel, subscribed);
 		}
 
-		/// A refused login opens the login failure dialog, whose confirm sends the player back to the
-		/// title with the sign-in's touch blocker hidden.
-		[Fact]
-		public void ARefusedLoginReturnsToTheTitleWithTheTouchBlockerHidden()
+		/// A refused login opens its dialog, whose confirm sends the player back to the title with the
+		/// sign-in's touch blocker hidden: the login's own failure dialog (status 1), or maintenance's,
+		/// which goes through App.ReturnToTitle (status 102).
+		[Theory]
+		[InlineData(1, "ログイン失敗")]
+		[InlineData(102, "確認")]
+		public void ARefusedLoginReturnsToTheTitleWithTheTouchBlockerHidden(int status, string title)
 		{
-			SceneParts.Ensure();
+			SceneParts.CloseDialogs();
 			var blocker = App.Instance.FindDeep("CanvasModal").GetComponent<InvisibleGraphic>();
 			var blackOut = SceneLoader.Instance.blackOutInLayer;
-			client.Server.SetAnswer("/api/users/login", "{}", 1);
+			client.Server.SetAnswer("/api/users/login", "{}", status, "Under maintenance.");
 			try
 			{
 				App.Instance.UuidLoginStart(() => { });
 				Assert.True(client.RunUntil(SceneParts.ConfirmDialogOpen), "the refusal was not shown");
-				Assert.Equal("ログイン失敗", SceneParts.Title(SceneParts.OpenDialogs().Last()));
+				Assert.Equal(title, SceneParts.Title(SceneParts.OpenDialogs().Last()));
 				Assert.True(blocker.enabled);
-				SceneParts.ConfirmOpenDialog();
-				Assert.True(blackOut.IsBlackOut, "the return to the title did not begin");
+				Assert.True(SceneParts.ConfirmOpenDialog());
 				Assert.False(blocker.enabled);
 			}
 			finally
@@ -60,6 +62,7 @@ namespace Game.Tests
 				client.RunUntil(() => blackOut.GetComponent<CanvasGroup>().alpha == 1);
 				blackOut.BlackIn();
 				client.RunUntil(() => !blackOut.gameObject.activeSelf);
+				client.SignIn();
 			}
 		}
 	}

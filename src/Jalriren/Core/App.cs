@@ -164,7 +164,7 @@ namespace Jalriren.Core
             core.currentRaidBattle = null;
             QuestPlayer.Instance.Reset();
             Jalriren.Core.Tutorial.TutorialPlayer.instance.ForceStop();
-            CanvasModal.Instance.enabled = false;
+            CanvasModal.Instance.Hide();
             if(SceneLoader.Instance.globalMenu != null)
             {
                 SceneLoader.Instance.globalMenu.Dispose();

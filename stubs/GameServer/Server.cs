@@ -7,7 +7,8 @@
 // App-Status (0, or the "_app_status" a data file holds), App-Message (base64 of the file's
 // "_app_message", when it holds one), App-Time (the server's current time) and Set-Cookie (the
 // session). /api/users/login also fills "uuid" with the uuid the client sent and "faye_url" with
-// the Faye URL given to the server, where the answer leaves them null or out.
+// the Faye URL given to the server, and /api/access_points fills "api_host" and "asset_host" with
+// the server's own URL, where the answer leaves them null or out.
 // A path with no data file and no answer set gets HTTP 404 with no App-Status, so the client takes
 // its error path; the server writes the path to stderr.
 //
@@ -197,6 +198,11 @@ namespace GameServer
                 if (login["uuid"] == null) login["uuid"] = request.Form["uuid"];
                 if (login["faye_url"] == null) login["faye_url"] = FayeUrl;
                 json = login.ToJsonString(JsonOut);
+            } else if (request.Path == "/api/access_points") {
+                var access = JsonNode.Parse(json).AsObject();
+                if (access["api_host"] == null) access["api_host"] = Url;
+                if (access["asset_host"] == null) access["asset_host"] = Url;
+                json = access.ToJsonString(JsonOut);
             }
 
             string session;

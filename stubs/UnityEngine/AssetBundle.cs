@@ -1,13 +1,18 @@
 // Stand-in for Unity's AssetBundle, AssetBundleManifest, AssetBundleRequest, Caching and Hash128.
 // Bundles on the stand-in CDN are JSON: the manifest bundle is
 // {"bundles":[{"name":"a/b","hash":"<32 hex>","size":1234,"dependencies":["x"]}]} and any other
-// bundle {"assets":["AssetName", ...]}. The manifest's bundle list, hashes and dependencies are
-// read back from it; the assets of a bundle are blank placeholders of the type asked for.
+// bundle {"assets":["AssetName", ...]}, where an asset may also be
+// {"name":"AssetName","components":{"Namespace.Type":{"_field":1}}}. The manifest's bundle list,
+// hashes and dependencies are read back from it; the assets of a bundle are blank placeholders of
+// the type asked for. A prefab (GameObject) placeholder carries the components its asset names,
+// found by type name in the loaded assemblies, with the field values given (as JsonUtility reads
+// them) and a blank clip named as the asset in each AudioClip field left empty.
 // Caching keeps, for this run, the bundles downloaded by WWW.LoadFromCacheOrDownload.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -15,6 +20,7 @@ namespace UnityEngine
 	public sealed class AssetBundle : Object
 	{
 		readonly List<string> assets = new List<string>();
+		readonly Dictionary<string, JsonElement> components = new Dictionary<string, JsonElement>();
 		readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 		AssetBundleManifest manifest;
 
@@ -28,7 +34,15 @@ namespace UnityEngine
 						bundle.manifest = AssetBundleManifest.Parse(bundles);
 						bundle.assets.Add("AssetBundleManifest");
 					} else if (root.TryGetProperty("assets", out var assets)) {
-						foreach (var a in assets.EnumerateArray()) bundle.assets.Add(a.GetString());
+						foreach (var a in assets.EnumerateArray()) {
+							if (a.ValueKind == JsonValueKind.String) {
+								bundle.assets.Add(a.GetString());
+								continue;
+							}
+							var name = a.GetProperty("name").GetString();
+							bundle.assets.Add(name);
+							if (a.TryGetProperty("components", out var c)) bundle.components[name] = c.Clone();
+						}
 					} else return null;
 					return bundle;
 				}
@@ -54,7 +68,21 @@ namespace UnityEngine
 			if (found == null) return null;
 			if (type == typeof(AssetBundleManifest) || manifest != null) return type.IsInstanceOfType(manifest) ? manifest : null;
 			var key = found + "/" + type.FullName;
-			if (!loaded.TryGetValue(key, out var asset) || asset == null) loaded[key] = asset = Placeholder.Create(Path.GetFileNameWithoutExtension(found), type);
+			if (!loaded.TryGetValue(key, out var asset) || asset == null) loaded[key] = asset = Create(found, type);
+			return asset;
+		}
+
+		Object Create(string found, Type type) {
+			var name = Path.GetFileNameWithoutExtension(found);
+			var asset = Placeholder.Create(name, type);
+			if (asset is GameObject prefab && components.TryGetValue(found, out var list))
+				foreach (var c in list.EnumerateObject()) {
+					var component = prefab.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(c.Name)).First(t => t != null));
+					JsonUtility.FromJsonOverwrite(c.Value.GetRawText(), component);
+					for (var t = component.GetType(); t != null; t = t.BaseType)
+						foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+							if (f.FieldType == typeof(AudioClip) && f.GetValue(component) == null) f.SetValue(component, AudioClip.Blank(name));
+				}
 			return asset;
 		}
 		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(LoadAsset(name, type)); }

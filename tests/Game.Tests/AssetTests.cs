@@ -14,7 +14,9 @@ namespace Game.Tests
 	[Collection("client")]
 	public class AssetTests
 	{
-		static readonly string[] Bundles = { AssetBundlePaths.bgm_path + "bgm_title", AssetBundlePaths.char_chip_path + "101" };
+		static readonly string[] Bundles = {
+			AssetBundlePaths.bgm_path + "bgm_title", AssetBundlePaths.char_chip_path + "101",
+			AssetBundlePaths.se_path + "se_decide", AssetBundlePaths.se_path + "voice_title" };
 		readonly ClientFixture client;
 		public AssetTests(ClientFixture client) { this.client = client; }
 
@@ -52,7 +54,7 @@ namespace Game.Tests
 
 			var assets = Load(Bundles);
 			Assert.Equal(Bundles, assets.Keys);
-			Assert.Equal(new[] { "bgm_title", "101" }, assets.Values.Select(a => ((GameObject)a).name));
+			Assert.Equal(new[] { "bgm_title", "101", "se_decide", "voice_title" }, assets.Values.Select(a => ((GameObject)a).name));
 
 			// The download screen's list of what is still to fetch is now empty, so it is skipped.
 			var skipped = false;

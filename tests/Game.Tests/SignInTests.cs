@@ -31,5 +31,36 @@ namespace Game.Tests
 			foreach (var channel in new[] { "/players/1", "/matching/list/general", "/chat/world", "/system" })
 				Assert.Contains(channel, subscribed);
 		}
+
+		/// The version and maintenance gate the title's tap runs before sign-in.
+		[Fact]
+		public void TheAccessPointAppliesTheHostsItGivesAndAMaintenanceStatusOnlyShowsItsMessage()
+		{
+			SceneParts.Ensure();
+			var url = client.Server.Url;
+			ServerConfig.Instance.SetConfigFromDebugInput("");
+			try
+			{
+				Assert.Equal(url, client.Call<string>(done => App.proxy.gameProxy.GetAccessPoint(url, "1.0.0", "1", done)));
+				Assert.Equal(url, ServerConfig.Instance.apiHost);
+				Assert.Equal(url, ServerConfig.Instance.assetBundleHost);
+				Assert.Equal("1.0.0", client.Sent("/api/access_points").Query["version"]);
+
+				client.Server.SetAnswer("/api/access_points", @"{""status"": 501, ""message"": ""Under maintenance.""}");
+				var called = false;
+				App.proxy.gameProxy.GetAccessPoint(url, "1.0.0", "1", _ => called = true);
+				Assert.True(client.RunUntil(SceneParts.ConfirmDialogOpen));
+				Assert.Equal("Under maintenance.", SceneParts.ConfirmDialogText());
+				// Unlike a message with status 0, confirming it does not go on either.
+				Assert.True(SceneParts.ConfirmOpenDialog());
+				Assert.False(called);
+			}
+			finally
+			{
+				client.Server.SetAnswer("/api/access_points", null);
+				SceneParts.CloseDialogs();
+				ServerConfig.Instance.SetConfigFromDebugInput(url);
+			}
+		}
 	}
 }

@@ -2,13 +2,15 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Jalriren.Core;
+using Jalriren.Core.AssetBundle;
 using Jalriren.Sound;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// J23: sound and settings, through the SoundManager of the Initialize scene and its players.
+	/// J23: sound and settings, through the SoundManager of the Initialize scene and its players,
+	/// loading the sounds from the stand-in CDN.
 	[Collection("client")]
 	public class SoundTests
 	{
@@ -22,17 +24,6 @@ namespace Game.Tests
 			SceneParts.EnsureSoundPlayer<VoicePlayer>("Voice");
 		}
 
-		/// A sound prefab as an asset bundle holds it: the data component, its clip of the same name,
-		/// and the [SerializeField] values set in the editor.
-		static T Data<T>(string name) where T : SoundData
-		{
-			var data = (T)Resources.Load(name, typeof(T));
-			data.SetAudioClip((AudioClip)Resources.Load(name, typeof(AudioClip)));
-			foreach (var field in new[] { ("_priority", 128), ("_polyphony", 1) })
-				typeof(T).GetField(field.Item1, BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(data, field.Item2);
-			return data;
-		}
-
 		void RunFor(double seconds)
 		{
 			var until = DateTime.UtcNow.AddSeconds(seconds);
@@ -42,6 +33,7 @@ namespace Game.Tests
 		[Fact]
 		public void AMutedChannelPlaysAtVolumeZeroAndTheSettingsAreReadBackAsSaved()
 		{
+			client.EnsureSignedIn();
 			var settings = SavableSingleton<Settings>.Instance;
 			settings.volumes.bgm = 0.8f;
 			settings.volumes.isMuteBGM = true;
@@ -53,10 +45,10 @@ namespace Game.Tests
 			settings.Save();
 
 			var sound = SoundManager.Instance;
-			sound.bgmPlayer.AddSoundData(Data<BGMData>("bgm_title"));
-			sound.bgmPlayer.Play("bgm_title");
+			sound.LoadAndPlayBGM("bgm_title");
 			try
 			{
+				Assert.True(client.RunUntil(() => sound.bgmPlayer.IsPlaying("bgm_title")));
 				var source = sound.bgmPlayer.GetComponents<AudioSource>().Single(s => s.isPlaying);
 				RunFor(0.1);
 				Assert.True(source.isPlaying);
@@ -64,9 +56,12 @@ namespace Game.Tests
 				settings.volumes.isMuteBGM = false;
 				Assert.True(client.RunUntil(() => source.volume == 0.8f));
 
-				sound.sePlayer.AddSoundData(Data<SEData>("se_decide"));
+				// A blank clip has no length: the SE and the voice play for the frame they start in.
+				sound.LoadAndPlaySE("se_decide");
+				Assert.True(client.RunUntil(() => sound.sePlayer.IsPlaying("se_decide")));
 				Assert.Equal(0.5f, sound.sePlayer.Play("se_decide").volume);
-				sound.voicePlayer.AddSoundData(Data<VoiceData>("voice_title"));
+				sound.PlayVoice(AssetBundlePaths.se_path + "voice_title");
+				Assert.True(client.RunUntil(() => sound.voicePlayer.IsPlaying("voice_title")));
 				Assert.Equal(0f, sound.voicePlayer.Play("voice_title").volume);
 			}
 			finally

@@ -102,7 +102,11 @@ namespace Host
 
 			var soundGO = Child(appGO, "SoundManager");
 			soundGO.tag = "SoundManager";
-			soundGO.AddComponent<SoundManager>();
+			var soundManager = soundGO.AddComponent<SoundManager>();
+			var seContainer = soundGO.AddComponent<SharedSEContainer>();
+			foreach (var kind in new[] { "decide", "cancel", "select", "error", "lock", "slide", "page", "stamp", "catch", "release" })
+				Set(seContainer, "_" + kind + "SE", SE("se_" + kind));
+			Set(soundManager, "_seContainer", seContainer);
 			Child(soundGO, "BGM").AddComponent<BGMPlayer>();
 			Child(soundGO, "SE").AddComponent<SEPlayer>();
 			Child(soundGO, "Voice").AddComponent<VoicePlayer>();

@@ -1,3 +1,4 @@
+// Stand-in for GoKit's GoKitTweenExtensions: the shortcuts that start a one-property tween.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -54,14 +54,10 @@ namespace UniLinq
 		public static T FirstOrDefault<T>(this IEnumerable<T> source) { return System.Linq.Enumerable.FirstOrDefault(source); }
 		public static T FirstOrDefault<T>(this IEnumerable<T> source, Func<T, bool> predicate) { return System.Linq.Enumerable.FirstOrDefault(source, predicate); }
 		public static T Last<T>(this IEnumerable<T> source) { return System.Linq.Enumerable.Last(source); }
-		public static T Last<T>(this IEnumerable<T> source, Func<T, bool> predicate) { return System.Linq.Enumerable.Last(source, predicate); }
 		public static T LastOrDefault<T>(this IEnumerable<T> source) { return System.Linq.Enumerable.LastOrDefault(source); }
-		public static T LastOrDefault<T>(this IEnumerable<T> source, Func<T, bool> predicate) { return System.Linq.Enumerable.LastOrDefault(source, predicate); }
 
-		public static bool Contains<T>(this IEnumerable<T> source, T value) { return System.Linq.Enumerable.Contains(source, value); }
 		public static int Count<T>(this IEnumerable<T> source) { return System.Linq.Enumerable.Count(source); }
 		public static int Count<T>(this IEnumerable<T> source, Func<T, bool> predicate) { return System.Linq.Enumerable.Count(source, predicate); }
-		public static bool Any<T>(this IEnumerable<T> source) { return System.Linq.Enumerable.Any(source); }
 		public static bool Any<T>(this IEnumerable<T> source, Func<T, bool> predicate) { return System.Linq.Enumerable.Any(source, predicate); }
 		public static bool All<T>(this IEnumerable<T> source, Func<T, bool> predicate) { return System.Linq.Enumerable.All(source, predicate); }
 

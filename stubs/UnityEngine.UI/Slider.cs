@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI.Slider: a value between minValue and maxValue (whole
-// numbers only if wholeNumbers is set); a change of value raises onValueChanged with the new one.
+// Stand-in for Unity's UnityEngine.UI.Slider: a value between 0 and 1 (Unity's default range); a
+// change of value raises onValueChanged with the new one.
 using System;
 using UnityEngine.Events;
 
@@ -10,25 +10,12 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
-		float _value, _minValue, _maxValue = 1f;
-		bool _wholeNumbers;
+		float _value;
 		SliderEvent _onValueChanged = new SliderEvent();
 
 		public SliderEvent onValueChanged {
 			get { return _onValueChanged; }
 			set { _onValueChanged = value; }
-		}
-		public float minValue {
-			get { return _minValue; }
-			set { _minValue = value; Set(_value); }
-		}
-		public float maxValue {
-			get { return _maxValue; }
-			set { _maxValue = value; Set(_value); }
-		}
-		public bool wholeNumbers {
-			get { return _wholeNumbers; }
-			set { _wholeNumbers = value; Set(_value); }
 		}
 		public virtual float value {
 			get { return _value; }
@@ -36,8 +23,7 @@ namespace UnityEngine.UI
 		}
 
 		void Set(float input) {
-			var v = Mathf.Clamp(input, _minValue, _maxValue);
-			if (_wholeNumbers) v = Mathf.Round(v);
+			var v = Mathf.Clamp01(input);
 			if (v == _value) return;
 			_value = v;
 			_onValueChanged.Invoke(v);

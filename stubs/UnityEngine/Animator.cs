@@ -11,12 +11,9 @@ namespace UnityEngine
 	{
 		internal int hash;
 		public int fullPathHash { get { return hash; } }
-		public int shortNameHash { get { return hash; } }
 		/// Clip-less states end at once.
 		public float normalizedTime { get { return 1f; } }
 		public float length { get { return 0f; } }
-		public bool loop { get { return false; } }
-		public bool IsName(string name) { return Animator.StringToHash(name) == hash; }
 	}
 
 	public struct AnimatorClipInfo
@@ -54,8 +51,6 @@ namespace UnityEngine
 		}
 
 		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
-		public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
-		public void SetInteger(string name, int value) { parameters[StringToHash(name)] = value; }
 		public void SetFloat(string name, float value) { parameters[StringToHash(name)] = value; }
 
 		/// Back to the default state with the parameters cleared.

@@ -1,8 +1,7 @@
 // Stand-in for Unity's Application, Screen, SystemInfo, Handheld and UnityEngine.Profiling.Profiler:
-// the client runs as an Android player on a 1920x1080 screen; URLs it asks to open and a quit
-// request are kept for host/ and tests to read; device answers come from this machine.
+// the client runs as an Android player on a 1920x1080 screen; no browser opens the URLs it asks to
+// open; device answers come from this machine.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -11,8 +10,6 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		static readonly List<string> openedUrls = new List<string>();
-
 		public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
@@ -21,17 +18,12 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
-		/// Stand-in only: the URLs OpenURL was asked to open, oldest first.
-		public static IList<string> OpenedURLs { get { return openedUrls; } }
-		/// Stand-in only: true once Quit was called.
-		public static bool QuitRequested { get; private set; }
-
-		public static void OpenURL(string url) { openedUrls.Add(url); }
+		/// There is no browser on this machine.
+		public static void OpenURL(string url) { }
 
 		/// Sends OnApplicationQuit to the behaviours and saves PlayerPrefs, as Unity does before it
 		/// exits; host/ ends the run.
 		public static void Quit() {
-			QuitRequested = true;
 			EngineLoop.Broadcast("OnApplicationQuit");
 			PlayerPrefs.Save();
 		}

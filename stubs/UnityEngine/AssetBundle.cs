@@ -48,7 +48,6 @@ namespace UnityEngine
 		}
 
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(GameObject)); }
 		public Object LoadAsset(string name, Type type) {
 			var found = Find(name);
 			if (found == null) return null;
@@ -58,9 +57,6 @@ namespace UnityEngine
 			return asset;
 		}
 		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(LoadAsset(name, type)); }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
-		public Object[] LoadAllAssets() { return LoadAllAssets(typeof(GameObject)); }
-		public Object[] LoadAllAssets(Type type) { return assets.Select(a => LoadAsset(a, type)).Where(a => a != null).ToArray(); }
 
 		/// Unloads the bundle; with true the assets loaded from it are destroyed too.
 		public void Unload(bool unloadAllLoadedObjects) {
@@ -117,7 +113,6 @@ namespace UnityEngine
 			EngineLoop.Post(Finish);
 		}
 		public Object asset { get { return loadedAsset; } }
-		public Object[] allAssets { get { return loadedAsset == null ? new Object[0] : new[] { loadedAsset }; } }
 	}
 
 	/// Downloaded bundles by version. Unity keys its cache by the bundle's file name, so a name or
@@ -157,12 +152,9 @@ namespace UnityEngine
 			ulong.TryParse(s.Substring(16, 16), System.Globalization.NumberStyles.HexNumber, null, out var lo);
 			return new Hash128(hi, lo);
 		}
-		public bool isValid { get { return hi != 0 || lo != 0; } }
 		public override string ToString() { return hi.ToString("x16") + lo.ToString("x16"); }
 		public bool Equals(Hash128 other) { return hi == other.hi && lo == other.lo; }
 		public override bool Equals(object obj) { return obj is Hash128 h && Equals(h); }
 		public override int GetHashCode() { return hi.GetHashCode() ^ lo.GetHashCode(); }
-		public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }
-		public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset classes (Texture, Texture2D, Sprite, Material, Shader, Font,
+// Stand-in for Unity's asset classes (Texture, Texture2D, Sprite, Material, Shader,
 // ScriptableObject): art cannot be had, so these are blank placeholders that keep their name and
 // the values the client sets; no pixel is ever drawn or read.
 using System;
@@ -68,10 +68,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { properties[name] = value; }
 		public void SetColor(string name, Color value) { properties[name] = value; }
 		public Color GetColor(string name) { return properties.TryGetValue(name, out var v) && v is Color c ? c : Color.white; }
-	}
-
-	public class Font : Object
-	{
 	}
 
 	public class ScriptableObject : Object

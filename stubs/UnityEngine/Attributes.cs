@@ -11,7 +11,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute {
 		internal readonly Type[] types;
 		public RequireComponent(Type type) { types = new[] { type }; }
-		public RequireComponent(Type type, Type type2) { types = new[] { type, type2 }; }
 	}
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Canvas, CanvasGroup and CanvasRenderer: nothing is drawn; they hold what
+// Stand-in for Unity's Canvas and CanvasGroup: nothing is drawn; they hold what
 // the client and the UI components set (camera, sorting, alpha, raycast blocking).
 namespace UnityEngine
 {
@@ -30,9 +30,5 @@ namespace UnityEngine
 		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
 		public bool ignoreParentGroups { get; set; }
-	}
-
-	public sealed class CanvasRenderer : Component
-	{
 	}
 }

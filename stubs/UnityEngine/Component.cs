@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component: a part of a GameObject; its name is the object's.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -17,21 +15,12 @@ namespace UnityEngine
 			get { return _gameObject?.name; }
 			set { if (_gameObject != null) _gameObject.name = value; }
 		}
-		public string tag {
-			get { return _gameObject.tag; }
-			set { _gameObject.tag = value; }
-		}
-		public bool CompareTag(string t) { return _gameObject.CompareTag(t); }
 
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return _gameObject.GetComponentsInChildren(type); }
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
 	}
 }

@@ -11,12 +11,10 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator routine;
-		internal string methodName;
 		internal object waitingOn;
 		internal int resumeFrame;
 		internal float resumeTime;
 		internal bool done;
-		internal Coroutine parent;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
 			this.owner = owner;
@@ -34,7 +32,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -58,21 +55,12 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return predicate(); } }
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-
 	/// An operation that finishes in a later frame (scene loads, asset loads).
 	public class AsyncOperation : YieldInstruction
 	{
 		bool _isDone;
 		public bool isDone { get { return _isDone; } }
 		public float progress { get { return _isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 
 		protected internal void Finish() {

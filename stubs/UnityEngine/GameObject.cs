@@ -14,9 +14,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true) {
-			foreach (var t in components) AddComponent(t);
-		}
 		/// An object outside the scene (inScene false) is an asset, such as a loaded prefab: it is
 		/// never found, active in the hierarchy or unloaded, and its behaviours never run.
 		internal GameObject(string name, bool inScene) {
@@ -42,7 +39,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value) {
 			if (activeSelfValue == value) return;
@@ -83,10 +79,6 @@ namespace UnityEngine
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) {
 			foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-		public Component GetComponent(string type) {
-			foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
 			return null;
 		}
 		public T[] GetComponents<T>() { return Collect<T>(false, true).ToArray(); }

@@ -77,22 +77,8 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) {
 			foreach (var c in coroutines.ToArray()) if (c.routine == routine) c.Stop();
 		}
-		public void StopCoroutine(string methodName) {
-			foreach (var c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop();
-		}
 		public void StopAllCoroutines() {
 			foreach (var c in coroutines.ToArray()) c.Stop();
 		}
-
-		/// Calls a method of this behaviour by name after a delay, as Unity's Invoke does.
-		public void Invoke(string methodName, float time) {
-			StartCoroutine(InvokeLater(methodName, time));
-		}
-		IEnumerator InvokeLater(string methodName, float time) {
-			yield return new WaitForSeconds(time);
-			EngineLoop.FindMethod(GetType(), methodName, 0)?.Invoke(this, null);
-		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -59,18 +59,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false); }
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-			var o = (T)Clone(original, null, false);
-			Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
-		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object {
-			var o = (T)Clone(original, parent, false);
-			Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
-		}
 		public static Object Instantiate(Object original) { return Clone(original, null, false); }
 
 		/// Copies a GameObject tree (or the tree a component stands on) and every component in it;

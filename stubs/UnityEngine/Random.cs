@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Random (one seeded generator; int ranges exclude the maximum,
+// Stand-in for Unity's UnityEngine.Random (one generator; int ranges exclude the maximum,
 // float ranges include it) and ColorUtility (HTML colour codes, as hex).
 using System;
 using System.Globalization;
@@ -8,8 +8,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-
-		public static void InitState(int seed) { rng = new System.Random(seed); }
 
 		/// In [0, 1], both ends included.
 		public static float value { get { return rng.Next(0, 16777217) / 16777216f; } }

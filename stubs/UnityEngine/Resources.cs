@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.Resources and ResourceRequest: the game's built-in assets cannot
-// be had, so every path loads a blank placeholder of the type asked for (a prefab is a blank
+// Stand-in for Unity's UnityEngine.Resources: the game's built-in assets cannot be had, so every path loads a blank placeholder of the type asked for (a prefab is a blank
 // GameObject outside the scene), named after the path's last part. The placeholders of loaded
 // assets are made here for AssetBundle too.
 using System;
@@ -12,7 +11,6 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance) {
 			return Placeholder.Create(path.Substring(path.LastIndexOf('/') + 1), systemTypeInstance);
 		}
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest(Load(path, typeof(T))); }
 
 		/// Nothing is held apart from what the client references; finishes in the next frame.
 		public static AsyncOperation UnloadUnusedAssets() {
@@ -20,17 +18,6 @@ namespace UnityEngine
 			EngineLoop.Post(op.Finish);
 			return op;
 		}
-	}
-
-	/// A load that finishes in the next frame.
-	public class ResourceRequest : AsyncOperation
-	{
-		readonly Object loaded;
-		internal ResourceRequest(Object asset) {
-			loaded = asset;
-			EngineLoop.Post(Finish);
-		}
-		public Object asset { get { return loaded; } }
 	}
 
 	static class Placeholder

@@ -51,7 +51,6 @@ namespace UnityEngine
 		public float progress { get { return _isDone ? 1f : 0f; } }
 		public string error { get { return _error; } }
 		public byte[] bytes { get { return _bytes ?? new byte[0]; } }
-		public string text { get { return _bytes == null ? "" : new UTF8Encoding(false).GetString(_bytes).TrimStart('\uFEFF'); } }
 		public Dictionary<string, string> responseHeaders { get { return _responseHeaders; } }
 		public override bool keepWaiting { get { return !_isDone; } }
 

@@ -55,8 +55,8 @@ namespace Game.Tests
 				Assert.Equal("tw-3f9a", client.Sent("/api/users/twitter_cooperation.json").Form["twitter_token"]);
 				Assert.Equal("fb-77c1", client.Sent("/api/users/facebook_cooperation.json").Form["facebook_token"]);
 				LoginId.Save();
-				Assert.Contains("tw-3f9a", PlayerPrefs.GetString("LoginID"));
-				Assert.Contains("fb-77c1", PlayerPrefs.GetString("LoginID"));
+				Assert.Contains("tw-3f9a", PlayerPrefs.GetString("LoginID", ""));
+				Assert.Contains("fb-77c1", PlayerPrefs.GetString("LoginID", ""));
 
 				// A login after an account recovery sends the linked tokens, then resets both links.
 				LoginId.SetAccountRecover(true);
@@ -71,8 +71,8 @@ namespace Game.Tests
 				Assert.Equal(facebookResets + 1, Count("/api/users/reset_facebook_cooperation"));
 				Assert.Null(Twitter.Session);
 				Assert.False(FB.IsLoggedIn);
-				Assert.DoesNotContain("tw-3f9a", PlayerPrefs.GetString("LoginID"));
-				Assert.DoesNotContain("fb-77c1", PlayerPrefs.GetString("LoginID"));
+				Assert.DoesNotContain("tw-3f9a", PlayerPrefs.GetString("LoginID", ""));
+				Assert.DoesNotContain("fb-77c1", PlayerPrefs.GetString("LoginID", ""));
 			}
 			finally
 			{
@@ -113,7 +113,7 @@ namespace Game.Tests
 				Assert.Equal("rook@example.com", link.Form["email"]);
 				Assert.Equal("s3cret", link.Form["password"]);
 				Assert.Equal("9c1e4b7a2d5f4e8a", LoginId.portalToken);
-				Assert.Contains("9c1e4b7a2d5f4e8a", PlayerPrefs.GetString("LoginID"));
+				Assert.Contains("9c1e4b7a2d5f4e8a", PlayerPrefs.GetString("LoginID", ""));
 
 				// Unlike the SNS tokens, it goes with a login while tokens are not in use.
 				client.SignIn();

@@ -15,7 +15,7 @@ namespace Game.Tests
 	/// the start builds, pointed at the game server stand-in through the client's own setting.
 	public sealed class ClientFixture : IDisposable
 	{
-		readonly string prefsFile = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".json");
+		readonly string prefsDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		bool signedIn;
 
 		public StandIns Servers { get; private set; }
@@ -23,7 +23,7 @@ namespace Game.Tests
 
 		public ClientFixture()
 		{
-			PlayerPrefs.FilePath = prefsFile;
+			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", prefsDir);
 			Servers = new StandIns();
 			ServerConfig.Instance.SetConfigFromDebugInput(Server.Url);
 			Boot.BuildInitializeScene();
@@ -85,7 +85,7 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			Servers.Dispose();
-			File.Delete(prefsFile);
+			if (Directory.Exists(prefsDir)) Directory.Delete(prefsDir, true);
 		}
 	}
 

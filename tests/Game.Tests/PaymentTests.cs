@@ -62,7 +62,7 @@ namespace Game.Tests
 			// The age the player chose is kept on the device and sent with the purchase.
 			AgeVerification.Instance.ageType = 2;
 			AgeVerification.Instance.Save();
-			Assert.Contains("\"ageType\":2", PlayerPrefs.GetString("AgeVerification"));
+			Assert.Contains("\"ageType\":2", PlayerPrefs.GetString("AgeVerification", ""));
 			JsonData prepared = null;
 			App.proxy.paymentShopProxy.PreparePayment(gems.code, AgeVerification.Instance.ageType, json => prepared = json);
 			Assert.True(client.RunUntil(() => prepared != null), "the payment was not prepared");

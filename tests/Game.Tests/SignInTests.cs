@@ -19,7 +19,7 @@ namespace Game.Tests
 
 			var uuid = SavableSingleton<LoginID>.Instance.uuid;
 			Assert.False(string.IsNullOrEmpty(uuid));
-			Assert.Contains(uuid, PlayerPrefs.GetString(typeof(LoginID).Name));
+			Assert.Contains(uuid, PlayerPrefs.GetString(typeof(LoginID).Name, ""));
 			var login = client.Server.Requests.Last(r => r.Path == "/api/users/login");
 			Assert.Equal(uuid, login.Form["uuid"]);
 			Assert.Equal("5f2b8c0e9a4d4e1b8f3c6a7d2e1f0a9b", App.loader.client_id);

@@ -289,9 +289,10 @@ namespace Host
 
 		static void Set(object target, string field, object value)
 		{
-			var type = target.GetType();
-			while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) == null) type = type.BaseType;
-			type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly).SetValue(target, value);
+			FieldInfo found = null;
+			for (var type = target.GetType(); found == null; type = type.BaseType)
+				found = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			found.SetValue(target, value);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Host;
 using Jalriren.Core;
@@ -75,6 +76,13 @@ namespace Game.Tests
 			App.Instance.UuidLoginStart(() => finished = true);
 			Assert.True(RunUntil(() => finished), "the sign-in chain did not finish");
 			signedIn = true;
+		}
+
+		/// The saved T as the client reads it at its next start.
+		public static T ReadBack<T>() where T : SavableSingleton<T>, new()
+		{
+			typeof(SavableSingleton<T>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			return SavableSingleton<T>.Instance;
 		}
 
 		public void EnsureSignedIn()

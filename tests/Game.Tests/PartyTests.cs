@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Jalriren.Core;
 using Jalriren.Core.PartyPreset;
 using Jalriren.VO;
@@ -47,7 +46,7 @@ namespace Game.Tests
 			preset.support_party_ids_list[0] = supporters.Concat(new[] { 0 }).ToList();
 			PartyPreset.Instance.preset_list.Add(preset);
 			PartyPreset.Instance.Save();
-			var saved = ReadBack<PartyPreset>().preset_list.Last();
+			var saved = ClientFixture.ReadBack<PartyPreset>().preset_list.Last();
 			Assert.Equal("Quest party", saved.preset_name);
 			Assert.Equal(new List<int> { 2, 0, 1, 0 }, saved.party_ids_list[0]);
 			Assert.Equal(new List<int> { 3, 0, 2, 0 }, saved.support_party_ids_list[0]);
@@ -93,13 +92,6 @@ namespace Game.Tests
 			unit.grade = 2;
 			Assert.Equal(4, unit.cost);
 			unit.grade = 1;
-		}
-
-		/// The saved presets as the client reads them at its next start.
-		static T ReadBack<T>() where T : SavableSingleton<T>, new()
-		{
-			typeof(SavableSingleton<T>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			return SavableSingleton<T>.Instance;
 		}
 	}
 }

@@ -65,7 +65,6 @@ namespace Game.Tests
 			throw new MissingFieldException(target.GetType().Name + "." + field);
 		}
 
-		static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
 		static T Get<T>(object target, string field) { return (T)Field(target, field).GetValue(target); }
 	}
 }

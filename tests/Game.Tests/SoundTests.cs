@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Jalriren.Core;
 using Jalriren.Core.AssetBundle;
 using Jalriren.Sound;
@@ -66,8 +65,7 @@ namespace Game.Tests
 			}
 
 			// As at the next start: the settings read from what was saved.
-			typeof(SavableSingleton<Settings>).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			var read = SavableSingleton<Settings>.Instance;
+			var read = ClientFixture.ReadBack<Settings>();
 			Assert.NotSame(settings, read);
 			Assert.Equal(0.8f, read.volumes.bgm);
 			Assert.True(read.volumes.isMuteBGM);

@@ -155,7 +155,7 @@ namespace Game.Tests
 			SortStatus.Instance.unit_sort_is_ascending = true;
 			Assert.Equal(new[] { archer, swordswoman, priestess, lancer }, sort.GetSortedList(units));
 			sort.OnClickSwitchAscendingButton();
-			var saved = ReadBack<SortStatus>();
+			var saved = ClientFixture.ReadBack<SortStatus>();
 			Assert.Equal((int)UnitSortBalloon.TYPE.COST, saved.unit_sort_type);
 			Assert.False(saved.unit_sort_is_ascending);
 			Assert.Equal(new[] { lancer, priestess, swordswoman, archer }, sort.GetSortedList(units));
@@ -165,22 +165,15 @@ namespace Game.Tests
 			FilterStatus.Instance.unit_group = 0;
 			FilterStatus.Instance.unit_position = (int)UnitMasterVO.POSITION_TYPE.REAR;
 			FilterStatus.Instance.Save();
-			ReadBack<FilterStatus>();
+			ClientFixture.ReadBack<FilterStatus>();
 			Assert.Equal(new[] { priestess }, filter.GetFilteredList(units, true));
 			Assert.Equal(units, filter.GetFilteredList(units, false));
 			FilterStatus.Instance.unit_group = (int)UnitMasterVO.GROUP.SAMAEL;
 			FilterStatus.Instance.unit_position = 0;
 			FilterStatus.Instance.Save();
-			ReadBack<FilterStatus>();
+			ClientFixture.ReadBack<FilterStatus>();
 			Assert.Equal(new[] { lancer }, filter.GetFilteredList(units, true));
 			Object.Destroy(balloonGO);
-		}
-
-		/// The saved status as the client reads it at its next start.
-		static T ReadBack<T>() where T : SavableSingleton<T>, new()
-		{
-			typeof(SavableSingleton<T>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			return SavableSingleton<T>.Instance;
 		}
 
 		/// Fills a [SerializeField] reference as the scene would.

@@ -142,7 +142,7 @@ namespace Host
 		}
 
 		/// StoryManager and its StoryPlayer, with what their reset (ForceStopStory, on the way back
-		/// to the title) and the player's Awake dereference.
+		/// to the title), the player's Awake and its narrated and spoken lines and log dereference.
 		static void BuildStoryManager(GameObject appGO)
 		{
 			var storyGO = Child(appGO, "StoryManager");
@@ -158,6 +158,10 @@ namespace Host
 				var speechGO = Child(playerGO, side);
 				var speech = speechGO.AddComponent<SpeechModule>();
 				Set(speech, "_characterStoryFaceParent", Child(speechGO, "FaceParent").AddComponent<RectTransform>());
+				Set(speech, "_animator", speechGO.AddComponent<Animator>());
+				Set(speech, "_nameText", Child(speechGO, "Name").AddComponent<Text>());
+				Set(speech, "_serifText", Child(speechGO, "Serif").AddComponent<Text>());
+				Set(speech, "_arrow", Child(speechGO, "Arrow"));
 				Set(player, side, speech);
 			}
 			foreach (var part in new[] { "_scenarioText", "_characterDescription", "_stageDescription" })
@@ -183,6 +187,17 @@ namespace Host
 			poemSkipGO.AddComponent<RectTransform>();
 			Set(player, "_poemSkipButtonAnimator", poemSkipGO.AddComponent<Animator>());
 			Set(player, "_battleFadeImage", Child(playerGO, "BattleFade").AddComponent<FadeImage>());
+			// The log window (closed) with its list, and the list item prefab, inactive like the dialog prefabs.
+			var logGO = Child(playerGO, "Log");
+			logGO.SetActive(false);
+			Set(player, "_logGO", logGO);
+			Set(player, "_logList", Child(logGO, "LogList"));
+			var logItemGO = Child(playerGO, "LogItem");
+			logItemGO.SetActive(false);
+			var logItem = logItemGO.AddComponent<LogItem>();
+			Set(logItem, "_nameText", Child(logItemGO, "Name").AddComponent<Text>());
+			Set(logItem, "_mainText", Child(logItemGO, "Main").AddComponent<Text>());
+			Set(player, "_logListItemPrefab", logItemGO);
 			var skipGO = Child(playerGO, "SkipButton");
 			var logOpenGO = Child(playerGO, "LogOpenButton");
 			Set(player, "_skipButton", skipGO);

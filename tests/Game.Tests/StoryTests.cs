@@ -4,6 +4,7 @@ using Jalriren.Core.AssetBundle;
 using Jalriren.SceneController;
 using Jalriren.VO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -71,6 +72,10 @@ namespace Game.Tests
 				var player = StoryManager.Instance.FindDeep("StoryPlayer", true).GetComponent<StoryPlayer>();
 				Assert.True(client.RunUntil(() => { player.OnPointerClick(null); return ended; }), "the story did not end");
 				Assert.Contains(loginStory.code, shown);
+				// The log holds the narration, the spoken line and the closing line, each with its speaker.
+				var log = player.FindDeep("LogList", true).GetComponentsInChildren<LogItem>(true)
+					.Select(item => string.Join("|", item.GetComponentsInChildren<Text>(true).Select(t => t.text)));
+				Assert.Equal(new[] { "|Morning light falls on the town.", "Mira|The market opens its gates.", "Mira|See you there." }, log);
 			}
 			finally
 			{

@@ -12,6 +12,8 @@ using Jalriren.SceneController;
 using Jalriren.Sound;
 using Jalriren.UI;
 using Prime31;
+using Scenes.Matching;
+using Scenes.Matching.Battle;
 using Scenes.Shared;
 using Scenes.Shared.Icon;
 using Shared;
@@ -48,10 +50,14 @@ namespace Host
 			var mainCanvasGO = Child(sceneLoaderGO, "MainCanvas");
 			mainCanvasGO.AddComponent<Canvas>();
 			Child(mainCanvasGO, "MainContent");
+			// The screens' layers lie behind and in front of the global menu with its header.
+			var screens = Child(mainCanvasGO, "ScreenManager").AddComponent<ScreenManager>();
+			screens._behindHeaderParent = Child(mainCanvasGO, "BehindHeaderScreens").transform;
 			var globalMenuGO = Child(mainCanvasGO, "GlobalMenu");
 			var globalMenu = globalMenuGO.AddComponent<GlobalMenu>();
 			var headerGO = Child(globalMenuGO, "Header");
-			var faceGO = Child(headerGO, "ProfileFaceIcon");
+			// The face icon sits on the profile button, which the return button takes the place of.
+			var faceGO = Child(Child(headerGO, "ProfileButton"), "ProfileFaceIcon");
 			var face = faceGO.AddComponent<ProfileFaceIcon>();
 			Set(face, "_unitIcon", Child(faceGO, "UnitIcon").AddComponent<SimpleUnitIcon>());
 			Set(face, "_frameImage", Child(faceGO, "Frame").AddComponent<RawImage>());
@@ -69,13 +75,7 @@ namespace Host
 			Set(banner, "_rankText", Child(bannerGO, "RankText").AddComponent<Text>());
 			Set(banner, "_rankPostfixText", Child(bannerGO, "RankPostfixText").AddComponent<Text>());
 			Set(globalMenu, "_forceRankingBanner", banner);
-			var chatGO = Child(globalMenuGO, "ChatWindow");
-			var chat = chatGO.AddComponent<ChatWindow>();
-			Set(chat, "_messageListPrefab", Prefab<MessageList>("MessageList"));
-			Set(chat, "_messageListContaier", Child(chatGO, "MessageListContainer"));
-			Set(chat, "_sendButton", Child(chatGO, "SendButton").AddComponent<MyButton>());
-			Set(chat, "_stampButton", Child(chatGO, "StampButton").AddComponent<MyButton>());
-			Set(chat, "_input", Child(chatGO, "Input").AddComponent<InputField>());
+			var chat = BuildChatWindow(globalMenuGO);
 			var balloonGO = Child(globalMenuGO, "ChatBalloon");
 			balloonGO.AddComponent<CanvasGroup>();
 			var balloon = balloonGO.AddComponent<ChatBalloon>();
@@ -90,6 +90,11 @@ namespace Host
 			Set(globalMenu, "_apText", Child(headerGO, "ApText").AddComponent<Text>());
 			Set(globalMenu, "_homeGO", Child(headerGO, "Home"));
 			Set(globalMenu, "_raidHelpAnimator", Child(headerGO, "RaidHelp").AddComponent<Animator>());
+			Set(globalMenu, "_returnButton", Child(headerGO, "ReturnButton").AddComponent<Button>());
+			Set(globalMenu, "_titleText", Child(headerGO, "Title").AddComponent<Text>());
+			Set(globalMenu, "_subTitleText", Child(headerGO, "SubTitle").AddComponent<Text>());
+			Set(globalMenu, "_tutorialButtonGO", Child(headerGO, "TutorialButton"));
+			screens._infrontHeaderParent = Child(mainCanvasGO, "InfrontHeaderScreens").transform;
 			Child(sceneLoaderGO, "MenuCamera").AddComponent<Camera>();
 			Child(sceneLoaderGO, "OverlayCanvas").AddComponent<Canvas>();
 			var blackOutGO = Child(sceneLoaderGO, "BlackOutInLayer");
@@ -190,6 +195,73 @@ namespace Host
 			Set(player, "_buttonGroup", new List<GameObject> { skipGO, logOpenGO });
 			Set(player, "_battleStartSE", SE("se_battle_start"));
 			Set(story, "_storyPlayer", player);
+		}
+
+		/// The global menu's chat window with what its Awake, Open, Close and a private message's
+		/// personal tab dereference; its prefabs lie in an inactive holder.
+		static ChatWindow BuildChatWindow(GameObject globalMenuGO)
+		{
+			var chatGO = Child(globalMenuGO, "ChatWindow");
+			chatGO.AddComponent<CanvasGroup>();
+			var chat = chatGO.AddComponent<ChatWindow>();
+			var modalGO = Child(chatGO, "Modal");
+			modalGO.SetActive(false);
+			Set(chat, "_modalGO", modalGO);
+			var contentGO = Child(chatGO, "ChatContent");
+			contentGO.SetActive(false);
+			Set(chat, "_mainContentRt", contentGO.AddComponent<RectTransform>());
+			var prefabs = Child(chatGO, "Prefabs");
+			prefabs.SetActive(false);
+
+			var listGO = Child(prefabs, "MessageList");
+			Set(listGO.AddComponent<MessageList>(), "_contentRT", Child(listGO, "Content").AddComponent<RectTransform>());
+			Set(chat, "_messageListPrefab", listGO);
+			var listsGO = Child(contentGO, "MessageListContainer");
+			listsGO.AddComponent<RectTransform>();
+			Set(chat, "_messageListContaier", listsGO);
+			Set(chat, "_myMessageListItemPrefab", MessageItem(prefabs, "MyMessage", false, false));
+			Set(chat, "_otherMessageListItemPrefab", MessageItem(prefabs, "OtherMessage", true, false));
+			Set(chat, "_systemMessageListItemPrefab", MessageItem(prefabs, "SystemMessage", false, false));
+			Set(chat, "_myStampMessageListItemPrefab", MessageItem(prefabs, "MyStampMessage", false, true));
+			Set(chat, "_otherStampMessageListItemPrefab", MessageItem(prefabs, "OtherStampMessage", true, true));
+
+			var tabGO = Child(prefabs, "PersonalTab");
+			var tab = tabGO.AddComponent<PersonalTab>();
+			Set(tab, "_faceIcon", Child(tabGO, "FaceIcon").AddComponent<RawImage>());
+			Set(tab, "_playerNameText", Child(tabGO, "Name").AddComponent<Text>());
+			Set(tab, "_messageText", Child(tabGO, "Message").AddComponent<Text>());
+			var badgeGO = Child(tabGO, "Badge");
+			badgeGO.SetActive(false);
+			Set(tab, "_badge", badgeGO);
+			Set(chat, "_personalTabPrefab", tabGO);
+			Set(chat, "_tabContainer", Child(contentGO, "TabContainer").AddComponent<ToggleGroup>());
+
+			var forceIconGO = Child(contentGO, "ForceIcon");
+			Set(forceIconGO.AddComponent<ForceIcon>(), "_image", forceIconGO.AddComponent<RawImage>());
+			Set(chat, "_forceIcon", forceIconGO.GetComponent<ForceIcon>());
+			Set(chat, "_clanInfo", Child(contentGO, "ClanInfo").AddComponent<ClanInfo>());
+			Set(chat, "_sendButton", Child(contentGO, "SendButton").AddComponent<MyButton>());
+			Set(chat, "_stampButton", Child(contentGO, "StampButton").AddComponent<MyButton>());
+			Set(chat, "_input", Child(contentGO, "Input").AddComponent<InputField>());
+			var stampGO = Child(contentGO, "StampModule");
+			var stamp = stampGO.AddComponent<StampModule>();
+			Set(stamp, "_stampListParent", Child(stampGO, "StampList").transform);
+			Set(stamp, "_stampScrollView", Child(stampGO, "ScrollView").AddComponent<ScrollRect>());
+			Set(stamp, "_balloonMove", Child(stampGO, "Balloon").AddComponent<BalloonMove>());
+			Set(chat, "_stampModule", stamp);
+
+			return chat;
+		}
+
+		/// A message list item prefab with what it shows: the sender's name, and the text or the stamp.
+		static GameObject MessageItem(GameObject prefabs, string name, bool sender, bool stamp)
+		{
+			var go = Child(prefabs, name);
+			var item = go.AddComponent<MessageListItem>();
+			if (sender) Set(item, "_playerName", Child(go, "Name").AddComponent<Text>());
+			if (stamp) Set(item, "_stampIcon", Child(go, "Stamp").AddComponent<StampIcon>());
+			else Set(item, "_contentText", Child(go, "Content").AddComponent<Text>());
+			return go;
 		}
 
 		/// The tutorial player (found by FindObjectOfType) with what its forced stop dereferences.

@@ -1,13 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
 using Jalriren.Core;
+using Jalriren.SceneController;
 using Jalriren.VO;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// J8: a quest battle through BattleProxy.Start/Status/Finish and the result applied as the
-	/// battle scene applies it (UpdateAfterBattleResult); the speed ticket's rewards and unit exp.
+	/// J8: a quest started through QuestPlayer.PlayQuest (opening story, then BattleProxy.Start), its
+	/// battle through BattleProxy.Status/Finish and the result applied as the battle scene applies it
+	/// (UpdateAfterBattleResult); the speed ticket's rewards and unit exp.
 	[Collection("client")]
 	public class QuestBattleTests
 	{
@@ -15,31 +17,34 @@ namespace Game.Tests
 		public QuestBattleTests(ClientFixture client) { this.client = client; }
 
 		[Fact]
-		public void QuestBattleStartsFromTheAnswerAndItsResultPaysTheRewardsAndClearsTheQuest()
+		public void AQuestStartedFromItsScreenPlaysItsStoryThenItsBattlePaysTheRewardsAndClearsTheQuest()
 		{
 			client.EnsureSignedIn();
 			var player = App.core.playerVO;
-			player.quests.RemoveAll(q => q.quest_code == "11011");
-			Assert.False(MasterVO.Instance.QuestMasterDic["11011"].isCleared);
+			player.quests.RemoveAll(q => q.quest_code == "11012");
+			var quest = MasterVO.Instance.QuestMasterDic["11012"];
+			Assert.False(quest.isCleared);
 			var money = player.money;
 			var ap = player.ap;
 			var souls = Jalriren.Proxy.InventoryProxy.GetItemTotalNum("2001");
+			var storyAsked = client.Server.Requests.Count(r => r.Path == "/api/stories/300102.json");
+			App.core.currentBattleVO = new BattleVO();
 
-			var started = false;
-			App.proxy.battleProxy.Start("11011", 0, new List<int> { 1, 2, 3 }, new List<int>(), false, () => started = true);
-			Assert.True(client.RunUntil(() => started));
+			// As the quest screen starts it: the opening story plays, and its end starts the battle.
+			QuestPlayer.Instance.PlayQuest(quest, new List<int> { 1, 2 }, new List<int>());
+			Assert.True(client.RunUntil(() => StoryManager.Instance.IsStoryPlaying()), "the opening story did not start");
+			var story = StoryManager.Instance.FindDeep("StoryPlayer", true).GetComponent<StoryPlayer>();
+			Assert.True(client.RunUntil(() => { story.OnPointerClick(null); return App.core.currentBattleVO.quest_code == "11012"; }), "the battle did not start");
+			Assert.Equal(storyAsked + 1, client.Server.Requests.Count(r => r.Path == "/api/stories/300102.json"));
 			var sent = client.Server.Requests.Last(r => r.Path == "/api/battles/start.json");
-			Assert.Equal("11011", sent.Form["code"]);
-			Assert.Equal("[1,2,3]", sent.Form["unit_ids"]);
+			Assert.Equal("11012", sent.Form["code"]);
+			Assert.Equal("[1,2]", sent.Form["unit_ids"]);
 			Assert.Equal("0", sent.Form["party_kind"]);
 			var battle = App.core.currentBattleVO;
 			Assert.Equal(501, battle.id);
 			Assert.Equal(new[] { 11011 }, battle.iEnemyGroupCodes);
 			var enemy = Assert.Single(battle.enemy_unitVOs);
 			Assert.Equal(("Slime", 300, 1), (enemy.name, enemy.max_hp, enemy.battle_index));
-			Assert.Equal(50, battle.battleResultVO.reward.money);
-			// the item entry without a reward_item is dropped
-			Assert.Equal("2001", Assert.Single(battle.battleResultVO.reward.battleRewardItemVOs).item_code);
 
 			BattleStatusVO status = null;
 			App.proxy.battleProxy.Status(s => status = s);
@@ -52,15 +57,18 @@ namespace Game.Tests
 			var result = App.core.currentBattleVO.battleResultVO;
 			Assert.True(result.won);
 			Assert.Equal(42, result.total_time);
-			Assert.Equal("11011", result.questResultVO.quest.quest_code);
+			Assert.Equal("11012", result.questResultVO.quest.quest_code);
+			Assert.Equal(50, result.reward.money);
+			// the item entry without a reward_item is dropped
+			Assert.Equal("2001", Assert.Single(result.reward.battleRewardItemVOs).item_code);
 
 			App.proxy.battleProxy.UpdateAfterBattleResult(result);
 			Assert.Equal(money + 50 + 100, player.money);
 			Assert.Equal(ap - 5, player.ap);
 			Assert.Equal(souls + 2, Jalriren.Proxy.InventoryProxy.GetItemTotalNum("2001"));
 			Assert.Equal("2", player.current_common_chapter_code);
-			Assert.Single(player.quests, q => q.quest_code == "11011");
-			Assert.True(MasterVO.Instance.QuestMasterDic["11011"].isCleared);
+			Assert.Single(player.quests, q => q.quest_code == "11012");
+			Assert.True(quest.isCleared);
 		}
 
 		[Fact]

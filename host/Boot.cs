@@ -1,8 +1,9 @@
 // Plays the part of Unity's scene loading for the first scene, "Initialize": builds its objects
 // with the client's real classes, among them those kept under App that the client finds later by
 // name or by FindObjectOfType (dialogs, toast, story, quest and tutorial players, sound players,
-// billing, chat balloon), and sets the [SerializeField] references that the client's code
-// dereferences, as the engine would from the scene, then activates them (Awake, OnEnable).
+// billing, the screen layers, the chat window and balloon), and sets the [SerializeField]
+// references that the client's code dereferences, as the engine would from the scene, then
+// activates them (Awake, OnEnable).
 using System.Collections.Generic;
 using System.Reflection;
 using Jalriren.Core;
@@ -366,12 +367,6 @@ namespace Host
 			var go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
 			return go;
-		}
-
-		/// A blank prefab (an asset, outside the scene) carrying the component T.
-		static GameObject Prefab<T>(string name) where T : Component
-		{
-			return ((T)Resources.Load(name, typeof(T))).gameObject;
 		}
 
 		static void Set(object target, string field, object value)

@@ -17,7 +17,8 @@ namespace Game.Tests
 		static readonly string[] Bundles = {
 			AssetBundlePaths.bgm_path + "bgm_title", AssetBundlePaths.char_chip_path + "101",
 			AssetBundlePaths.se_path + "se_decide", AssetBundlePaths.se_path + "voice_title",
-			AssetBundlePaths.story_face_path + "0012_01", AssetBundlePaths.bg_path + "00042" };
+			AssetBundlePaths.story_face_path + "0012_01", AssetBundlePaths.bg_path + "00042",
+			AssetBundlePaths.face_icon_path + "c_101" };
 		readonly ClientFixture client;
 		public AssetTests(ClientFixture client) { this.client = client; }
 
@@ -56,7 +57,7 @@ namespace Game.Tests
 
 			var assets = Load(Bundles);
 			Assert.Equal(Bundles, assets.Keys);
-			Assert.Equal(new[] { "bgm_title", "101", "se_decide", "voice_title", "0012_01", "00042" }, assets.Values.Select(a => a.name));
+			Assert.Equal(new[] { "bgm_title", "101", "se_decide", "voice_title", "0012_01", "00042", "c_101" }, assets.Values.Select(a => a.name));
 			Assert.IsType<Texture2D>(assets[AssetBundlePaths.bg_path + "00042"]);
 
 			// The download screen's list of what is still to fetch is now empty, so it is skipped.

@@ -34,26 +34,17 @@ namespace Game.Tests
 				Assert.Equal("Rook：Raid at nine?", App.Instance.FindDeep("ChatBalloon").FindDeep("Text").GetComponent<Text>().text);
 
 				// A personal message on the player's private channel goes to the personal list only.
-				server.Publish(App.core.playerVO.player_private_chat_ch, @"{""id"":202,""message_type"":10,""receive_player_id"":1,""content"":""Thanks for the help"",""time"":""2024/01/01 20:31"",""player"":{""id"":2,""name"":""Rook"",""rank"":3}}");
+				server.Publish(App.core.playerVO.player_private_chat_ch, @"{""id"":202,""message_type"":10,""receive_player_id"":1,""content"":""Thanks for the help"",""time"":""2024/01/01 20:31"",""player"":{""id"":2,""name"":""Rook"",""rank"":3,""favorite_unit_code"":""101""}}");
 				Assert.True(client.RunUntil(() => App.core.personalMessageVOList.Any(a => a.id == 202)), "the personal message did not arrive");
 				Assert.DoesNotContain(App.core.messageVOList, a => a.id == 202);
-				try
-				{
-					// It makes its sender's personal tab in the chat window, with the message cut
-					// short and the badge lit.
-					var tab = SceneLoader.Instance.chatWindow.FindDeep("TabContainer", true)
-						.GetComponentsInChildren<PersonalTab>(true).Single(a => a.player_id == 2);
-					Assert.Equal("Rook", tab.FindDeep("Name", true).GetComponent<Text>().text);
-					Assert.Equal("Thanks fo..", tab.FindDeep("Message", true).GetComponent<Text>().text);
-					Assert.True(tab.FindDeep("Badge", true).activeSelf);
-					// The sender's face is not on the stand-in CDN, so its load ends in the load's
-					// error dialog.
-					Assert.True(client.RunUntil(() => App.core.isCancelLoadAssetBundle));
-				}
-				finally
-				{
-					AssetTests.UndoLoadError();
-				}
+				// It makes its sender's personal tab in the chat window, with the message cut short
+				// and the badge lit.
+				var tab = SceneLoader.Instance.chatWindow.FindDeep("TabContainer", true)
+					.GetComponentsInChildren<PersonalTab>(true).Single(a => a.player_id == 2);
+				Assert.Equal("Rook", tab.FindDeep("Name", true).GetComponent<Text>().text);
+				Assert.Equal("Thanks fo..", tab.FindDeep("Message", true).GetComponent<Text>().text);
+				Assert.True(tab.FindDeep("Badge", true).activeSelf);
+				Assert.True(client.RunUntil(() => tab.FindDeep("FaceIcon", true).GetComponent<RawImage>().texture != null), "the sender's face did not load");
 			}
 		}
 
@@ -67,23 +58,13 @@ namespace Game.Tests
 			// The window opens on the world tab: the world list is the one shown.
 			Func<IEnumerable<string>> shown = () => lists.GetComponentsInChildren<MessageListItem>()
 				.Select(a => a.FindDeep("Name").GetComponent<Text>().text + ": " + a.FindDeep("Content").GetComponent<Text>().text);
-			try
-			{
-				menu.OnClickChatButton();
-				Assert.True(client.RunUntil(() => shown().Any()), "the chat window showed no messages");
-				Assert.Equal(new[] { "Rook: Anyone for the raid?" }, shown());
-				// The tab made for the conversation listed on opening loads a face the stand-in CDN
-				// lacks, so that load ends in the load's error dialog.
-				Assert.True(client.RunUntil(() => App.core.isCancelLoadAssetBundle));
+			menu.OnClickChatButton();
+			Assert.True(client.RunUntil(() => shown().Any()), "the chat window showed no messages");
+			Assert.Equal(new[] { "Rook: Anyone for the raid?" }, shown());
 
-				menu.OnClickChatButton();
-				Assert.False(menu.chatWindow.IsOpened);
-				Assert.True(client.RunUntil(() => !content.activeSelf), "the chat window did not close");
-			}
-			finally
-			{
-				AssetTests.UndoLoadError();
-			}
+			menu.OnClickChatButton();
+			Assert.False(menu.chatWindow.IsOpened);
+			Assert.True(client.RunUntil(() => !content.activeSelf), "the chat window did not close");
 		}
 
 		[Fact]

@@ -66,9 +66,7 @@ namespace Host
 			Set(globalMenu, "_titleBadge", Child(headerGO, "TitleBadge"));
 			var bannerGO = Child(headerGO, "ForceRankingBanner");
 			var banner = bannerGO.AddComponent<ForceRankingBanner>();
-			var forceIconGO = Child(bannerGO, "ForceIcon");
-			Set(forceIconGO.AddComponent<ForceIcon>(), "_image", forceIconGO.AddComponent<RawImage>());
-			Set(banner, "_forceIcon", forceIconGO.GetComponent<ForceIcon>());
+			Set(banner, "_forceIcon", BuildForceIcon(bannerGO));
 			Set(banner, "_goldDecoration", Child(bannerGO, "GoldDecoration"));
 			var pointGO = Child(bannerGO, "PointNumber");
 			pointGO.AddComponent<RectTransform>();
@@ -252,9 +250,7 @@ namespace Host
 			Set(chat, "_personalTabPrefab", tabGO);
 			Set(chat, "_tabContainer", Child(contentGO, "TabContainer").AddComponent<ToggleGroup>());
 
-			var forceIconGO = Child(contentGO, "ForceIcon");
-			Set(forceIconGO.AddComponent<ForceIcon>(), "_image", forceIconGO.AddComponent<RawImage>());
-			Set(chat, "_forceIcon", forceIconGO.GetComponent<ForceIcon>());
+			Set(chat, "_forceIcon", BuildForceIcon(contentGO));
 			Set(chat, "_clanInfo", Child(contentGO, "ClanInfo").AddComponent<ClanInfo>());
 			Set(chat, "_sendButton", Child(contentGO, "SendButton").AddComponent<MyButton>());
 			Set(chat, "_stampButton", Child(contentGO, "StampButton").AddComponent<MyButton>());
@@ -267,6 +263,15 @@ namespace Host
 			Set(chat, "_stampModule", stamp);
 
 			return chat;
+		}
+
+		/// A force's icon with the image it sets.
+		static ForceIcon BuildForceIcon(GameObject parent)
+		{
+			var go = Child(parent, "ForceIcon");
+			var icon = go.AddComponent<ForceIcon>();
+			Set(icon, "_image", go.AddComponent<RawImage>());
+			return icon;
 		}
 
 		/// A message list item prefab with what it shows: the sender's name, and the text or the stamp.

@@ -31,7 +31,7 @@ namespace Game.Tests
 				var subscribed = false;
 				listener.Subscribe(Channel, json => received.Add(json), () => subscribed = true);
 				Assert.True(runUntil(() => subscribed));
-				Assert.Contains(Channel, client.Servers.Subscribed);
+				Assert.True(client.RunUntil(() => client.Servers.Subscribed.Contains(Channel)));
 
 				var accepted = 0;
 				Exception refused = null;

@@ -119,8 +119,8 @@ namespace Game.Tests
 				Assert.Equal(201, Assert.Single(battle.GetBattlePartyVO(2).unitVOs).id);
 				Assert.Equal(MatchingVO.STATUS_IN_BATTLE, matching.reactiveStatus.Value);
 				Assert.Equal(7001, App.core.currentRaidBattle.matchingId);
-				Assert.True(client.RunUntil(() => client.Servers.Subscribed.Contains("/battle/8001/info")));
-				Assert.Contains("/players/1/battle", client.Servers.Subscribed);
+				Assert.True(client.RunUntil(() => client.Servers.Subscribed.Contains("/battle/8001/info")
+					&& client.Servers.Subscribed.Contains("/players/1/battle")));
 
 				var commands = new List<JsonData>();
 				var listening = false;

@@ -28,9 +28,9 @@ namespace Game.Tests
 			Assert.Equal("Player", App.core.playerVO.name);
 			Assert.Equal(3, App.core.unitVOs.Count);
 			Assert.Contains("11011", Jalriren.VO.MasterVO.Instance.QuestMasterDic.Keys);
-			var subscribed = client.Servers.Subscribed;
-			foreach (var channel in new[] { "/players/1", "/matching/list/general", "/chat/world", "/system" })
-				Assert.Contains(channel, subscribed);
+			var channels = new[] { "/players/1", "/matching/list/general", "/chat/world", "/system" };
+			Assert.True(client.RunUntil(() => channels.All(client.Servers.Subscribed.Contains)),
+				string.Join(", ", client.Servers.Subscribed));
 		}
 
 		/// A refused login opens its dialog, whose confirm sends the player back to the title with the

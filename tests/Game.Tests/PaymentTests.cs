@@ -138,6 +138,8 @@ namespace Game.Tests
 		{
 			client.EnsureSignedIn();
 			App.core.playerVO.ap = 0;
+			// the global menu's AP recovery is put off, so AP moves by the purchase alone
+			App.core.playerVO.nextApRecoveryAt = App.Now.AddHours(1);
 			var power = App.core.playerVO.power;
 			var done = false;
 			App.proxy.paymentShopProxy.BuyAP(() => done = true);

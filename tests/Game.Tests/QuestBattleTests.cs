@@ -25,6 +25,9 @@ namespace Game.Tests
 			var quest = MasterVO.Instance.QuestMasterDic["11012"];
 			Assert.False(quest.isCleared);
 			var money = player.money;
+			// The global menu recovers AP each second while it is under the maximum; the next recovery is
+			// put off so that AP moves by the battle's cost alone.
+			player.nextApRecoveryAt = App.Now.AddHours(1);
 			var ap = player.ap;
 			var souls = Jalriren.Proxy.InventoryProxy.GetItemTotalNum("2001");
 			var storyAsked = client.Server.Requests.Count(r => r.Path == "/api/stories/300102.json");
@@ -111,6 +114,7 @@ namespace Game.Tests
 				var otherExp = other.exp;
 				App.proxy.inventoryProxy.AddItemVO("1901", 5);
 				var money = player.money;
+				player.nextApRecoveryAt = App.Now.AddHours(1);
 				var ap = player.ap;
 
 				List<BattleRewardVO> rewards = null;

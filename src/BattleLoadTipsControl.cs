@@ -188,7 +188,10 @@ public class BattleLoadTipsControl : MonoBehaviour {
     {
         SoundManager.Instance.PlaySE(_battleStartSE);
         _loadingfinishIcon.GetComponent<Animator>().Play("load_finish_push");
-        _descriptionList[_nowIndex].SetActive(false);
+        if (_nowIndex < _descriptionList.Count)
+        {
+            _descriptionList[_nowIndex].SetActive(false);
+        }
         yield return new WaitForSeconds(1);
 		_callback();
         _descriptionParent.DestroyAllChild("");

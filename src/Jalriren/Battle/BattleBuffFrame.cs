@@ -105,9 +105,9 @@ namespace Jalriren.Battle
             {
                 _buffStartTimer = Utils.GetTimer();
                 _buffChangeTimer = 0;
-                // Pages are counted in blocks of 3, not _buffNumPerPage. Example: 7 icons give 1 +
-                // 6/3 = 3 pages, cycling 0,1,2. With no icons this gives 1 page.
-                int page = (1 + (_buffIconList.Count - 1) / 3);
+                // Pages are counted in blocks of _buffNumPerPage. Example: 7 icons with 3 per page
+                // give 1 + 6/3 = 3 pages, cycling 0,1,2. With no icons this gives 1 page.
+                int page = (1 + (_buffIconList.Count - 1) / _buffNumPerPage);
                 ShowPageBuff((_currentShowPage + 1) % page);
             }
         }

@@ -160,7 +160,7 @@ namespace Jalriren.Battle
         }
 
         /// <summary>
-        /// The screen-part list is kept, but Update stops once the controller is null.
+        /// The screen-part list is cleared along with the controller, so Update stops.
         /// </summary>
         public void ClearPlayingChainEffect()
         {
@@ -170,6 +170,7 @@ namespace Jalriren.Battle
             {
                 GameObject.Destroy(_chainEffectController.gameObject);
                 _chainEffectController = null;
+                _chainSreenControllerParts = null;
             }
         }
     }

@@ -232,6 +232,8 @@ namespace Jalriren.Battle.UI
             this._currentShowAbilityVO = abilityVO;
             gameObject.SetActive(true);
             _skillIconImage.gameObject.SetActive(true);
+            _emptyIcon.SetActive(false);
+            _recastImage.transform.parent.gameObject.SetActive(true);
 
             _skillInfo.Set(abilityVO.master, _unitInfo.mpUpRatio, _unitInfo.specialUpRatio, unit:_unitInfo.unit_vo);
 

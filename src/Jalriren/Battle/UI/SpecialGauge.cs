@@ -100,7 +100,7 @@ namespace Jalriren.Battle.UI
 			if (!_effectMaxGO.activeSelf)
 			{
 				_effectMaxGO.SetActive(true);
-				// Turns the max effect back on 0.2 s later if something has switched it off.
+				// Turns the max effect off again 0.2 s later.
 				InactiveMaxEffect();
 			}
 			if (!_effectShineGO.activeSelf)
@@ -132,9 +132,9 @@ namespace Jalriren.Battle.UI
 			// Only one delay at a time. The previous one is cancelled first.
 			_inactiveEffectDelay = Utils.DelayCall(0.2f, () =>
 				{
-					if (!_effectMaxGO.activeSelf)
+					if (_effectMaxGO.activeSelf)
 					{
-						_effectMaxGO.SetActive(true);
+						_effectMaxGO.SetActive(false);
 					}
 				});
 		}

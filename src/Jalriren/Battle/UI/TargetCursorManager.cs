@@ -237,9 +237,19 @@ namespace Jalriren.Battle.UI
 
 		public void OnReraise(BattleUnitBase unit)
 		{
-			// A revived or newly added unit gets a cursor only while solo cursors are showing. The
-			// cursor is not checked against the ability's target kind.
+			// A revived or newly added unit gets a cursor only while solo cursors are showing, only
+			// once, and only if it is on the side the ability targets.
 			if (_createdSoloCursorDic == null){ return; }
+			if (_createdSoloCursorDic.ContainsKey(unit)){ return; }
+			if (_abilityMasterVO != null)
+			{
+				var targetKind = (ActiveAbilityEffectMasterVO.TargetKinds)_abilityMasterVO.effects.First().target_kind;
+				var wantEnemy = targetKind == ActiveAbilityEffectMasterVO.TargetKinds.EnemyOne
+					|| targetKind == ActiveAbilityEffectMasterVO.TargetKinds.EnemyParty
+					|| targetKind == ActiveAbilityEffectMasterVO.TargetKinds.EnemyAll
+					|| targetKind == ActiveAbilityEffectMasterVO.TargetKinds.EnemyRandom;
+				if (wantEnemy ? !(unit is EnemyBattleUnit) : !(unit is PlayerBattleUnit)){ return; }
+			}
 			CreateSoloCursor(unit);
 		}
 

@@ -312,25 +312,29 @@ namespace Jalriren.Battle.Unit
 			PlayerBattleUnit player = null;
 			EnemyBattleUnit enemy = null;
 
-			// The log below reads player or enemy, so a unit_type other than 1 or 2, or an index
-			// with no unit, throws a NullReferenceException.
 			if( unit_type == 1 ){
 				player = GetUnitPlayer( actor.battle_index );
-				player.SyncUnit( actor );
-				popNumEmitter.PopRecoveryHP( a_info.value, player.posAndScale );
-				player.BuffCheck();
+
+				if( null != player ){
+					player.SyncUnit( actor );
+					popNumEmitter.PopRecoveryHP( a_info.value, player.posAndScale );
+					player.BuffCheck();
+				}
 			}
 			else if( unit_type == 2 ){
 				enemy = GetUnitEnemy( actor.battle_index );
-				enemy.SyncUnit( actor );
-				popNumEmitter.PopRecoveryHP( a_info.value, enemy.posAndScale );
+
+				if( null != enemy ){
+					enemy.SyncUnit( actor );
+					popNumEmitter.PopRecoveryHP( a_info.value, enemy.posAndScale );
+				}
 			}
 
 			string unitname = "";
-			if( unit_type == 1 ){
+			if( null != player ){
 				unitname = player.unitVO.name;
 			}
-			else {
+			else if( null != enemy ){
 				unitname = enemy.enemyUnitVO.name;
 			}
 
@@ -411,10 +415,10 @@ namespace Jalriren.Battle.Unit
 			}
 
 			string unitname = "";
-			if( unit_type == 1 ){
+			if( null != player ){
 				unitname = player.unitVO.name;
 			}
-			else {
+			else if( null != enemy ){
 				unitname = enemy.enemyUnitVO.name;
 			}
 

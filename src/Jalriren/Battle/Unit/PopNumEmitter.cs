@@ -33,12 +33,15 @@ namespace Jalriren.Battle.Unit
         public void SetDamageNums(ActionResultVO a_actionResultVO, BattleUnitBase.PosAndScaleSet posAndScale, bool a_self)
         {
             // 表示リスト作成
-            var hpValueList = a_actionResultVO.hp_value;
-            // The HP list and the barrier list each start their own coroutine, so the two sets of
-            // numbers animate at the same time rather than one after the other.
-            PopDamage(hpValueList, posAndScale, a_self, a_actionResultVO.critical, a_actionResultVO.double_flag, a_actionResultVO.counter_flag, a_actionResultVO.cover_flg, false, a_actionResultVO.miss, a_actionResultVO.resist_attributes);
+            var hpValueList = new List<int>(a_actionResultVO.hp_value);
+            // The barrier numbers follow the HP numbers in one coroutine, so the labels appear once
+            // and the two sets of numbers animate one after the other.
             var barrierList = a_actionResultVO.barrier_hp_value;
-            PopDamage(barrierList, posAndScale, a_self, a_actionResultVO.critical, a_actionResultVO.double_flag, a_actionResultVO.counter_flag, a_actionResultVO.cover_flg, false, a_actionResultVO.miss, a_actionResultVO.resist_attributes);
+            if (barrierList != null)
+            {
+                hpValueList.AddRange(barrierList);
+            }
+            PopDamage(hpValueList, posAndScale, a_self, a_actionResultVO.critical, a_actionResultVO.double_flag, a_actionResultVO.counter_flag, a_actionResultVO.cover_flg, false, a_actionResultVO.miss, a_actionResultVO.resist_attributes);
 
             // Any of the four special flags plays the critical sound once per call, however many
             // numbers are shown.

@@ -113,7 +113,7 @@ namespace Jalriren.Battle.Unit
             var move = GoKitTweenExtensions.localPositionTo(this.transform, time, Vector3.up * 2, true);
             float d = 0.75f;
             // The fade starts at 0.75 seconds and runs for the last 0.25 seconds of the rise.
-            var fade = new GoTween(spriteRenderer.color.a, time - d, new GoTweenConfig().floatProp("Value", 0f, false).setEaseType(GoEaseType.Linear), null);
+            var fade = GoKitTweenExtensions.colorTo(material, time - d, Color.clear, "_Color");
             flow.insert(0f, move);
             flow.insert(d, fade);
             flow.setOnCompleteHandler((AbstractGoTween t) =>

@@ -699,7 +699,7 @@ namespace Jalriren.Core
 
         void ClickAndroidEscapeButton()
         {
-            if (!StoryManager.Instance.IsStoryPlaying() || core.currentBattleVO != null)
+            if (StoryManager.Instance.IsStoryPlaying() || core.currentBattleVO != null)
             {
                 return;
             }

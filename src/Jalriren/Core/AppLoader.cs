@@ -146,7 +146,9 @@ namespace Jalriren.Core {
             result = JsonUtility.FromJson<T>(json);
           }, body.Length, "Deserialize " + typeof(T).Name);
         }
-        callback(result);
+        if (callback != null) {
+          callback(result);
+        }
       }, errorCallback);
     }
 
@@ -157,7 +159,9 @@ namespace Jalriren.Core {
         Measure.Benchmark(() => {
           result = JsonMapper.ToObject(json);
         }, body.Length, "Deserialize JsonData");
-        callback(result);
+        if (callback != null) {
+          callback(result);
+        }
       }, errorCallback);
     }
 

@@ -82,7 +82,7 @@ namespace Jalriren.Core.AssetBundle
 		/// Reports done at once and never downloads.
 		/// </summary>
 		public AssetBundleDownloadOperationSimulation(string assetBundleName)
-			: base (assetBundleName, null, null)
+			: base (assetBundleName, null, () => false)
 		{
 		}
 

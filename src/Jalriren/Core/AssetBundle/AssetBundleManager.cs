@@ -202,7 +202,7 @@ namespace Jalriren.Core.AssetBundle
 
 		public static void UnloadAssetBundle(string assetBundleName)
 		{
-			AssetBundleLoader.UnloadAssetBundle (assetBundleName);
+			AssetBundleLoader.UnloadAssetBundle (assetBundleName.ToLower ());
 		}
 
 		void Awake()
@@ -450,6 +450,7 @@ namespace Jalriren.Core.AssetBundle
 			static Dictionary<string, string> m_DownloadingErrors = new Dictionary<string, string>();
 			static List<AssetBundleLoadOperation> m_InProgressOperations = new List<AssetBundleLoadOperation>();
 			static Dictionary<string, string[]> m_Dependencies = new Dictionary<string, string[]>();
+			static Dictionary<string, WWW> m_RetryDownloadingWWWs = new Dictionary<string, WWW>();
 
 			public static Dictionary<string, string> DownloadingErrors {
 				get {
@@ -483,8 +484,12 @@ namespace Jalriren.Core.AssetBundle
 				// Make sure all dependencies are loaded
 				foreach (var dependency in dependencies)
 				{
-					if (m_DownloadingErrors.TryGetValue(assetBundleName, out error))
+					if (m_DownloadingErrors.TryGetValue(dependency, out error))
+					{
+						if (OnError != null)
+							OnError (error);
 						return bundle;
+					}
 
 					// Wait all the dependent assetBundles being loaded.
 					LoadedAssetBundle dependentBundle;
@@ -523,7 +528,7 @@ namespace Jalriren.Core.AssetBundle
 				// Make sure all dependencies are loaded
 				foreach (var dependency in dependencies)
 				{
-					if (m_DownloadingErrors.TryGetValue(assetBundleName, out error))
+					if (m_DownloadingErrors.TryGetValue(dependency, out error))
 						return "case 4";
 
 					// Wait all the dependent assetBundles being loaded.
@@ -547,6 +552,7 @@ namespace Jalriren.Core.AssetBundle
 			/// </summary>
 			public static AssetBundleLoadAssetOperation LoadAssetAsync(string assetBundleName, string assetName, uint crc, Type type, System.Action<string> OnError)
 			{
+				assetBundleName = RemapVariantName (assetBundleName);
 				// Check if the assetBundle has already been processed.
 				LoadAssetBundleWithDependenciesIfPossible (assetBundleName, crc);
 
@@ -634,7 +640,7 @@ namespace Jalriren.Core.AssetBundle
 					return true;
 				}
 
-				if (m_DownloadingWWWs.ContainsKey(assetBundleName))
+				if (m_DownloadingWWWs.ContainsKey(assetBundleName) || m_RetryDownloadingWWWs.ContainsKey(assetBundleName))
 					return true;
 
 				WWW download = LoadFromCacheOrDownload(assetBundleName);
@@ -727,6 +733,7 @@ namespace Jalriren.Core.AssetBundle
 
 					//失敗エラーに入っているアセットバンドルを処理済みとして開放
 					m_DownloadingErrors.Remove(retryBundleName);
+					UnloadDependencies(retryBundleName);
 					if (m_DownloadingWWWs.Keys.Contains(retryBundleName))
 						m_DownloadingWWWs.Remove(retryBundleName);
 					if (m_LoadedAssetBundles.Keys.Contains(retryBundleName))
@@ -758,7 +765,7 @@ namespace Jalriren.Core.AssetBundle
 			{
 				//エラーダウンロードのもの
 				List<string> completeErrorKeys = new List<string>();
-				Dictionary<string, WWW> retryDownloadDictionary = new Dictionary<string, WWW>();
+				Dictionary<string, WWW> retryDownloadDictionary = m_RetryDownloadingWWWs;
 				List<string> completeRetryWWWKeys = new List<string>();
 
 				//ロードの中で終了しているキーを取得する
@@ -770,7 +777,7 @@ namespace Jalriren.Core.AssetBundle
 					if (!String.IsNullOrEmpty(download.error)) 
 					{
 						Debug.unityLogger.LogWarning("Warning", "Download Error : " + download.error + " on " + download.url);
-						m_DownloadingErrors.Add(pair.Key, download.error);
+						m_DownloadingErrors[pair.Key] = download.error;
 						completeErrorKeys.Add(pair.Key);
 						continue;
 					}
@@ -798,7 +805,7 @@ namespace Jalriren.Core.AssetBundle
 					if (!String.IsNullOrEmpty(retryDownload.error)) 
 					{
 						Debug.unityLogger.LogWarning("Warning", "Download Error : " + retryDownload.error + " on " + retryDownload.url);
-						m_DownloadingErrors.Add(pair.Key, retryDownload.error);
+						m_DownloadingErrors[pair.Key] = retryDownload.error;
 						completeRetryWWWKeys.Add(pair.Key);
 						continue;
 					}
@@ -858,6 +865,11 @@ namespace Jalriren.Core.AssetBundle
 					www.Value.Dispose();
 				});
 				m_DownloadingWWWs.Clear();
+
+				m_RetryDownloadingWWWs.ForEach (www => {
+					www.Value.Dispose();
+				});
+				m_RetryDownloadingWWWs.Clear();
 
 				m_DownloadingErrors.Clear();
 				m_InProgressOperations.Clear();

@@ -75,7 +75,7 @@ namespace Jalriren.Core
                 }
 
                 // Only the value is escaped; keys are appended as given.
-                val = Uri.EscapeUriString(val);
+                val = Uri.EscapeDataString(val);
                 if (query.Length > 0)
                 {
                     query += '&';

@@ -20,9 +20,9 @@ namespace Jalriren.Core.Tutorial {
     private Action _callback;
 
     public void Set(string objectName, Action callback = null) {
-      _callback = callback;
       _tutorialModalTr.gameObject.SetActive(true);
       Clean();
+      _callback = callback;
 
       // SetData runs one frame later, after Clean has torn down the previous highlight and the
       // modal is active.
@@ -125,11 +125,15 @@ namespace Jalriren.Core.Tutorial {
     public void ForceStop() {
       // Drops references without moving the target back; a target still under the overlay is
       // destroyed with its children.
+      if (_dummyGO != null) {
+        Destroy(_dummyGO);
+      }
       _dummyGO = _targetGO = null;
       _callback = null;
       foreach (Transform child in _tutorialModalTr) {
         Destroy(child.gameObject);
       }
+      _tutorialModalTr.gameObject.SetActive(false);
     }
 
 

@@ -75,6 +75,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheBattleStartCallbackSeesTheRewardOfTheStartAnswer()
+		{
+			client.EnsureSignedIn();
+			BattleRewardVO reward = null;
+			App.proxy.battleProxy.Start("11011", 0, new List<int> { 1 }, null, false, () => reward = App.core.currentBattleVO.battleResultVO.reward);
+			Assert.True(client.RunUntil(() => reward != null));
+			Assert.Equal(50, reward.money);
+		}
+
+		[Fact]
 		public void QuestBattleRefusedByTheServerRunsTheErrorCallbackAndKeepsTheCurrentBattle()
 		{
 			client.EnsureSignedIn();

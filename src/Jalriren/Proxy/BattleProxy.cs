@@ -114,7 +114,7 @@ namespace Jalriren.Proxy {
         BattleRewardVO battleRewardVO = BuildBattleRewardVO(json["reward"]);
         ParseBattleStart(
           json["battle"],
-          callback,
+          null,
           false,
           false
         );
@@ -124,6 +124,7 @@ namespace Jalriren.Proxy {
         if (json.Keys.Contains("guardian") && json["guardian"] != null) {
           App.core.playerVO.battling_guardian = JsonUtility.FromJson<GuardianVO>(json["guardian"].ToJson());
         }
+        if (callback != null) callback();
       }, errorCallback, false, null, modalType);
     }
 
@@ -151,11 +152,12 @@ namespace Jalriren.Proxy {
         // The last argument is true, so the player's own party is built with the raid rules.
         ParseBattleStart(
           json["battle"],
-          callback,
+          null,
           false,
           true
         );
         App.core.currentBattleVO.battleResultVO.reward = battleRewardVO;
+        if (callback != null) callback();
       }, errorCallback, false, null, AppLoader.MODAL_TYPE.TIPS);
     }
 
@@ -168,11 +170,12 @@ namespace Jalriren.Proxy {
         BattleRewardVO battleRewardVO = BuildBattleRewardVO(json["reward"]);
         ParseBattleStart(
           json["battle"],
-          callback,
+          null,
           false,
           false
         );
         App.core.currentBattleVO.battleResultVO.reward = battleRewardVO;
+        if (callback != null) callback();
       }, null, false, null, AppLoader.MODAL_TYPE.TIPS);
     }
     // 賞金稼ぎ
@@ -183,11 +186,12 @@ namespace Jalriren.Proxy {
         BattleRewardVO battleRewardVO = BuildBattleRewardVO(json["reward"]);
         ParseBattleStart(
           json["battle"],
-          callback,
+          null,
           false,
           false
         );
         App.core.currentBattleVO.battleResultVO.reward = battleRewardVO;
+        if (callback != null) callback();
       }, null, false, null, AppLoader.MODAL_TYPE.TIPS);
     }
 

@@ -224,10 +224,9 @@ namespace Jalriren.Proxy.Faye {
 								break;
 							case "set_ready": {
 									Utils.Log("command_type: set_ready", Utils.LogLevel.INFO);
-									// This player's own set_ready echo is ignored. Unlike the
-									// other branches, current_matching_vo is used here without a
-									// null check.
-									if(App.core.playerVO.id != (int)data["player_id"]) {
+									// This player's own set_ready echo is ignored, as is any
+									// message that arrives while no lobby is current.
+									if(current_matching_vo != null && App.core.playerVO.id != (int)data["player_id"]) {
 										RaidPlayerVO player = current_matching_vo.reactiveRaidPlayerVOs.FirstOrDefault(vo => vo.playerVO.id == (int)data["player_id"]);
 										if(player != null) {
 											JsonData dataUnits = data["units"];

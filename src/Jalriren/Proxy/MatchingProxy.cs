@@ -77,7 +77,7 @@ namespace Jalriren.Proxy
 
 
         /// <summary>
-        /// errorCallBack is accepted but not passed to the loader.
+        /// errorCallBack is passed to the loader and runs when the join fails.
         /// </summary>
         public void Join(int matchingId, List<int> unitIds, List<int> supportUnitIds, Action<MatchingVO> callback, AppLoader.ErrorCallback errorCallBack = null)
         {
@@ -94,7 +94,7 @@ namespace Jalriren.Proxy
                 {
                     callback(App.core.currentMatchingVO);
                 }
-            });
+            }, errorCallBack);
         }
 
         public void SearchSecretRoom(string secretKey, Action<MatchingVO> callback, AppLoader.ErrorCallback errorCallBack = null)

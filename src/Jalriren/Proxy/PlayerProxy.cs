@@ -114,10 +114,11 @@ namespace Jalriren.Proxy {
 
             if (keys.Contains("blocked_players")) {
                 if (json["blocked_players"] != null) {
+                    vo.blocked_players.Clear();
                     for (int i = 0; i < json["blocked_players"].Count; i++) {
                         var block_vo = BuildVO<BlockVO>(json["blocked_players"][i]);
-                        // This list is never cleared, so passing the same VO twice with
-                        // blocked_players appends duplicates.
+                        // This list is cleared before filling, so passing the same VO twice with
+                        // blocked_players does not append duplicates.
                         vo.blocked_players.Add(block_vo);
                     }
                 }

@@ -158,6 +158,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATutorialAnswerWithoutRewardsIsShownAndLeavesThePlayersHoldingsAsTheyWere()
+		{
+			client.EnsureSignedIn();
+			var player = App.core.playerVO;
+			int power = player.power, money = player.money;
+			client.Server.SetAnswer("/api/tutorials/103.json", "{\"tutorial_masters\": [{\"step_kind\": 2, \"modal_name\": \"WorkshopModal\", \"target_name\": \"ComposeButton\", \"story_master\": null}]}");
+			try
+			{
+				TutorialVO tutorial = null;
+				App.proxy.tutorialProxy.Show(PlayerVO.TUTORIAL_WORKSHOP, t => tutorial = t, () => { });
+				Assert.True(client.RunUntil(() => tutorial != null));
+				Assert.Equal("ComposeButton", tutorial.stepVOs.Single().target_name);
+				Assert.Equal((power, money), (player.power, player.money));
+			}
+			finally
+			{
+				client.Server.SetAnswer("/api/tutorials/103.json", null);
+			}
+		}
+
+		[Fact]
 		public void ATutorialTheServerRefusesStaysLockedAndGoesToTheErrorCallback()
 		{
 			client.EnsureSignedIn();

@@ -56,13 +56,13 @@ namespace Jalriren.Proxy
 		{
 			// Each reward field is optional; fields missing from the response leave the player
 			// unchanged.
-			if (json ["power"] != null) {
+			if (json.Keys.Contains ("power") && json ["power"] != null) {
 				App.core.playerVO.power += (int)json ["power"];
 			}
-			if (json ["money"] != null) {
+			if (json.Keys.Contains ("money") && json ["money"] != null) {
 				App.core.playerVO.money += (int)json ["money"];
 			}
-			if (json ["key_rings"] != null) {
+			if (json.Keys.Contains ("key_rings") && json ["key_rings"] != null) {
 				for (int i = 0, len = json ["key_rings"].Count; i < len; i ++) {
 					KeyRingVO keyRing = BuildKeyRingVO(json ["key_rings"][i]);
 					
@@ -73,7 +73,7 @@ namespace Jalriren.Proxy
 					}
 				}
 			}
-			if (json ["items"] != null) {
+			if (json.Keys.Contains ("items") && json ["items"] != null) {
 				for (int i = 0, len = json ["items"].Count; i < len; i ++) {
 					ItemVO item = BuildItemVO(json ["items"][i]);
 					

@@ -177,6 +177,7 @@ namespace Jalriren.SceneController
                             // Retried operations replace the failed ones by bundle name so the
                             // finish check watches the new requests.
                             assetBundleNameToOperationFull[(retryOp as AssetBundleLoadAssetOperationFull).assetBundleName] = retryOp as AssetBundleLoadAssetOperationFull;
+                            assetBundleNameToOperation[(retryOp as AssetBundleLoadAssetOperationFull).assetBundleName] = retryOp as AssetBundleLoadAssetOperationFull;
                         }
                         retryCnt++;
                         // The third round with errors gives up; an error-free wait does not add to

@@ -125,6 +125,10 @@ namespace Jalriren.SceneController
 			if (this.mode != DialogBase.Mode.Opened)
 			{
 				Debug.unityLogger.LogWarning("Warning", "ダイアログが開き終わる前です");
+				if (this._canvasGroup != null)
+				{
+					this._canvasGroup.interactable = true;
+				}
 			}
 			else
 			{

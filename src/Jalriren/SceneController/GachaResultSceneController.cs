@@ -200,7 +200,12 @@ namespace Jalriren.SceneController
         /// </summary>
         public void BuildAssetBundlePaths(GachaResultVO gachaResult)
         {
-            gachaResult.items.ForEach(reward =>
+            List<GachaResultRewardVO> allRewards = new List<GachaResultRewardVO>(gachaResult.items);
+            if (gachaResult.haveStopperItem)
+            {
+                allRewards.AddRange(gachaResult.stopper_items);
+            }
+            allRewards.ForEach(reward =>
             {
                 if (reward.item != null)
                 {

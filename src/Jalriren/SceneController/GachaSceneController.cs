@@ -144,11 +144,11 @@ namespace Jalriren.SceneController
             // centered horizontally.
             if(visibleCount >= 5)
 			{
-                gatchaToggleContainer.pivot = gatchaToggleContainer.anchorMin = gatchaToggleContainer.anchorMin = Vector2.zero;
+                gatchaToggleContainer.pivot = gatchaToggleContainer.anchorMin = gatchaToggleContainer.anchorMax = Vector2.zero;
             }
 			else
 			{
-                gatchaToggleContainer.pivot = gatchaToggleContainer.anchorMin = gatchaToggleContainer.anchorMin = Vector2.right * 0.5f;
+                gatchaToggleContainer.pivot = gatchaToggleContainer.anchorMin = gatchaToggleContainer.anchorMax = Vector2.right * 0.5f;
             }
             // Resets any scroll offset so the new pivot and anchors take effect from the origin.
             gatchaToggleContainer.anchoredPosition = Vector2.zero;

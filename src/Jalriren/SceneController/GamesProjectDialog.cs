@@ -52,7 +52,7 @@ namespace Jalriren.SceneController {
             App.proxy.userProxy.SetPortalLink(portal_email, portal_password, (login_token) => {
                             LoginID.Instance.portalToken = login_token;
                             LoginID.Instance.Save();
-                            _onComplete();
+                            _onComplete?.Invoke();
                         }, null);
         }
 
@@ -65,8 +65,8 @@ namespace Jalriren.SceneController {
         }
 
         protected override void Dispose(){
-            // Cleared so a late login reply after disposal cannot run it; such a reply would then
-            // throw on the null call.
+            // Cleared so a late login reply after disposal cannot run it; such a reply then
+            // skips the call.
             _onComplete = null;
             base.Dispose();
         }

@@ -51,11 +51,10 @@ namespace Jalriren.SceneController {
             // The stamped-day count excludes today, e.g. day 10 gives 9.
             _getBonusDay = _loginBonusVO.day - 1;
 
-            // Divides by 8 although pages hold 7 days, e.g. _getBonusDay 7 gives page 1 and 8
-            // gives page 2.
-            _currentPage = _getBonusDay / (WEEK_DAYS + 1) + 1;
-            // Example: 14 items gives 14 / 8 + 1 = 2 pages; 16 items gives 3.
-            _maxPageNum = _loginBonusVO.master.items.Count / (WEEK_DAYS + 1) + 1;
+            // Pages hold 7 days, e.g. _getBonusDay 6 gives page 1 and 7 gives page 2.
+            _currentPage = _getBonusDay / WEEK_DAYS + 1;
+            // Pages hold 7 items, e.g. 14 items give 2 pages and 15 give 3.
+            _maxPageNum = (_loginBonusVO.master.items.Count + WEEK_DAYS - 1) / WEEK_DAYS;
 
             _createdIcons = new List<Image>();
 
@@ -64,9 +63,9 @@ namespace Jalriren.SceneController {
             SetData();
             SetPageInfo();
 
-            // Slot for today on the shown page, e.g. _getBonusDay 9 gives (9 - 1) % 7 = 1, the
-            // second slot.
-            int targetIndex = (_getBonusDay - 1) % (WEEK_DAYS);
+            // Slot for today on the shown page, e.g. _getBonusDay 9 gives 9 % 7 = 2, the
+            // third slot.
+            int targetIndex = _getBonusDay % (WEEK_DAYS);
             StartStampAnimation(_bonusListGO[targetIndex]);
         }
 
@@ -212,8 +211,8 @@ namespace Jalriren.SceneController {
         private void OpenLoginBonusResultWindow() {
             LoginBonusResultWindow window = GameObject.Instantiate(_loginBonusResultWindowPrefab).GetComponent<LoginBonusResultWindow>();
             
-            // Shows the item at _getBonusDay - 1; the close callback does nothing here.
-            window.Initialize(_loginBonusVO.master.name, _loginBonusVO.master.items[_getBonusDay - 1], () => {});
+            // Shows today's item at _getBonusDay; the close callback does nothing here.
+            window.Initialize(_loginBonusVO.master.name, _loginBonusVO.master.items[_getBonusDay], () => {});
             DialogManager.Open(window);
         }
 

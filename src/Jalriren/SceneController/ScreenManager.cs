@@ -71,7 +71,7 @@ namespace Jalriren.SceneController
 			if ( _screenStack.Exists(sc => sc.GetType()==screenType && sc.gameObject.name == screen.gameObject.name) )
 			{
 				// スタックの先頭から調べて同じタイプのスクリーンを見つける
-				int match_idx = _screenStack.IndexOf(_screenStack.FirstOrDefault(sc => sc.GetType() == screenType));
+				int match_idx = _screenStack.FindIndex(sc => sc.GetType() == screenType && sc.gameObject.name == screen.gameObject.name);
 
 				// 見つかった同じタイプのスクリーンよりも後に積まれたスクリーンを畳む。スクリーンの破棄(Close)を行うにあたって現状既存スタックの1段復帰に使用している_currentScreenを更新
 				for (int i = match_idx + 1; i < _screenStack.Count; i++)

@@ -422,6 +422,7 @@ public class SoloBattleScene : SceneControllerBase {
                     QuestPlayer.Instance.PlayQuest(MasterVO.Instance.QuestMasterDic[tappedQuestMaster.code], unitIds, supportUnitIds, null, true);
                 });
             }, null, null, delegate {
+                _battleCamera.gameObject.SetActive(true);
                 SceneLoader.Instance.SetOverlayCanvasCamera(_battleCamera);
                 SceneLoader.Instance.globalMenuGO.SetActive(false);
             });
@@ -447,6 +448,7 @@ public class SoloBattleScene : SceneControllerBase {
                                                                                                                               select b).ToList(), App.core.selectedSupporterIds, num, 0, App.core.currentBattleVO.towerVO);
                 });
             }, delegate {
+                _battleCamera.gameObject.SetActive(true);
                 SceneLoader.Instance.SetOverlayCanvasCamera(_battleCamera);
                 SceneLoader.Instance.globalMenuGO.SetActive(false);
             });

@@ -263,9 +263,9 @@ namespace Jalriren.SceneController
             });
 
             GoTween tween = Go.from(_serifPanelRect, FADE_DURATION, config);
-            // With auto-remove on, a completed fade-in may be dropped by GoKit, so replaying it
-            // later depends on GoKit keeping it.
-            tween.autoRemoveOnComplete = true;
+            // Auto-remove is off so the completed fade-in stays registered with GoKit and can be
+            // replayed later.
+            tween.autoRemoveOnComplete = false;
             // Rewound and paused so the tween is ready but does not play until FadeIn is called.
             tween.goTo(0f);
             tween.pause();
@@ -286,12 +286,12 @@ namespace Jalriren.SceneController
                 // the high-speed tween.
                 _currentTween = _newLineTween;
                 mode = Mode.NewLineMoveStart;
+                // 改行をカウント
+                newLineCount++;
             });
             config.onUpdate((_tween) =>
             {
                 mode = Mode.NewLineMove;
-                // 改行をカウント
-                newLineCount++;
             });
             config.onComplete((_tween) =>
             {

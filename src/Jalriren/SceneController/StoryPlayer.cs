@@ -503,9 +503,11 @@ namespace Jalriren.SceneController
 							SetDefaultPreAnimation(ref preAnimatorList, ref preCallback, true);
 
 							// story_faceがあった場合は作成();
-							GameObject storyFace  = Object.Instantiate(currentStoryFaceGameObject);
-							storyFace.transform.SetParent(_characterDescriptionStoryFaceParent, false);
-							storyFace.GetRectTransform().anchoredPosition = Vector2.zero;
+							if (currentStoryFaceGameObject != null) {
+								GameObject storyFace  = Object.Instantiate(currentStoryFaceGameObject);
+								storyFace.transform.SetParent(_characterDescriptionStoryFaceParent, false);
+								storyFace.GetRectTransform().anchoredPosition = Vector2.zero;
+							}
 
 							_characterDescriptionNameText.text = currentSceneVO.name;
 							_characterDescriptionText.text = currentSceneVO.message;
@@ -552,7 +554,8 @@ namespace Jalriren.SceneController
 						if (currentSceneVO.speaker_kind == "0") {
 							
 							_currentSpeechModule.animator.Play(_currentSpeechModule.animator.controllerName().ToLower() + ANIMATION_OUT_STATE);
-							animationCallback = () =>{_currentSpeechModule.Reset(); _currentCoroutine = StartCoroutine(SpeakCoroutine());_mode = Mode.Speaking;};
+							System.Action chainedCallback = animationCallback;
+							animationCallback = () =>{_currentSpeechModule.Reset(); chainedCallback();};
 
 							_mode = Mode.Animation;
 						} else {
@@ -661,7 +664,7 @@ namespace Jalriren.SceneController
 				case Mode.CompleteStory: // ストーリー終了
 					if (_isGoBattle) {
 						EffectBattleFade(_onComplete);
-					} else {
+					} else if (_onComplete != null) {
 						_onComplete();
 					}
 					_mode = Mode.None;
@@ -825,6 +828,10 @@ namespace Jalriren.SceneController
 			// after the full message is set.
 			if (_currentCoroutine != null) {
 				StopCoroutine(_currentCoroutine);
+			}
+
+			if (_currentSpeechModule == null) {
+				return;
 			}
 
 			if (_currentSpeechModule.serifText != null) {

@@ -159,6 +159,7 @@ namespace Jalriren.SceneController
                 // the treasure shows instead, and clicking it claims the reward.
                 if (giftMaster.have_num < nextReward.total_point)
                 {
+                    _itemIconParent.DestroyAllChild();
                     var icon = GameObject.Instantiate(App.prefabs.itemIcon, _itemIconParent).GetComponent<ItemIcon>();
                     icon.Initialize(nextReward.voteRewardItemMasterVOs[0].item_code, 87, nextReward.voteRewardItemMasterVOs[0].amount, false, false);
                     icon.SetNumTextScale(1.25f);

@@ -74,5 +74,25 @@ namespace Game.Tests
 			Assert.False(read.showChatBalloon);
 			Assert.False(read.highFpsRate);
 		}
+
+		[Fact]
+		public void ASoundPausedAndUnpausedWithItsPlayerIsNoLongerPaused()
+		{
+			client.EnsureSignedIn();
+			var se = SoundManager.Instance.sePlayer;
+			SoundManager.Instance.LoadAndPlaySE("se_decide");
+			try
+			{
+				Assert.True(client.RunUntil(() => se.IsPlaying("se_decide")));
+				se.PauseAll();
+				Assert.True(se.IsPause("se_decide"));
+				se.UnPauseAll();
+				Assert.False(se.IsPause("se_decide"));
+			}
+			finally
+			{
+				SoundManager.Instance.StopSE();
+			}
+		}
 	}
 }

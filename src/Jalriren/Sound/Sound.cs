@@ -234,6 +234,7 @@ namespace Jalriren.Sound
 			_pausedSamplePoint = -1;
 
 			source.Stop();
+			source.pitch = 1;
 			this.source = source;
 			// Starts muted; the real level arrives through ApplyVolume.
 			this.source.volume = 0;
@@ -297,6 +298,7 @@ namespace Jalriren.Sound
 					
 					// Restores normal speed from the sample where playback froze.
 					source.pitch = 1;
+					_pauseSoundList.RemoveAll(sound => sound == this);
 					state = State.Playing;
 					break;
 			}
@@ -318,6 +320,7 @@ namespace Jalriren.Sound
 				source.Stop();
 				source.volume = 0;
 				source.timeSamples = 0;
+				source.pitch = 1;
 				source.outputAudioMixerGroup = null;
 				// 256 is the lowest priority, so an idle source is taken first.
 				source.priority = 256;

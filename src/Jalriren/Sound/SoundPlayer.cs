@@ -126,7 +126,7 @@ namespace Jalriren.Sound
 
     public virtual void UnPauseAll()
     {
-      _pauseSoundList.ForEach(sound => sound.UnPause());
+      _pauseSoundList.ToList().ForEach(sound => sound.UnPause());
     }
 
     public virtual void PauseAll()

@@ -65,9 +65,9 @@ namespace Jalriren.Sound
 					PlayOnAudioSource(emptySource, fromSec);
 				else
 				{
-					// With all sources busy, the first SE whose priority value is at most the new
+					// With all sources busy, the first SE whose priority value is at least the new
 					// one's is replaced; with no such SE, nothing plays.
-					var sePlaying = playingSoundList.Cast<SE>().FirstOrDefault(se => se.data.priority <= data.priority);
+					var sePlaying = playingSoundList.Cast<SE>().FirstOrDefault(se => se.data.priority >= data.priority);
 					if ( sePlaying != null )
 					{
 						var source = sePlaying.source;

@@ -58,9 +58,9 @@ namespace Jalriren.Sound
           return;
         }
 
-        // With no free source, takes over the first voice whose priority value is at or below this
+        // With no free source, takes over the first voice whose priority value is at or above this
         // one's; if none qualifies, nothing plays.
-        var interruptableVoice = playingSoundList.Cast<Voice>().FirstOrDefault(se => se.data.priority <= data.priority);
+        var interruptableVoice = playingSoundList.Cast<Voice>().FirstOrDefault(se => se.data.priority >= data.priority);
         if(interruptableVoice != null){
           var interruptableSource = interruptableVoice.source;
           interruptableVoice.Stop();

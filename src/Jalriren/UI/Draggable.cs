@@ -69,8 +69,8 @@ namespace Jalriren.UI
 			}
 			var pos = e.position.ScreenToRectanglePos (Camera.main, parentRT);
             transform.GetRectTransform().anchoredPosition = pos;
-			if (onPointerDown != null) {
-				onPointerDown (pos);
+			if (onDrag != null) {
+				onDrag (pos);
 			}
 		}
 	}

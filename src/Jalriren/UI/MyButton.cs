@@ -96,9 +96,9 @@ namespace Jalriren.UI
                 (onLongDrag != null && onLongDrag.GetPersistentEventCount() != 0))
             {
                 _isLongTap = true;
-                // Reads the first touch. With no active touch, such as a mouse press, GetTouch
-                // throws.
-                _tapStartPosition = GetTouchPosition();
+                // Reads the first touch, or the pointer position when no touch is active, such as
+                // a mouse press.
+                _tapStartPosition = CheckTouch() ? GetTouchPosition() : eventData.position;
             }
 
             base.OnPointerDown(eventData);

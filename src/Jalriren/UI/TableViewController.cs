@@ -291,7 +291,7 @@ namespace Jalriren.UI
                         break;
                     }
 
-                    cellTopLeft = cellBottomRight + new Vector2(0f, spacingHeight);
+                    cellTopLeft = cellBottomRight + new Vector2(0f, -spacingHeight);
                 }
 
                 FillVisibleRectWithVerticalCells();
@@ -380,7 +380,7 @@ namespace Jalriren.UI
                         break;
                     }
 
-                    cellTopLeft = cellBottomRight + new Vector2(-spacingWidth, 0f);
+                    cellTopLeft = cellBottomRight + new Vector2(spacingWidth, 0f);
                 }
 
                 FillVisibleRectWithHorizontalCells();
@@ -472,16 +472,16 @@ namespace Jalriren.UI
                         }
                         else if ((i + 1) % constraintCount == 0)
                         {
-                            cell.Left = cell.Top = new Vector2(padding.left, cellTopLeft.y - (cellH + spacingHeight));
+                            cell.Left = cell.Top = new Vector2(padding.left, cellTopLeft.y);
                         }
                         else
                         {
-                            cell.Left = cell.Top = new Vector2(cellRightTop.x + spacingWidth, cellTopLeft.y);
+                            cell.Left = cell.Top = new Vector2(padding.left, cellTopLeft.y);
                         }
                         break;
                     }
 
-                    cellTopLeft = cellBottomLeft + new Vector2(0f, spacingHeight);
+                    cellTopLeft = cellBottomLeft + new Vector2(0f, -spacingHeight);
                 }
 
                 // The first row already holds one cell, so filling starts at column 1.

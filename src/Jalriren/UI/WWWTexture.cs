@@ -12,6 +12,8 @@ namespace Jalriren.UI
     {
         private Image _image;
 
+        private string _currentUrl;
+
         private Image image
         {
             get
@@ -54,6 +56,7 @@ namespace Jalriren.UI
         public void SetTexture(string url)
         {
             var stream = new ScheduledNotifier<float>();
+            this._currentUrl = url;
             // The image stays invisible until a sprite is ready, so the previous picture never
             // shows under a new URL.
             this.image.color = Color.clear;
@@ -67,18 +70,26 @@ namespace Jalriren.UI
                 var getter = ObservableWWW.GetWWW(url, progress: stream).Subscribe(
                     www =>
                     {
-                        this.image.color = Color.white;
-                        this.image.sprite
-                            = Sprite.Create(www.texture, new Rect(0.0f, 0.0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                        var texture = www.texture;
+                        var sprite
+                            = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                         // Add throws if the key exists; two requests for one uncached URL both
                         // fetching would make the second completion throw.
-                        this.cachedSpriteDic.Add(url, this.image.sprite);
+                        this.cachedSpriteDic.Add(url, sprite);
+                        if (this._currentUrl == url)
+                        {
+                            this.image.color = Color.white;
+                            this.image.sprite = sprite;
+                        }
                     },
                     WWWErrorException =>
                     {
                         // On failure the image stays transparent rather than showing the old
                         // sprite.
-                        this.image.color = Color.clear;
+                        if (this._currentUrl == url)
+                        {
+                            this.image.color = Color.clear;
+                        }
                         Debug.unityLogger.Log(WWWErrorException);
                     }
                 );
@@ -98,6 +109,11 @@ namespace Jalriren.UI
         {
             if (this._cachedSpriteDic != null)
             {
+                foreach (var sprite in this._cachedSpriteDic.Values)
+                {
+                    Destroy(sprite.texture);
+                    Destroy(sprite);
+                }
                 this._cachedSpriteDic.Clear();
                 this._cachedSpriteDic = null;
             }

@@ -57,16 +57,17 @@ namespace Jalriren.Util
         protected virtual bool FunctionPlayEnd(Script_SpriteStudio6_Root InstanceRoot, GameObject ObjectControl)
         {
             this.CallUserDataCallbackAll();
-            if (PlayEndCallback != null)
-            {
-                PlayEndCallback();
-                // Cleared after the call so a finished animation's callback never fires twice.
-                PlayEndCallback = null;
-            }
-
             // Clearing the name makes IsPlaying false and lets the same looping animation be
             // started again.
             CurrentAnim = null;
+            if (PlayEndCallback != null)
+            {
+                var callback = PlayEndCallback;
+                // Cleared before the call so a finished animation's callback never fires twice.
+                PlayEndCallback = null;
+                callback();
+            }
+
             return true;
         }
 
@@ -163,6 +164,7 @@ namespace Jalriren.Util
             // later so callers never hang.
             if (!loop)
             {
+                PlayEndCallback = playEndCallback;
                 Utils.DelayFrameCall(1, () => this.FunctionPlayEnd(null, null));
             }
         }

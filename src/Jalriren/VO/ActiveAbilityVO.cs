@@ -159,7 +159,7 @@ namespace Jalriren.VO
 		{
 			var maxLevel = MasterVO.Instance.ActiveAbilityLevelMasterDic.Keys.Max();
 			var hash = GetLevelAndFractionExpHash(addExp);
-			return hash[0] == maxLevel;
+			return hash[0] >= maxLevel;
 		}
 
 		/// <summary>

@@ -56,13 +56,13 @@ namespace Jalriren.VO
 		private GardenObjectAttributeMasterVO _attributeMasterVO;
 
 		/// <summary>
-		/// Keyed by this object's own code. A missing entry gives null and is looked up again on
+		/// Keyed by this object's attribute_code. A missing entry gives null and is looked up again on
 		/// later reads.
 		/// </summary>
 		public GardenObjectAttributeMasterVO attributeMasterVO {
 			get {
-				if (_attributeMasterVO == null && MasterVO.Instance.GardenObjectAttributeMasterDic.ContainsKey(code)) {
-					_attributeMasterVO = MasterVO.Instance.GardenObjectAttributeMasterDic[code];
+				if (_attributeMasterVO == null && attribute_code != null && MasterVO.Instance.GardenObjectAttributeMasterDic.ContainsKey(attribute_code)) {
+					_attributeMasterVO = MasterVO.Instance.GardenObjectAttributeMasterDic[attribute_code];
 				}
 
 				return _attributeMasterVO;

@@ -42,7 +42,7 @@ namespace Jalriren.VO
 					return App.Now;
 
 				// The format must match exactly, or FormatException is thrown.
-				return DateTime.ParseExact (time, "yyyy/MM/dd HH:mm", null);
+				return DateTime.ParseExact (time, "yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 

@@ -228,7 +228,7 @@ namespace Jalriren.VO
                 // Throws FormatException when time is not exactly in this pattern.
                 return DateTime.ParseExact(time,
                                            "yyyy/MM/dd HH:mm",
-                                           null);
+                                           System.Globalization.CultureInfo.InvariantCulture);
             }
         }
     }

@@ -29,9 +29,9 @@ namespace Jalriren.VO
                         // Throws if a condition code is absent from the master.
                         _missionTexts += MasterVO.Instance.MissionCondititonMasterDic[miCode].mission_text + "\n";
                     }
-                    // Drops the trailing newline; with no condition codes the string is empty and
-                    // Remove(-1) throws.
-                    _missionTexts = _missionTexts.Remove(_missionTexts.Length - 1);
+                    // Drops the trailing newline; with no condition codes the string stays empty.
+                    if (_missionTexts.Length > 0)
+                        _missionTexts = _missionTexts.Remove(_missionTexts.Length - 1);
                 }
 
                 return _missionTexts;

@@ -54,6 +54,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void UnitsOfTheSignedInPartiesWithoutSupportUnitsHaveNoSupporter()
+		{
+			var party = App.core.playerVO.all_parties.First(p => p.party_units.Any());
+			Assert.Empty(party.party_units.First().support_units);
+			Assert.Equal(new List<int> { 0, 0, 0, 0 }, party.supporterIdsFillZero);
+		}
+
+		[Fact]
 		public void APartyTheServerRefusesReachesTheErrorCallback()
 		{
 			var party = new PartyVO { kind = 0, index = 0 };

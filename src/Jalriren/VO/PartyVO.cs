@@ -55,9 +55,8 @@ namespace Jalriren.VO
                 for (int i = 0; i < MAX_PARTY_UNIT_NUM; i++)
                 {
                     var partyUnitVO = party_units.Find(a => a.unit_index == i);
-                    // Assumes every placed unit has at least one support unit; an empty
-                    // support_units list throws.
-                    ints.Add(partyUnitVO != null ? !(partyUnitVO.support_units[0].UnitVO == null) ? partyUnitVO.support_units[0].UnitVO.id : 0 : 0);
+                    // A placed unit without support units gives 0.
+                    ints.Add(partyUnitVO != null && partyUnitVO.support_units != null && partyUnitVO.support_units.Any() ? !(partyUnitVO.support_units[0].UnitVO == null) ? partyUnitVO.support_units[0].UnitVO.id : 0 : 0);
                 }
 
                 return ints;

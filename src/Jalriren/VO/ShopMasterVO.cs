@@ -64,6 +64,9 @@ namespace Jalriren.VO {
 				var local = App.Now;
 				var updateTime = new DateTime (local.Year, local.Month, local.Day,
 					int.Parse (times [0]), int.Parse (times [1]), 0);
+				var previousUpdateTime = updateTime.AddDays(-1);
+				if (previousUpdateTime.CompareTo (cacheTime) > 0 && previousUpdateTime.CompareTo (local) < 0)
+					return true;
 				// Only the first entry is pushed to the next day when it is earlier than the
 				// cache.
 				if (i == 0) {

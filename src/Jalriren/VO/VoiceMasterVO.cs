@@ -70,6 +70,14 @@ namespace Jalriren.VO
 			}
 
 			var pickedVoice = PickVoice(kind, kindValue, npcCpde);
+			if (pickedVoice == null)
+			{
+				if (showModal)
+				{
+					SceneLoader.Instance.HideHTTPConnectionModal(false);
+				}
+				return;
+			}
 
 			var paths = new List<string>();
 			paths.Add(pickedVoice.voice_path);
@@ -109,6 +117,14 @@ namespace Jalriren.VO
 			else
 			{
 				pickedVoice = PickVoice(kind, kindValue, npcCode);
+			}
+			if (pickedVoice == null)
+			{
+				if (showModal)
+				{
+					SceneLoader.Instance.HideHTTPConnectionModal(false);
+				}
+				return null;
 			}
 			NpcMasterVO pickedNpc = pickedVoice.npcMaster;
 

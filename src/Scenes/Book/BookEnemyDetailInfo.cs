@@ -34,8 +34,9 @@ namespace Scenes.Book
             EnemyUnitMasterVO myData = MasterVO.Instance.EnemyUnitMasterDic[enemyCode];
             _enemyNameText.text = myData.name;
             _enemyFlavorText.text = myData.description;
-            // Replaces _loadSub without disposing the earlier load, so a load still pending from a
-            // previous SetData can still add its chip.
+            // Disposes the earlier load before replacing _loadSub, so a load still pending from a
+            // previous SetData cannot add its chip.
+            this.DisposeLoadCallBack();
             _loadSub = SceneLoader.Instance.LoadAssetBundleAsync(myData.chip_path, (asset) =>
             {
                 ChipController chict = ChipController.Create(asset as GameObject, _enemyChipParent, 1.0f, false, "wait");

@@ -19,6 +19,7 @@ namespace Scenes.Book
 			_skillIcon.Set(data._skillVO);
 			// Old icons are removed first because cells are reused for other rows.
 			_weaponKindIconParent.DestroyAllChild();
+			_weaponKindText.gameObject.SetActive(true);
 			foreach(var a in data._skillVO.equipment_type)
 			{
 				// Code "99" adds no icon and hides the weapon kind text.

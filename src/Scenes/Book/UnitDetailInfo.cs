@@ -75,10 +75,11 @@ namespace Scenes.Book
 					DisposeFaceSceneLoadCallBack();
 				});
 			_unitInfo.Set(masterVO);
-			// Find returns null when no kind 501 entry exists for this unit, so the message read
-			// would throw.
-			_flavorText.text = MasterVO.Instance.voice_masters.Find(a => a.kind == descriptionVoiceKind &&
-				unitCode == a.kind_code).message;
+			// Find returns null when no kind 501 entry exists for this unit, so the text is then
+			// left empty.
+			var descriptionVoice = MasterVO.Instance.voice_masters.Find(a => a.kind == descriptionVoiceKind &&
+				unitCode == a.kind_code);
+			_flavorText.text = descriptionVoice != null ? descriptionVoice.message : string.Empty;
 
 			// Order of the adds sets play order: friendship, other friend, lobby, then owner page
 			// lines; entries without a label are left out.

@@ -77,6 +77,10 @@ namespace Scenes.Clan
             // created.
             _clanImageFaceSceneController.Dispose();
             _clanImageFaceSceneController.transform.DestroyAllChild(string.Empty);
+            if (_currentCoroutine != null)
+            {
+                StopCoroutine(_currentCoroutine);
+            }
             _currentCoroutine = StartCoroutine(SetWait(clanMaster.select_asset_path));
         }
 

@@ -47,6 +47,7 @@ namespace Scenes.Clan {
 		/// </summary>
 		public void InitAsClanRank(ClanRankingVO clanRankVO, Texture2D clanRankBgTexture) {
 
+			DisposeSubscription ();
 			_objectParent.gameObject.SetActive(true);
 			// The parent is cleared and any RawImage left by a texture tower is removed, because
 			// towers can be re-initialised with a different asset kind.

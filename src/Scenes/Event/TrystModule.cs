@@ -413,10 +413,11 @@ namespace Scenes.Event
 
             App.proxy.voteProxy.Vote(_voteMasterVO.code, kind, _kindCode, giftNum, () =>
             {
+                vote = _voteVOs.FirstOrDefault(a => a.vote_code == _voteMasterVO.code && a.kind_code == _kindCode);
                 if (vote == null)
                 {
                     var _vote = new VoteVO();
-                    _vote.amount = UnitGiftNum.Value;
+                    _vote.amount = giftNum;
                     _vote.kind = kind;
                     _vote.kind_code = _kindCode;
                     _vote.vote_code = _voteMasterVO.code;
@@ -425,7 +426,7 @@ namespace Scenes.Event
                 }
                 else
                 {
-                    vote.amount = UnitGiftNum.Value;
+                    vote.amount += giftNum;
                 }
             });
         }

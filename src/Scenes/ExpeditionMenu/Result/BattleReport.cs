@@ -62,7 +62,7 @@ namespace Scenes.ExpeditionMenu.Result
 			var partyIndex = 0;
 			foreach (var item in _reportUnitListItems)
 			{
-				Destroy(item);
+				Destroy(item.gameObject);
 			}
 			_reportUnitListItems.Clear();
 			foreach (var reportUnitListItemVOList in reportUnitListItemVOLists)

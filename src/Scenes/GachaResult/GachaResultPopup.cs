@@ -263,9 +263,9 @@ namespace Scenes.GachaResult
 				}
 			}
 
-			for (; i < this._skillInfos.Count; i++)
+			for (; i < this.skillInfos.Count; i++)
 			{
-				this._skillInfos[i].gameObject.SetActive(false);
+				this.skillInfos[i].gameObject.SetActive(false);
 			}
 		}
 	}

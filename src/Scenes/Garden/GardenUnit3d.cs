@@ -236,7 +236,7 @@ namespace Scenes.Garden
                     // Past 3 units apart (squared 9), the cheer stops early and the unit walks on.
                     if (DistanceSqr() > 3 * 3)
                     {
-                        _agent.updatePosition = true;
+                        EnableUpdatePosition(true);
                         PrepareForWalking();
                     }
                     else

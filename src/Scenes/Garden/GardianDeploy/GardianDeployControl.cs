@@ -42,6 +42,7 @@ namespace Scenes.Garden.GardianDeploy
         /// </summary>
         private bool _saved = true;
         private GuardianBaseVO _guardianBaseVO;
+        private GuardianBaseVO _recommendedGuardianBaseVO;
         private int _page = 2;
         [SerializeField] private Animator _animator;
         [SerializeField] private RawImage _bgImage;
@@ -70,6 +71,7 @@ namespace Scenes.Garden.GardianDeploy
             _hpUnitGroup.Initialize(gardenVO, (UnitVO selectedUnit, StatusVO.KIND kind, int indexInHpList) =>
             {
                 OnClickStatusGuardianUnitListItem(selectedUnit, kind, UnitSortBalloon.TYPE.HP);
+                _hpUnitGroup.gameObject.SetActive(false);
                 _detailInfo.SetHpIndex(indexInHpList);
             });
             _mainStatusUnitGroup.Initialize(gardenVO, OnClickStatusGuardianUnitListItem);
@@ -89,6 +91,7 @@ namespace Scenes.Garden.GardianDeploy
             _state = STATE.DEPLOYED_UNIT;
             _saved = true;
             _unitChanged = false;
+            _recommendedGuardianBaseVO = null;
             // Page 1 is the start page for both the carousel and the labels, so the two begin in
             // agreement.
             _scroll.Initialize((newPage) =>
@@ -179,11 +182,12 @@ namespace Scenes.Garden.GardianDeploy
                 case STATE.DEPLOYED_UNIT:
                     if (!_saved)
                     {
-                        // Confirming clears _unitChanged, so Hide skips the asset reload and the
-                        // hide callback gets null.
+                        // Confirming restores any auto deploy result already on the server;
+                        // without one it clears _unitChanged, so the hide callback gets null.
                         var data = YesNoDialog.Build("変更せずに戻る", "設定に変更がありますが、\n変更を適用せずに画面を戻してよろしいですか？", () =>
                         {
-                            _unitChanged = false;
+                            _unitChanged = _recommendedGuardianBaseVO != null;
+                            if (_unitChanged) _guardianBaseVO = _recommendedGuardianBaseVO;
                             Hide();
                         }, null, "決定", "戻る");
                         DialogManager.Open(data, true, false);
@@ -316,6 +320,7 @@ namespace Scenes.Garden.GardianDeploy
                         // Clone the server result so that later edits do not change the object the
                         // proxy passed back.
                         _guardianBaseVO = newGuardianVO.Clone();
+                        _recommendedGuardianBaseVO = newGuardianVO.Clone();
                         _saved = true;
                         _unitChanged = true;
                         UpdatePage(_page);

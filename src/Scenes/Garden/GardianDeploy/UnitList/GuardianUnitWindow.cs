@@ -59,9 +59,9 @@ namespace Scenes.Garden.GardianDeploy.UnitList
         /// </summary>
         public void OnClickUnitListItem(UnitVO unitVO)
         {
-            // This is a reference comparison, so a different UnitVO object with the same id counts
-            // as a new selection.
-            if (_unitVO == unitVO)
+            // Compares by id, so a different UnitVO object with the same id counts as the same
+            // selection.
+            if (_unitVO != null && unitVO != null && _unitVO.id == unitVO.id)
             {
                 _unitVO = null;
             }

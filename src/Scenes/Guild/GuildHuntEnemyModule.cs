@@ -51,7 +51,7 @@ namespace Scenes.Guild
 		public void InitializeEnemyModule(HuntingVO huntingVO)
 		{
 			_huntingVO = huntingVO;
-            _dropListItemList = new List<DropListItem>();
+            _dropListItemList = _dropListItemList ?? new List<DropListItem>();
 			UpdateHuntingData(_huntingVO);
 			UpdateEnemyData();
 		}

@@ -75,7 +75,7 @@ namespace Scenes.Guild
 
             // The list must exist before CreateDropAreaList, because ClearListItems iterates it
             // first.
-            _dropAreaListItemList = new List<HuntDropAreaListItem>();
+            if (_dropAreaListItemList == null) _dropAreaListItemList = new List<HuntDropAreaListItem>();
 
 			if (_isCoolTime)
             {

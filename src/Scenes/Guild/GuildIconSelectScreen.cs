@@ -36,7 +36,7 @@ namespace Scenes.Guild
 
                 ScreenManager.Open(createGuildScreen, false, true, true);
             }
-            else if(screenBase is GuildScreen)
+            else if(screenBase is GuildScreen && selectedMaster != null)
             {
                 var guildScreen = screenBase as GuildScreen;
                 // For an existing guild, the change is applied locally and the screen reopened

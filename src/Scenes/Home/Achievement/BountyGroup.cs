@@ -193,9 +193,12 @@ namespace Scenes.Home.Achievement
                             var displayableBoundVOs = App.core.playerVO.displayable_bounties;
                             _onUseSpeedTicket(displayableBoundVOs);
                             // If the bounty is gone from the reloaded list, newBoundVO is null and
-                            // UpdateKillCount will throw.
+                            // the kill count update is skipped.
                             var newBoundVO = displayableBoundVOs.FirstOrDefault(a => a.bounty_code == bountyVO.bounty_code);
-                            dialog.UpdateKillCount(index, newBoundVO);
+                            if (newBoundVO != null)
+                            {
+                                dialog.UpdateKillCount(index, newBoundVO);
+                            }
                             DialogManager.SetChildObjectsActive(true);
                             ScreenManager.Return();
                         });

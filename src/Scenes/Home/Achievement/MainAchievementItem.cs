@@ -103,8 +103,12 @@ namespace Scenes.Home.Achievement
         private void SetRemainingTime(AchievementMasterVO achievementVO)
         {
             var now = App.Now;
-            // Any non-empty end_time clears the text and skips every category below.
-            if (!string.IsNullOrEmpty(achievementVO.end_time))
+            // A non-empty end_time clears the text and skips the categories below, except for event
+            // and clan missions, which show their deadline.
+            var category = (AchievementMasterVO.CATEGORY)achievementVO.category;
+            if (!string.IsNullOrEmpty(achievementVO.end_time)
+                && category != AchievementMasterVO.CATEGORY.EVENT
+                && category != AchievementMasterVO.CATEGORY.CLAN)
             {
                 _remainingTimeText.text = string.Empty;
                 return;

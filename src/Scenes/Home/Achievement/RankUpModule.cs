@@ -75,6 +75,7 @@ namespace Scenes.Home.Achievement
 			state = STATE.TANKO;
 
 			this.gameObject.SetActive(true);
+			this._button.interactable = true;
 			(this._beforeApText.transform as RectTransform).localScale = new Vector3(2f, 0, 1);
 			(this._afterApText.transform as RectTransform).localScale = new Vector3(2f, 0, 1);
 			(this._beforeMaxJobLevelText.transform as RectTransform).localScale = new Vector3(2f, 0, 1);

@@ -494,7 +494,10 @@ namespace Scenes.Home
 						}
 
 						//未再生であればクラバトの達成度の画面を出す
-						AutoOpenClanAchievement();
+						if (App.core.playerVO.belongToClan && MasterVO.Instance.clan_period_masters.Exists(a => a.IsAvailable(now)))
+						{
+							AutoOpenClanAchievement();
+						}
 					};
 					
 					// An unseen login story for the current time plays before closeStoryCallBack.

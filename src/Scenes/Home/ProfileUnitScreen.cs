@@ -34,6 +34,7 @@ namespace Scenes.Home
         /// </summary>
         public void OnClickSubmitButton()
         {
+            if (_currentUnitVO == null) return;
             App.proxy.playerProxy.UpdateFavoriteUnit(_currentUnitVO.unit_code, () =>
             {
                 _onDecide();

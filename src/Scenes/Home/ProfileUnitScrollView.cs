@@ -26,7 +26,7 @@ namespace Scenes.Home
                 selectedUnitItemData.unitVO = unitVO;
                 // Compares against the unit that was favourite when the list opened, not the
                 // latest click.
-                selectedUnitItemData.isSelected = () => unitVO.unit_code == selectedUnitVO.unit_code;
+                selectedUnitItemData.isSelected = () => selectedUnitVO != null && unitVO.unit_code == selectedUnitVO.unit_code;
                 selectedUnitItemData.unitRelationship = MasterVO.Instance.UnitRelationshipMasterDic[unitVO.unit_code];
                 selectedUnitItemData.onClick = () => onClickItem(selectedUnitItemData);
 

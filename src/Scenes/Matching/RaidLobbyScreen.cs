@@ -623,7 +623,10 @@ namespace Scenes.Matching
                 }, www =>
                 {
                     // currentMatchingVO may already be null here if an earlier path cleared it.
-                    App.proxy.fayeProxy.CloseMatchingCh(App.core.currentMatchingVO.id);
+                    if (App.core.currentMatchingVO != null)
+                    {
+                        App.proxy.fayeProxy.CloseMatchingCh(App.core.currentMatchingVO.id);
+                    }
                     ShortMessage.Show(mes);
                     onReturnClick.Invoke();
                 });

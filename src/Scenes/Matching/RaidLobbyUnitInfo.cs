@@ -69,7 +69,8 @@ namespace Scenes.Matching
 			// 空データが渡された場合は空フレーム表示
 			if (string.IsNullOrEmpty(a_unitVO.name))
 			{
-				// An empty name is shown as an empty frame, and unitVO keeps its previous value.
+				// An empty name is shown as an empty frame, and unitVO is cleared.
+				unitVO = null;
 				ClearUnit();
 				return;
 			}

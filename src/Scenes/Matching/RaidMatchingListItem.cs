@@ -97,6 +97,9 @@ namespace Scenes.Matching
 			// The icon arrives asynchronously, so a reused cell can briefly keep the previous
 			// room's texture until this callback runs.
 			SceneLoader.Instance.LoadAssetBundleAsync( listItemData.matchingVO.enemyUnitMasterVO.icon_path, delegate( UnityEngine.Object icon ) {
+				if( _listItemData!=listItemData ) {
+					return;
+				}
 				_enemyIconRawImage.texture = ( Texture ) icon;
 				_enemyIconRawImage.color = Color.white;
 			} );
@@ -104,10 +107,10 @@ namespace Scenes.Matching
 			// Rooms whose enemy has no barrier attribute hide the icon's parent rather than the
 			// icon itself.
 			if( listItemData.matchingVO.enemyUnitMasterVO.attribute_barrier_kind!=(int)GameInfoVO.ATTR.NON ) {
+				_barrierAttrIcon.transform.parent.gameObject.SetActive( true );
 				_barrierAttrIcon.Set( ( GameInfoVO.ATTR ) listItemData.matchingVO.enemyUnitMasterVO.attribute_barrier_kind );
 				} else {
-				// Nothing here re-activates this parent, so once hidden it stays hidden for later
-				// rooms bound to the same cell.
+				// The branch above re-activates this parent for later rooms bound to the same cell.
 				_barrierAttrIcon.transform.parent.gameObject.SetActive( false );
 			}
 			_ownerNameText.text = listItemData.matchingVO.owner_name;

@@ -35,6 +35,7 @@ namespace Scenes.Shop
 		[SerializeField] private RawImage _forceLabelRawImage;
 		[SerializeField] private Text _rankingText;
 		[SerializeField] private GameObject _firstGoldTagGO;
+		private PlayerVO _player;
 
 		public override void UpdateContent(GuardianBattleLogVO listItemData) 
 		{
@@ -58,15 +59,16 @@ namespace Scenes.Shop
 
 		void SetPlayerData(PlayerVO player) 
 		{
+			_player = player;
 			_enemyPlayerNameText.text = player.name;
 			_rank.CreateNum(player.rank, ImageNum.ALIGNMENT.CENTER);
 
-			// The icon stays hidden until the async load finishes. The this != null check skips
-			// the update if the cell was destroyed in the meantime.
+			// The icon stays hidden until the async load finishes. The update is skipped if the
+			// cell was destroyed or bound to another player in the meantime.
 			_enemyFavoriteIconRawImage.gameObject.SetActive(false);
 			SceneLoader.Instance.LoadAssetBundleAsync(player.favorite_icon_path, asset => 
 			{
-				if(this != null) 
+				if(this != null && _player == player) 
 				{
 					_enemyFavoriteIconRawImage.gameObject.SetActive(true);
 					_enemyFavoriteIconRawImage.texture = (Texture)asset;

@@ -72,8 +72,8 @@ namespace Scenes.Matching
 			_joinDescriptionText.text = JOIN_DESCRIPTION.Replace( "(itemname)", itemMaster.name );
 
 			_normalRaidButtonGO.SetActive( isOwner && !isOpenClanRaid );
-			_clanRaidButton.gameObject.SetActive( isOwner );
-			// The clan button stays visible for owners but can be pressed only by clan members.
+			_clanRaidButton.gameObject.SetActive( isOwner && isOpenClanRaid );
+			// The clan button shows for owners only while a clan raid is open; only clan members can press it.
 			_clanRaidButton.interactable = App.core.playerVO.belongToClan;
 
 			_decideButtonGO.SetActive( !isOwner );

@@ -27,6 +27,7 @@ namespace Scenes.PaymentShop
             }
             SceneLoader.Instance.LoadAssetBundleAsync(path, (asset) => {
                 // Cast directly, so a non-texture asset throws rather than leaving the icon blank.
+                if (_icon == null) return;
                 _icon.texture = (Texture2D)asset;  
             });
 

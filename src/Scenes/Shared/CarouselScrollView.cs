@@ -69,10 +69,15 @@ namespace Scenes.Shared
 
 		public void Initialize(Action<int> onTweenOut, int page)
 		{
+			RectTransform previous = (_childListItems != null && 0 < _page && _page <= _childListItems.Count) ? _childListItems[index] : null;
 			_onTweenOut = onTweenOut;
 			_page = page;
 			_childListItems = null;
 			// Expects page in 1..child count; other values throw.
+			if (previous != null && previous != childListItems[index])
+			{
+				previous.gameObject.SetActive(false);
+			}
 			childListItems[index].gameObject.SetActive(true);
 		}
 

@@ -37,8 +37,8 @@ namespace Scenes.Shared
             gardenObjectImage.enabled = false;
             _loadSub = SceneLoader.Instance.LoadAssetBundleAsync(itemMasterVO.asset_bundle_icon_path, 
                 delegate (UnityEngine.Object asset) {
-                    // The texture is never assigned in this overload, only the visibility and
-                    // size.
+                    // The texture, the visibility and the size are set here.
+                    gardenObjectImage.texture = asset as Texture2D;
                     gardenObjectImage.enabled = true;              
                     Jalriren.VO.GardenObjectVO masterVO  = new Jalriren.VO.GardenObjectVO(itemMasterVO,0);
                     // Codes whose last six digits are 111111 get a fixed size of 115.2 by 115.2

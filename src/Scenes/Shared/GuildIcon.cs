@@ -65,7 +65,7 @@ namespace Scenes.Shared
 			}
 			else
 			{
-
+				DisposeLoadSubscription();
 				if (this.iconImage != null)
 				{
 					this.iconImage.enabled = false;

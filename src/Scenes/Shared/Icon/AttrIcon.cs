@@ -13,14 +13,18 @@ namespace Scenes.Shared.Icon
 		public void Set(GameInfoVO.ATTR attr)
 		{
 			var uiAssets = App.uiAssets;
-			// STRIKE, CUT and SPEAR all share the crash icon here. GetAttributeTexture gives each
+			// STRIKE, CUT and SPEAR each have their own icon here. GetAttributeTexture gives each
 			// of them its own icon.
 			switch (attr)
 			{
 				case GameInfoVO.ATTR.STRIKE:
-				case GameInfoVO.ATTR.CUT:
-				case GameInfoVO.ATTR.SPEAR:
 					this._image.texture = uiAssets.iconAttrCrash;
+					break;
+				case GameInfoVO.ATTR.CUT:
+					this._image.texture = uiAssets.iconAttrCut;
+					break;
+				case GameInfoVO.ATTR.SPEAR:
+					this._image.texture = uiAssets.iconAttrPierce;
 					break;
 				case GameInfoVO.ATTR.FIRE:
 					this._image.texture = uiAssets.iconAttrFire;

@@ -32,8 +32,9 @@ namespace Scenes.Shared.Icon {
         public void SetByPath(string path) {
             if(_unitIconRawImage != null) {
                 _unitIconRawImage.enabled = false;
-                // A previous subscription is not disposed here, so calling this again before the
-                // first load completes overwrites the handle to the older load.
+                // A previous subscription is disposed here, so calling this again before the
+                // first load completes cancels the older load.
+                DisposeLoadSubscription();
                 _loadSubscription = SceneLoader.Instance.LoadAssetBundleAsync(path, (asset) => {
                     // The callback can run after the component is destroyed; the null check uses
                     // Unity's destroyed-object comparison to avoid touching a dead RawImage.

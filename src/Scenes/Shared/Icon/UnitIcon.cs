@@ -178,6 +178,7 @@ namespace Scenes.Shared.Icon {
         /// マスタデータでのセットアップ
         /// </summary>
         public void Initialize(Jalriren.VO.UnitMasterVO unitMasterVO) {
+            DisposeLoadSubscription();
             SetUnitFaceIcon(unitMasterVO.face_icon_path);
             if(unitKindIcon != null){
                 unitKindIcon.Set(unitMasterVO.kind);
@@ -345,7 +346,7 @@ namespace Scenes.Shared.Icon {
         }
 
         /// <summary>
-        /// The master-data Initialize calls this directly without disposing the previous load.
+        /// The master-data Initialize calls this directly after disposing the previous load.
         /// </summary>
         private void SetUnitFaceIcon(string faceIconPath) {
             if(unitIconRawImage != null){

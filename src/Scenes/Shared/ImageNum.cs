@@ -311,6 +311,7 @@ namespace Scenes.Shared
         {
             transform.DestroyAllChild();
             _createdNumRT.Clear();
+            _cachedNum = -1;
         }
 
         /// <summary>

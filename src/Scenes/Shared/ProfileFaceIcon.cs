@@ -75,6 +75,7 @@ namespace Scenes.Shared
 
             this.LoadAndSetFaceIcon(playerVOBase.favorite_icon_path);
             this.LoadAndSetFrame(titlePath);
+            this.UnsubscribeRank();
 
             // A live PlayerVO is watched so the rank gauge follows exp changes; any other player
             // data shows only a fixed rank with no gauge.
@@ -102,6 +103,7 @@ namespace Scenes.Shared
 
             this.LoadAndSetFaceIcon(rankingVO.ranker_icon_path);
             this.LoadAndSetFrame(titlePath);
+            this.UnsubscribeRank();
 
             if (showRank)
                 this.UpdateRank(rankingVO.ranker_rank, -1);
@@ -163,6 +165,7 @@ namespace Scenes.Shared
                 // Fill is exp divided by the exp needed for the next rank, for example 150 of 600
                 // gives 0.25; zero needed gives an empty gauge instead of a division by zero.
                 _rankExpImage.fillAmount = (nextRankExp == 0) ? 0 : 1f * exp / (float)(nextRankExp);
+                _rankExpImage.transform.parent.gameObject.SetActive(true);
             }
             else if (_rankExpImage != null)
                 _rankExpImage.transform.parent.gameObject.SetActive(false);

@@ -122,7 +122,7 @@ public class PartyEditItem : MonoBehaviour {
 			else {
 				unitList[ i ].SetData ( unitVO , false , false );
 
-				supportUnitList[ i ].SetData ( supportUnitVO , false , true );
+				supportUnitList[ i ].SetData ( unitVO == null || unitList[ i ].unitId == 0 ? null : supportUnitVO , false , true );
 			}
 		}
 	}

@@ -1037,9 +1037,10 @@ namespace Scenes.Shared.UnitList
                 if (partyVO == null) continue;
 
                 var partyUnitVO = partyVO.party_units.FirstOrDefault(a => unitIds.Contains(a.unit_id));
-                if (partyUnitVO != null)
+                while (partyUnitVO != null)
                 {
                     partyVO.party_units.Remove(partyUnitVO);
+                    partyUnitVO = partyVO.party_units.FirstOrDefault(a => unitIds.Contains(a.unit_id));
                 }
             }
 

@@ -47,8 +47,8 @@ namespace Scenes.Shared.WeaponList
             {
                 return;
             }
-            // Only unit_id above 1 counts as held by a character; any other value hides the face.
-            if (data.weaponVO.unit_id > 1)
+            // Only unit_id above 0 counts as held by a character; any other value hides the face.
+            if (data.weaponVO.unit_id > 0)
             {
                 _unitImageGO.SetActive(true);
                 // Clears the old face at once so a reused cell never shows the previous holder

@@ -128,7 +128,7 @@ namespace Scenes.Shop
         }
 
         /// <summary>
-        /// Finds the next "H:mm" or "HH:mm" time at or after now and sets _updateTime. Times are
+        /// Finds the next "H:mm" or "HH:mm" time after now and sets _updateTime. Times are
         /// assumed sorted. If every time has passed, index 0 wraps to tomorrow: at 23:30 with
         /// ["4:00","16:00"], 4:00 is picked, today's 4:00 is already past, so the next day at 4:00
         /// is used.
@@ -148,7 +148,7 @@ namespace Scenes.Shop
             {
                 return int.Parse(a.Split(':')[0]) > now.Hour
                        ||
-                       (int.Parse(a.Split(':')[0]) == now.Hour && int.Parse(a.Split(':')[1]) >= now.Minute);
+                       (int.Parse(a.Split(':')[0]) == now.Hour && int.Parse(a.Split(':')[1]) > now.Minute);
             });
             index = index == -1 ? 0 : index;
 

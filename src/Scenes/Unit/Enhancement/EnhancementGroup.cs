@@ -57,8 +57,8 @@ namespace Scenes.Unit.Enhancement {
       var nextEnhancementMaster = unitVO.nextEnhancementMaster;
       if (nextEnhancementMaster != null) {
         for (int i = 0; i < _requireItems.Length; i++) {
-          // Fewer master items than slots leave the remaining slots empty; an empty slot counts as
-          // lacking.
+          // Fewer master items than slots leave the remaining slots empty; an empty slot does not
+          // count as lacking.
           if (nextEnhancementMaster.required_item_masters.Count <= i) {
             Debug.LogWarning("マスタに必要アイテムが5個設定されてないぞ！");
             _requireItems[i].SetData(null);

@@ -45,9 +45,9 @@ namespace Scenes.Unit.Enhancement {
         _effRingGO.SetActive(false);
         _blackGO.SetActive(false);
         _plusIconGO.SetActive(false);
-        // An empty slot counts as lacking, so panels that need fewer items than slots never allow
-        // All to pass.
-        _lack = true;
+        // An empty slot does not count as lacking, so panels that need fewer items than slots
+        // still allow All to pass.
+        _lack = false;
       }
     }
 

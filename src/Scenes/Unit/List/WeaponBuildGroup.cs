@@ -194,12 +194,12 @@ namespace Scenes.Unit.List {
 				StopCoroutine(_produceEffectOp);
 				_produceEffectOp = null;
 			}
-			_produceWeaponVO = newWeapon;
 			// When the enhanced weapon sits in this slot, _weaponVO is replaced so it does not
 			// keep pointing at the pre-enhance object.
-			if (_weaponVO != null && newWeapon.position == _weaponVO.position) {
+			if (_weaponVO != null && _weaponVO == _produceWeaponVO) {
 				_weaponVO = newWeapon;
 			}
+			_produceWeaponVO = newWeapon;
 			_materialWeaponListGroup.InitListData(_produceWeaponVO);
 			_unitWeaponInfo.SetAsProduce(_produceWeaponVO, 0);
 			UpdateWeaponHaveNumText();

@@ -54,6 +54,8 @@ namespace Scenes.Unit
         if (_showDiffStatusOp != null)
         {
           SkipShowDiff(newEnhanceCode, newCost);
+          _statusDisplay.SetData(newStatusVO);
+          _attrRegistDisplay.SetData(newStatusVO);
         }
         else
         {

@@ -56,7 +56,7 @@ public class AutoRepeatDialog : DialogBase {
 	}
 
 	void SetText() {
-		_repeatNumInputField.text = _repeatNum.ToString("N0").ToString();
+		_repeatNumInputField.text = _repeatNum.ToString();
 		_useApNumText.text = (_questMaster.required_ap * _repeatNum).ToString("N0");
 	}
 

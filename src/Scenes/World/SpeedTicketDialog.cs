@@ -67,7 +67,7 @@ namespace Scenes.World {
 			_plusButton.interactable = (_useNum < _speedTicketMaster.have_num && App.core.playerVO.ap - _questMaster.required_ap * (_useNum + 1) >= 0 && _useNum < _restDailyCount);
 		}
 		private void SetText() {
-			_useTicketNumInputField.text = _useNum.ToString("N0");
+			_useTicketNumInputField.text = _useNum.ToString();
 			_remainingApNumText.text = App.core.playerVO.ap.ToString("N0") + "→<color=#0000ff>" + (App.core.playerVO.ap - _questMaster.required_ap * _useNum).ToString("N0") + "</color>";
 		}
 

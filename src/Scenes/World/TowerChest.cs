@@ -68,6 +68,8 @@ namespace Scenes.World
             if (towerChestVO == null)
             {
                 _animator.Play("treasure_default");
+                _towerChestVO = null;
+                _onClick = null;
                 return;
             }
 

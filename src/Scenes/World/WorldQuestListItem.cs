@@ -239,6 +239,7 @@ namespace Scenes.World
 		private void SetAsDelivery()
 		{
 			_questBgImage.sprite = _deliveryQuestBgSprite;
+			_completeGO.SetActive(false);
 			_soloTargetGO.SetActive(false);
 			_raidTargetGO.SetActive(false);
 			_missionListGO.SetActive(false);

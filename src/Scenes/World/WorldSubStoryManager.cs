@@ -254,7 +254,10 @@ namespace Scenes.World
 				_bgRawImage.gameObject.SetActive (true);
 				_bgRawImage.texture = (Texture2D)SceneLoader.Instance.assetBundleNameToAssetMap [_towerMaster.bannerPath];
 			} else {
+				var loadingTowerMaster = _towerMaster;
 				SceneLoader.Instance.LoadAssetBundleAsync (_towerMaster.bannerPath, (UnityEngine.Object img) => {
+					if (_towerMaster != loadingTowerMaster)
+						return;
 					_bgRawImage.gameObject.SetActive (true);
 					_bgRawImage.texture = (Texture2D)img;
 				});

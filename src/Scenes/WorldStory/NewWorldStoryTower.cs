@@ -276,8 +276,8 @@ namespace Scenes.WorldStory
         /// </summary>
         private void PlayMoveAnimation(WorldStoryLineListItem prevListItem, WorldStoryLineListItem currentListItem)
         {
-            // isPlayingAnim is cleared only once the enemy animation ends at a non-lock tower;
-            // when the destination is a lock tower it stays true.
+            // isPlayingAnim is cleared once the enemy animation ends at a non-lock tower, or once
+            // the walk ends when the destination is a lock tower.
             isPlayingAnim = true;
 
             // A cleared lock tower plays its unlock effect before the walk; other towers play the
@@ -296,6 +296,10 @@ namespace Scenes.WorldStory
                                 isPlayingAnim = false;
                             });
                         }
+                        else
+                        {
+                            isPlayingAnim = false;
+                        }
                     }));
                 });
             }
@@ -312,6 +316,10 @@ namespace Scenes.WorldStory
                             {
                                 isPlayingAnim = false;
                             });
+                        }
+                        else
+                        {
+                            isPlayingAnim = false;
                         }
                     }));
                 });

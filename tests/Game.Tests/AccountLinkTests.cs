@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J3: Twitter, Facebook and portal links: the tokens kept in LoginID, sent to the server, and cleared.
+	/// Twitter, Facebook and portal links: the tokens kept in LoginID, sent to the server, and cleared.
 	[Collection("client")]
 	public class AccountLinkTests
 	{

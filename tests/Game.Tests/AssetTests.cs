@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J22: asset download from the stand-in CDN (data/assetbundles/Android).
+	/// Asset download from the stand-in CDN (data/assetbundles/Android).
 	[Collection("client")]
 	public class AssetTests
 	{

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// The battle rules of issue 17: BattleProxy's parsing and result rules, the exp rule, the
+	/// The battle rules: BattleProxy's parsing and result rules, the exp rule, the
 	/// BaseBattle/SoloBattle/RaidBattle state machine and message rules, and the raid list filter.
 	[Collection("client")]
 	public class BattleRuleTests

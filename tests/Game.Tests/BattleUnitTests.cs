@@ -12,7 +12,7 @@ using BuffKinds = Jalriren.VO.ActiveAbilityEffectMasterVO.BuffKinds;
 
 namespace Game.Tests
 {
-	/// The battle units' rules of issue 17: buffs, damage and death (BattleUnitBase through a
+	/// The battle units' rules: buffs, damage and death (BattleUnitBase through a
 	/// PlayerBattleUnit set up with its chip), and the ATB gauge that orders the turns.
 	[Collection("client")]
 	public class BattleUnitTests

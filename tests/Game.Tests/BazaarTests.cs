@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J16: the player market (BazaarProxy): listings, selling and cancelling, buying, expanding.
+	/// The player market (BazaarProxy): listings, selling and cancelling, buying, expanding.
 	[Collection("client")]
 	public class BazaarTests
 	{

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J6: chat messages from the Faye chat channels and the message API; group chats.
+	/// Chat messages from the Faye chat channels and the message API; group chats.
 	[Collection("client")]
 	public class ChatTests
 	{

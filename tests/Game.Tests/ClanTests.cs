@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J18: clans through ClanProxy (ranking, personal ranking, join, reward).
+	/// Clans through ClanProxy (ranking, personal ranking, join, reward).
 	[Collection("client")]
 	public class ClanTests
 	{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J21: events and missions (EventProxy, VoteProxy, BingoProxy, BountyProxy, AchievementProxy,
+	/// Events and missions (EventProxy, VoteProxy, BingoProxy, BountyProxy, AchievementProxy,
 	/// TitleProxy, BlockProxy).
 	[Collection("client")]
 	public class EventTests

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J13: gacha (GachaProxy): draws paid from the balance, results added, unknown rewards dropped.
+	/// Gacha (GachaProxy): draws paid from the balance, results added, unknown rewards dropped.
 	[Collection("client")]
 	public class GachaTests
 	{

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J17: gardens (GardenProxy) and their guardians (GuardianProxy).
+	/// Gardens (GardenProxy) and their guardians (GuardianProxy).
 	[Collection("client")]
 	public class GardenTests
 	{

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J19: guilds through GuildProxy, hunting through HuntingProxy, and the guild's Faye channel.
+	/// Guilds through GuildProxy, hunting through HuntingProxy, and the guild's Faye channel.
 	[Collection("client")]
 	public class GuildTests
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J4: the login bonus, the badge counts and the home banners.
+	/// The login bonus, the badge counts and the home banners.
 	[Collection("client")]
 	public class HomeTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J24: master data and the book, over the masters the sign-in loads from the stand-in.
+	/// Master data and the book, over the masters the sign-in loads from the stand-in.
 	[Collection("client")]
 	public class MasterTests
 	{

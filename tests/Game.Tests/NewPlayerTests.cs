@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J2: a login that finds no player stops the sign-in for player creation; the created player then signs in.
+	/// A login that finds no player stops the sign-in for player creation; the created player then signs in.
 	[Collection("client")]
 	public class NewPlayerTests
 	{

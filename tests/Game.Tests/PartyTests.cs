@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J12: parties (PartyProxy) and party presets (PartyPreset), and the party cost rules.
+	/// Parties (PartyProxy) and party presets (PartyPreset), and the party cost rules.
 	[Collection("client")]
 	public class PartyTests
 	{

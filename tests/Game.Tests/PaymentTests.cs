@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J15: the paid shop (PaymentShopProxy, the billing listener and PaymentChecker under
+	/// The paid shop (PaymentShopProxy, the billing listener and PaymentChecker under
 	/// InAppBilling, the age chosen before paying) against the store stand-in, which leaves every
 	/// purchase unpaid unless the test marks it paid.
 	[Collection("client")]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J5: the present box: loading, receiving one, receiving all.
+	/// The present box: loading, receiving one, receiving all.
 	[Collection("client")]
 	public class PresentTests
 	{

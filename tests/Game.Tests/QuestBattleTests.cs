@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J8: a quest started through QuestPlayer.PlayQuest (opening story, then BattleProxy.Start), its
+	/// A quest started through QuestPlayer.PlayQuest (opening story, then BattleProxy.Start), its
 	/// battle through BattleProxy.Status/Finish and the result applied as the battle scene applies it
 	/// (UpdateAfterBattleResult); the speed ticket's rewards and unit exp.
 	[Collection("client")]

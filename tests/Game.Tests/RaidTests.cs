@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J9: raids through MatchingProxy and the real Faye server: the matching channel, then the
+	/// Raids through MatchingProxy and the real Faye server: the matching channel, then the
 	/// battle channels that a matching's scene_load_info opens, RealtimeBattleProxy's commands and
 	/// BattleEventHandler. A second Faye client plays the server and the other players.
 	[Collection("client")]

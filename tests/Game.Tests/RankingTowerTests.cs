@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J20: rankings, the tower, speed runs and mage wars (RankingProxy, TowerProxy, SpeedRunProxy,
+	/// Rankings, the tower, speed runs and mage wars (RankingProxy, TowerProxy, SpeedRunProxy,
 	/// MageWarsProxy).
 	[Collection("client")]
 	public class RankingTowerTests

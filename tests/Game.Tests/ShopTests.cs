@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J14: the shop (ShopProxy load, buy, exchanges) and the inventory (InventoryProxy).
+	/// The shop (ShopProxy load, buy, exchanges) and the inventory (InventoryProxy).
 	[Collection("client")]
 	public class ShopTests
 	{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J1: the start and sign-in through App.UuidLoginStart.
+	/// The start and sign-in through App.UuidLoginStart.
 	[Collection("client")]
 	public class SignInTests
 	{

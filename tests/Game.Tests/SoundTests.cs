@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J23: sound and settings, through the SoundManager of the Initialize scene and its players,
+	/// Sound and settings, through the SoundManager of the Initialize scene and its players,
 	/// loading the sounds from the stand-in CDN.
 	[Collection("client")]
 	public class SoundTests

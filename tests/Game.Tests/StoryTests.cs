@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J7: stories and tutorials from the server, marked as seen or unlocked.
+	/// Stories and tutorials from the server, marked as seen or unlocked.
 	[Collection("client")]
 	public class StoryTests
 	{

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J10: units (UnitProxy, EnhancementProxy, EvoloveProxy, AvatarProxy) and the unit list's sort
+	/// Units (UnitProxy, EnhancementProxy, EvoloveProxy, AvatarProxy) and the unit list's sort
 	/// and filter (SortStatus, FilterStatus).
 	[Collection("client")]
 	public class UnitTests

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// J11: weapons and the blacksmith (WeaponProxy).
+	/// Weapons and the blacksmith (WeaponProxy).
 	[Collection("client")]
 	public class WeaponTests
 	{

@@ -719,22 +719,21 @@ namespace Scenes.Shared.UnitList
         }
 
         /// <summary>
-        /// Despite its name, isSetUnit is true when the slot is empty. An empty slot is marked
-        /// PRIORITY while the battle list window is closed. SELECTED applies only while a list
-        /// window is open.
+        /// An empty slot is marked PRIORITY while the battle list window is closed. SELECTED
+        /// applies only while a list window is open.
         /// </summary>
         int GetUnitDataState(int partyIndex, int unitIndex)
         {
-            bool isSetUnit;
+            bool isEmptySlot;
 
             var party = _editPartyList[partyIndex];
             if (IsEditBattleParty())
             {
-                isSetUnit = party.unitList[unitIndex].isNull;
+                isEmptySlot = party.unitList[unitIndex].isNull;
             }
             else
             {
-                isSetUnit = party.supportUnitList[unitIndex].isNull;
+                isEmptySlot = party.supportUnitList[unitIndex].isNull;
             }
 
             if (_partyEditUnitListWindow.isShowWindow || _partyEditSupportUnitListWindow.isShowWindow)
@@ -747,7 +746,7 @@ namespace Scenes.Shared.UnitList
 
             if (!_partyEditUnitListWindow.isShowWindow)
             {
-                if (isSetUnit)
+                if (isEmptySlot)
                 {
                     return (int)UNIT_STATE.PRIORITY;
                 }

@@ -80,7 +80,7 @@ namespace Scenes.Home
 			_chapterMasterVO = chapterMasterVO;
 			_titleText.text = chapterMasterVO.title;
 			_numberText.text = BuildNumberText ();
-			_backgroundImage.texture = SetBackgroundImage ();
+			_backgroundImage.texture = PickBackgroundTexture ();
 			// With no current chapter for this episode, "to be continued" is shown and the badge
 			// is turned off.
 			_toBeContinued.SetActive (!HasNext ());
@@ -127,10 +127,9 @@ namespace Scenes.Home
 		}
 
 		/// <summary>
-		/// Despite its name, this only picks the texture; any episode outside the four routes gets
-		/// the main story image.
+		/// Any episode outside the four routes gets the main story image.
 		/// </summary>
-		Texture2D SetBackgroundImage () {
+		Texture2D PickBackgroundTexture () {
 			switch((ChapterMasterVO.EPISODE_KIND)_chapterMasterVO.episode)
 			{
 			case ChapterMasterVO.EPISODE_KIND.SAMAEL:

@@ -170,20 +170,20 @@ namespace Scenes.World
 			}
 			// Animate the marker only when back from battle and the step moved. After auto-repeat,
 			// skip it if the new step is the floor's last position.
-			bool flag = _returningFromBattle && _lastTowerVO != null && _lastTowerVO.current_step_code != towerVO.current_step_code && (!_returningFromAutoRepeat || towerVO.currentTowerStepMasterVO.position != towerVO.masterVO.GetLastStepPosition);
+			bool needMovingAnimation = _returningFromBattle && _lastTowerVO != null && _lastTowerVO.current_step_code != towerVO.current_step_code && (!_returningFromAutoRepeat || towerVO.currentTowerStepMasterVO.position != towerVO.masterVO.GetLastStepPosition);
 			// Floor change counts only against a prior snapshot, and never on the recursive call
 			// or after auto-repeat.
-			bool flag2 = _lastTowerVO != null && _lastTowerVO.currentTowerStepMasterVO.floor_code != towerVO.currentTowerStepMasterVO.floor_code && !AreaCleared && !_returningFromAutoRepeat;
+			bool needPlayAreaCleared = _lastTowerVO != null && _lastTowerVO.currentTowerStepMasterVO.floor_code != towerVO.currentTowerStepMasterVO.floor_code && !AreaCleared && !_returningFromAutoRepeat;
 			// New chests are detected by count growth, so a chest gained while another was opened
 			// in between goes unnoticed.
-			bool flag3 = _lastTowerVO != null && towerVO.chests.Count > _lastTowerVO.chests.Count && !AreaCleared;
-			if (flag2)
+			bool needGetTreasureDialog = _lastTowerVO != null && towerVO.chests.Count > _lastTowerVO.chests.Count && !AreaCleared;
+			if (needPlayAreaCleared)
 			{
 				// The snapshot is deliberately not replaced here, so the recursive call still sees
 				// the old floor as the last one.
 				_towerVO = _lastTowerVO;
 				_towerFloorMap.Initialize(_lastTowerVO);
-				ChipSet(needMovingAnimation: false, flag2, flag3, forcePlayAnimation: false, reOpen, delegate
+				ChipSet(needMovingAnimation: false, needPlayAreaCleared, needGetTreasureDialog, forcePlayAnimation: false, reOpen, delegate
 				{
 					ReloadBy(towerVO, forcePlayAnimation, reOpen, AreaCleared: true);
 				});
@@ -193,7 +193,7 @@ namespace Scenes.World
 				_lastTowerVO = towerVO;
 				_towerVO = towerVO;
 				_towerFloorMap.Initialize(towerVO);
-				ChipSet(flag, flag2, flag3, forcePlayAnimation, reOpen, null);
+				ChipSet(needMovingAnimation, needPlayAreaCleared, needGetTreasureDialog, forcePlayAnimation, reOpen, null);
 			}
 		}
 
@@ -341,38 +341,32 @@ namespace Scenes.World
 			}
 			else
 			{
-				string text2 = "残時間\u3000";
+				string remainText = "残時間\u3000";
 				// Over one day shows whole days only, e.g. 2 days 5 h shows 2. Otherwise H:M:S, so
 				// exactly 1.0 days shows 00:00:00 since Hours wraps at 24.
 				if (timeSpan.TotalDays > 1.0)
 				{
-					text2 = text2 + timeSpan.Days + "日";
+					remainText = remainText + timeSpan.Days + "日";
 				}
 				else
 				{
-					object[] obj = new object[3]
-					{
-						timeSpan.Hours,
-						timeSpan.Minutes,
-						timeSpan.Seconds
-					};
-					text2 += string.Format("{0:D2}:{1:D2}:{2:D2}", obj);
+					remainText += string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
 				}
-				_remainTimeText.text = text2;
+				_remainTimeText.text = remainText;
 			}
 		}
 
 		private void SetReviveGauge()
 		{
-			TimeSpan timeSpan = App.Now - _towerVO.lastRevivedAt;
+			TimeSpan sinceRevived = App.Now - _towerVO.lastRevivedAt;
 			// The setting is named in hours but is read as seconds.
-			TimeSpan timeSpan2 = TimeSpan.FromSeconds(App.core.gameInfoVO.need_hours_to_revive_tower_unit);
-			TimeSpan timeSpan3 = timeSpan2 - timeSpan;
+			TimeSpan reviveWait = TimeSpan.FromSeconds(App.core.gameInfoVO.need_hours_to_revive_tower_unit);
+			TimeSpan remaining = reviveWait - sinceRevived;
 			// Cooldown over: clamp to zero and show the revivable effect, which
 			// OnClickReviveButton checks.
-			if (timeSpan3.TotalMinutes <= 0.0)
+			if (remaining.TotalMinutes <= 0.0)
 			{
-				timeSpan3 = TimeSpan.Zero;
+				remaining = TimeSpan.Zero;
 				if (!_revivableEffect.activeSelf)
 				{
 					_revivableEffect.SetActive(value: true);
@@ -382,17 +376,10 @@ namespace Scenes.World
 			{
 				_revivableEffect.SetActive(value: false);
 			}
-			Text reviveTimeText = _reviveTimeText;
-			object[] obj = new object[3]
-			{
-				timeSpan3.Hours,
-				timeSpan3.Minutes,
-				timeSpan3.Seconds
-			};
-			reviveTimeText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", obj);
+			_reviveTimeText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", remaining.Hours, remaining.Minutes, remaining.Seconds);
 			// Elapsed over required, so it grows past 1 once the cooldown is over; fillAmount
 			// clamps that.
-			_reviveGaugeImage.fillAmount = (float)(timeSpan.TotalSeconds / timeSpan2.TotalSeconds);
+			_reviveGaugeImage.fillAmount = (float)(sinceRevived.TotalSeconds / reviveWait.TotalSeconds);
 		}
 
 		private void CreateTowerSteps()

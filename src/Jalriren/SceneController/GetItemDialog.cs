@@ -123,9 +123,9 @@ namespace Jalriren.SceneController
 			this._itemIconParent.DestroyAllChild(string.Empty);
 			foreach (ItemVO item in showItemVOs)
 			{
-				bool flag = item.dropKind == 2;
-				bool flag2 = item.dropKind == 3;
-				if (!flag && !flag2)
+				bool unitSpecialDrop = item.dropKind == 2;
+				bool weaponSpecialDrop = item.dropKind == 3;
+				if (!unitSpecialDrop && !weaponSpecialDrop)
 				{
 					ItemIcon itemIcon = UnityEngine.Object.Instantiate<GameObject>(this._itemIconPrefab, this._itemIconParent).GetComponent<ItemIcon>();
 					itemIcon.Initialize(item.item_code, 128f, item.num, item.dropKind == 2, item.dropKind == 3);
@@ -138,7 +138,7 @@ namespace Jalriren.SceneController
 				else
 				{
 					DropItemIcon dropItemIcon = UnityEngine.Object.Instantiate<GameObject>(this._dropItemIconPrefab, this._itemIconParent).GetComponent<DropItemIcon>();
-					dropItemIcon.Initialize(item.item_code, item.num, 0, 128f, flag, flag2);
+					dropItemIcon.Initialize(item.item_code, item.num, 0, 128f, unitSpecialDrop, weaponSpecialDrop);
 					dropItemIcon.gameObject.AddComponent<Jalriren.UI.MyButton>().onClick.AddListener(delegate
 					{
 						Jalriren.Core.SoundManager.Instance.PlaySharedSE(Sound.SharedSEContainer.KIND.DECIDE);

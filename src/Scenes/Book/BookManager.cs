@@ -336,7 +336,7 @@ namespace Scenes.Book
             {
                 var list = new List<AchievementMasterVO>();
                 list.Add(MasterVO.Instance.AchievementMasterDic[targetVO.achievement_code]);
-                this.AfterComplete(list, (int)rankWill);
+                this.AfterComplete(list, rankWill);
             });
         }
 

@@ -585,7 +585,7 @@ namespace Scenes.Garden
             
             var sittingTween = new GoTweenChain();
             sittingTween.append(tween1);
-            sittingTween.appendDelay((float)_currentRestSec + 4f); //+4.0秒は　hideから到着スポット移動中の4秒を含む
+            sittingTween.appendDelay(_currentRestSec + 4f); //+4.0秒は　hideから到着スポット移動中の4秒を含む
             sittingTween.setOnCompleteHandler(t =>
             {
                 _gu2d.GotoAndPlay("sit", false, true);
@@ -648,7 +648,7 @@ namespace Scenes.Garden
             _tween.appendDelay(0.25f);
             _tween.append(mv);
             _tween.append(roto);
-            _tween.appendDelay((float)_currentRestSec + 4.0f); //+4.0秒は　合体からsleep位置への移動の4秒を含む
+            _tween.appendDelay(_currentRestSec + 4.0f); //+4.0秒は　合体からsleep位置への移動の4秒を含む
             _tween.append(roto2);
             _tween.append(tween1); //sleep位置からスポットに移動
             _tween.setOnCompleteHandler(t =>
@@ -679,7 +679,7 @@ namespace Scenes.Garden
 
             var tween1 = PosTo(2, _placeSpot3D.transform.position, () => _gu2d.GotoAndPlay("walk", true), null);
 
-            _tween.appendDelay((float)_currentRestSec + 4.0f); //+4.0秒は　hideからbath位置への移動の4秒を含む
+            _tween.appendDelay(_currentRestSec + 4.0f); //+4.0秒は　hideからbath位置への移動の4秒を含む
             _tween.append(tween1);
             _tween.setOnCompleteHandler(t =>
             {

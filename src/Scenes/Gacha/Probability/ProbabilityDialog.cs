@@ -208,8 +208,7 @@ namespace Scenes.Gacha.Probability
 				{
 					// Example: weight 30 of a total 1000 shows as "3.0%".
 					string arg = ((float)a.weight / (float)totalWeight).ToString("0.0%");
-					string text9 = label;
-					label = text9 + a.itemMaster.name + "：" + arg + "　";
+					label += a.itemMaster.name + "：" + arg + "　";
 				});
 				_itemTotalProbabilityText.text = label;
 			}
@@ -236,8 +235,7 @@ namespace Scenes.Gacha.Probability
 				if (num != 0)
 				{
 					string arg = ((float)num / (float)totalWeight).ToString("0.0%");
-					string text10 = label;
-					label = text10 + GachaItemMasterVO.GetRarityLabel(itemKind, rarity) + "：" + arg + "　";
+					label += GachaItemMasterVO.GetRarityLabel(itemKind, rarity) + "：" + arg + "　";
 				}
 			}
 			targetText.text = label;

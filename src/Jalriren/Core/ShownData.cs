@@ -25,7 +25,7 @@ namespace Jalriren.Core
         {
             var now = App.Now;
             return App.core.items.Exists(a =>
-                a.master.kind == 100 &&
+                a.master.kind == (int)ItemMasterVO.ITEM_KIND.PLAYER_TITLE &&
                 MasterVO.Instance.TitleMasterDic[a.master.kind_code].IsAvailable(now) &&
                 !Instance.title_codes.Contains(a.master.kind_code));
         }

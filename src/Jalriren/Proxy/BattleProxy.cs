@@ -85,7 +85,7 @@ namespace Jalriren.Proxy {
         }
         // The item to consume is the first master with kind 2. If there is no such master,
         // FirstOrDefault returns null and .code throws.
-        string speed_ticket_code = MasterVO.Instance.item_masters.FirstOrDefault((a) => { return a.kind == 2; }).code;
+        string speed_ticket_code = MasterVO.Instance.item_masters.FirstOrDefault((a) => { return a.kind == (int)ItemMasterVO.ITEM_KIND.SPEED_TICKET; }).code;
         App.proxy.inventoryProxy.ReduceItem(speed_ticket_code, useNum);
         callback(battleRewardVOs);
       });

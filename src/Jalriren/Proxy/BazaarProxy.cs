@@ -115,7 +115,7 @@ namespace Jalriren.Proxy {
       loader.PostJSON("/api/markets/expand.json", null, (json) => {
         // The expansion cost is taken from the first item master with kind 3, and the slot limit
         // goes up by market_item_count_to_be_expanded per call.
-        string pointCode = MasterVO.Instance.item_masters.Find(a => a.kind == 3).code;
+        string pointCode = MasterVO.Instance.item_masters.Find(a => a.kind == (int)ItemMasterVO.ITEM_KIND.POWER).code;
         App.proxy.inventoryProxy.ReduceItem(pointCode, App.core.gameInfoVO.point_to_expand_market_item_count);
         App.core.playerVO.max_market_item_count += App.core.gameInfoVO.market_item_count_to_be_expanded;
         callback();

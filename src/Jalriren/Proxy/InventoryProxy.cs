@@ -76,7 +76,7 @@ namespace Jalriren.Proxy
 		public void AddItemVOs(List<ItemVO> itemVOs) {
 
 			foreach( ItemVO itemVO in itemVOs ) {
-				if (itemVO.master.kind == 6) { // rupi
+				if (itemVO.master.kind == (int)ItemMasterVO.ITEM_KIND.MONEY) { // rupi
 					App.core.playerVO.money += itemVO.num;
 					// Normalize follows changes to money and ap, but not to the other player
 					// fields.

@@ -94,7 +94,7 @@ namespace Jalriren.Proxy
             {
                 // Item kind 3 is the expansion cost item; payNum of it is deducted locally after
                 // the server succeeds, and no such master makes this throw.
-                var costItemVO = MasterVO.Instance.item_masters.Find(a => a.kind == 3);
+                var costItemVO = MasterVO.Instance.item_masters.Find(a => a.kind == (int)ItemMasterVO.ITEM_KIND.POWER);
                 App.proxy.inventoryProxy.ReduceItem(costItemVO.code, payNum);
                 // Only the string form comes from the server; the parsed date is set to
                 // DateTime.MaxValue locally.

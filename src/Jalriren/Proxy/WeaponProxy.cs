@@ -144,7 +144,7 @@ namespace Jalriren.Proxy
 					App.core.playerVO.max_weapon_count += App.core.gameInfoVO.weapon_count_to_be_expanded;
 					
 					// Takes the first item master of kind 3; this throws if none exists.
-					string code = Jalriren.VO.MasterVO.Instance.item_masters.FirstOrDefault(a=>a.kind == 3).code;
+					string code = Jalriren.VO.MasterVO.Instance.item_masters.FirstOrDefault(a=>a.kind == (int)Jalriren.VO.ItemMasterVO.ITEM_KIND.POWER).code;
 					App.proxy.inventoryProxy.ReduceItem(code, App.core.gameInfoVO.point_to_expand_weapon_count);
 
 					if( callback != null ){

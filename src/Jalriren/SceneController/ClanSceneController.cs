@@ -173,9 +173,9 @@ namespace Jalriren.SceneController {
 			_clanRankingList = clanRankingVOs.OrderBy (a => a.ranking).ToList ();
 			_showClanRank = showClanRank;
 			// クランポイント表示用
-			var clanPtMaterVO = MasterVO.Instance.item_masters.Find (a => a.kind == 61);
+			var clanPtMaterVO = MasterVO.Instance.item_masters.Find (a => a.kind == (int)ItemMasterVO.ITEM_KIND.CLAN_POINT);
 			// クラン貢献度表示用
-			var myClanPtMaterVO = MasterVO.Instance.item_masters.Find (a => a.kind == 60);
+			var myClanPtMaterVO = MasterVO.Instance.item_masters.Find (a => a.kind == (int)ItemMasterVO.ITEM_KIND.CLAN_REWARD_POINT);
 
 			// クランポイント表示Icon設定
 			_clanPtIcon.InitializeBase (clanPtMaterVO.code);

@@ -210,13 +210,13 @@ namespace Jalriren.SceneController
                 if (reward.item != null)
                 {
                     // ユニットの場合
-                    if (reward.item.master.kind == 20)
+                    if (reward.item.master.kind == (int)ItemMasterVO.ITEM_KIND.SOUL)
                     {
                         SceneLoader.Instance.loadAssetBundleNameList.Add(MasterVO.Instance.UnitMasterDic[reward.item.master.kind_code.ToString()].face_scene_image_path);
                         SceneLoader.Instance.loadAssetBundleNameList.Add(MasterVO.Instance.UnitMasterDic[reward.item.master.kind_code.ToString()].face_icon_path);
                         SceneLoader.Instance.loadAssetBundleNameList.Add(MasterVO.Instance.ItemMasterDic[reward.item.item_code].asset_bundle_icon_path);
                     }
-                    else if (reward.item.master.kind == 9)
+                    else if (reward.item.master.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK)
                     {
                         SceneLoader.Instance.loadAssetBundleNameList.Add(MasterVO.Instance.ActiveAbilityMasterDic[int.Parse(reward.item.master.kind_code)].icon_image_path);
                     }

@@ -333,7 +333,7 @@ namespace Jalriren.VO
 				{
 					// Grade exp is the count held of the item of kind 20 whose kind_code matches
 					// this unit's code.
-					return a.master.kind == 20 && a.master.kind_code.ToString() == this.unit_code;
+					return a.master.kind == (int)ItemMasterVO.ITEM_KIND.SOUL && a.master.kind_code.ToString() == this.unit_code;
 				});
 				if (item != null)
 				{
@@ -561,7 +561,7 @@ namespace Jalriren.VO
 			{
 				return this.unlocked_active_ability_positions.Count < this.unitMaster.max_active_ability_count && MasterVO.Instance.item_masters.Find((ItemMasterVO a) =>
 				{
-					return a.kind == 120 && a.kind_code == this.unitMaster.rarity.ToString() && a.have_num > 0;
+					return a.kind == (int)ItemMasterVO.ITEM_KIND.ABILITY_UNLOCK_TICKET && a.kind_code == this.unitMaster.rarity.ToString() && a.have_num > 0;
 				}) != null;
 			}
 		}

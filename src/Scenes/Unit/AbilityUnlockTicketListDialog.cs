@@ -13,7 +13,7 @@ namespace Scenes.Unit
       _callback = callback;
 
       // Only owned kind-120 items; ones matching the unit's rarity come first, then by sort_order.
-      var itemMasters = MasterVO.Instance.item_masters.FindAll(a => a.have_num != 0 && a.kind == 120).OrderByDescending(a => a.kind_code == _unitVO.unitMaster.rarity.ToString()).ThenBy(a => a.sort_order).ToList();
+      var itemMasters = MasterVO.Instance.item_masters.FindAll(a => a.have_num != 0 && a.kind == (int)ItemMasterVO.ITEM_KIND.ABILITY_UNLOCK_TICKET).OrderByDescending(a => a.kind_code == _unitVO.unitMaster.rarity.ToString()).ThenBy(a => a.sort_order).ToList();
 
       // With no items the selection is null and the decide button is disabled.
       selectedItemCode = itemMasters.Count == 0 ? null : itemMasters[0].code;

@@ -23,13 +23,13 @@ namespace Scenes.Book
       _onClickRewardButton = onClickRewardButton;
       // Status 2 shows the reward button instead of the item icon; status 3 draws the item as
       // completed.
-      if (achievementVO.status != 2)
+      if (achievementVO.status != (int)AchievementVO.STATUS.ACHIEVED)
       {
         _itemIcon.gameObject.SetActive(true);
         _rewardIcon.SetActive(false);
         // Only the first reward row is shown; the list must not be empty.
         var achievementRewards = achievementVO.reward_item_masters[0];
-        _itemIcon.Initialize(achievementRewards.item_code, 128, achievementVO.status == 3, achievementRewards.amount);
+        _itemIcon.Initialize(achievementRewards.item_code, 128, achievementVO.status == (int)AchievementVO.STATUS.COMPLETED, achievementRewards.amount);
       }
       else
       {

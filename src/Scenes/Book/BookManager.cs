@@ -61,15 +61,15 @@ namespace Scenes.Book
                 v_achievementList = value;
                 // Status 2 is counted as claimable here; the button is hidden at zero. For
                 // example, 3 such unit rows show "×3".
-                int unitCount = value.Count(a => a.kind == AchievementMasterVO.KIND_UNIT_SOUL_RANK && a.status == 2);
+                int unitCount = value.Count(a => a.kind == AchievementMasterVO.KIND_UNIT_SOUL_RANK && a.status == (int)AchievementVO.STATUS.ACHIEVED);
                 _unitRewardButtonGO.SetActive(unitCount != 0);
                 _unitRewardNumText.text = "×" + unitCount.ToString();
 
-                int enemyCount = value.Count(a => a.kind == AchievementMasterVO.KIND_ENEMY && a.status == 2);
+                int enemyCount = value.Count(a => a.kind == AchievementMasterVO.KIND_ENEMY && a.status == (int)AchievementVO.STATUS.ACHIEVED);
                 _enemyRewardButtonGO.SetActive(enemyCount != 0);
                 _enemyRewardNumText.text = "×" + enemyCount.ToString();
 
-                int skillCount = value.Count(a => a.kind == AchievementMasterVO.KIND_SEEN_SKILL && a.status == 2);
+                int skillCount = value.Count(a => a.kind == AchievementMasterVO.KIND_SEEN_SKILL && a.status == (int)AchievementVO.STATUS.ACHIEVED);
                 _skillRewardButtonGO.SetActive(skillCount != 0);
                 _skillRewardNumText.text = "×" + skillCount.ToString();
             }

@@ -35,8 +35,8 @@ namespace Jalriren.VO
 		/// </summary>
 		/// <returns>The current chapter.</returns>
 		/// <param name="episode_kind">Episode kind.</param>
-		/// <param name="withoutLastChapter">#1325 でチュートリアルではラスチャを出してはいけないようなので追加したフラグ</param>
-		/// <param name="unitCode">#3678: クラン戦では、パート4へはUnitCodeの挿入が必要なので追加</param>
+		/// <param name="withoutLastChapter">チュートリアルではラスチャを出してはいけないようなので追加したフラグ</param>
+		/// <param name="unitCode">クラン戦では、パート4へはUnitCodeの挿入が必要なので追加</param>
 		public static ChapterMasterVO GetCurrentChapter(int episode_kind,
 		                                                bool withoutLastChapter = false,
 		                                                string unitCode = "") {
@@ -96,7 +96,7 @@ namespace Jalriren.VO
 			}
 		}
 
-		// #2606 チャプタークリア判定
+		// チャプタークリア判定
 		public bool IsClear() {
 			bool isClear = !MasterVO.Instance.quest_masters.Exists(a=> a.chapter_code == code && !a.isCleared);
 			return isClear;

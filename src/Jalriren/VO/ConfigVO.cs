@@ -6,7 +6,7 @@ namespace Jalriren.VO
 		public int se_volume; 
 		public int bgm_volume; 
 		public int main_volume; 
-		public int battle_effect_type;		// #3859 バトルキャラエフェクト設定
+		public int battle_effect_type;		// バトルキャラエフェクト設定
 		
 		public bool chat_filter_world;				// 世界チャット
 		public bool chat_filter_field;				// フィールドチャット
@@ -16,10 +16,10 @@ namespace Jalriren.VO
 		public bool chat_filter_group1;			// グループチャット1  
 		public bool chat_filter_group2;			// グループチャット2
 
-		//#4641 プロフィールの更新報告が出る箇所を設定できるようにする
+		//プロフィールの更新報告が出る箇所を設定できるようにする
 		public bool publish_garden = true;	
 
-		//#4803 修行の設定
+		//修行の設定
 		public bool garden_training_se = true;	
 
 		/// <summary>

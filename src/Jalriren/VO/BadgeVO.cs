@@ -216,7 +216,7 @@ namespace Jalriren.VO
                 // item is missing from the item master.
                 var item = MasterVO.Instance.ItemMasterDic[gachaMaster.currency_item_code];
                 // 石(無料・有料)ならスルー
-                if (item.kind == 3 || item.kind == 10) continue;
+                if (item.kind == (int)ItemMasterVO.ITEM_KIND.POWER || item.kind == (int)ItemMasterVO.ITEM_KIND.PAID_POWER) continue;
 
                 var gachaVO = App.core.playerVO.gachas.FirstOrDefault(a => a.master.code == gachaMaster.code);
                 // A gacha with no player record is still counted; only a record that is explicitly
@@ -242,7 +242,7 @@ namespace Jalriren.VO
         /// </summary>
         private int BountyRewardCount()
         {
-            var count = App.core.playerVO.displayable_bounties.Count(a => a.status == 2);
+            var count = App.core.playerVO.displayable_bounties.Count(a => a.status == (int)BountyVO.STATUS.ACHIEVED);
             return count;
         }
 
@@ -251,7 +251,7 @@ namespace Jalriren.VO
         /// </summary>
         private int AchievementRewardCount()
         {
-            var count = AchievementMasterVO.notBookAchievements.Count(a => a.status == 2);
+            var count = AchievementMasterVO.notBookAchievements.Count(a => a.status == (int)AchievementVO.STATUS.ACHIEVED);
             return count;
         }
 
@@ -260,7 +260,7 @@ namespace Jalriren.VO
         /// </summary>
         private int BookAchievementRewardCount()
         {
-            var count = AchievementMasterVO.bookAchievements.Count(a => a.status == 2);
+            var count = AchievementMasterVO.bookAchievements.Count(a => a.status == (int)AchievementVO.STATUS.ACHIEVED);
             return count;
         }
 

@@ -105,8 +105,8 @@ namespace Jalriren.VO
 
         public bool NotOverSetNum(int kind)
         {
-            // Kinds 14 and 15 are never limited.
-            if (kind == 14 || kind == 15) return true;
+            // Floors and wallpapers are never limited.
+            if (kind == (int)GardenObjectMasterVO.KIND.FLOOR || kind == (int)GardenObjectMasterVO.KIND.WALL_PAPER) return true;
             // True while fewer objects of this kind are placed than the kind's limit; a kind
             // missing from the master throws.
             return MasterVO.Instance.GardenObjectKindMasterDic[kind].limit > objects.Count(a => a.masterVO.kind == kind);

@@ -104,9 +104,9 @@ namespace Jalriren.VO
                 {
                     case ITEM_KIND.GARDEN_OBJECT:
                        
-                        // Garden objects of kind 99 use the plain object path with an "_004"
+                        // Crystal garden objects use the plain object path with an "_004"
                         // suffix instead of the category rule below.
-                        if (gardenObjectMaster.kind == 99)
+                        if (gardenObjectMaster.kind == (int)GardenObjectMasterVO.KIND.CRYSTAL)
                         {
                             return AssetBundlePaths.garden_object_path + image_name + "_004";
                         }

@@ -204,7 +204,7 @@ namespace Jalriren.VO
 #endif
 		public bool IsBountyTargetEnemy(EnemyUnitMasterVO targetEnemy, BountyMasterVO.CATEGORY targetKind)
 		{
-			return displayable_bounties.Exists(a => a.status == 1 && a.master.category == (int)targetKind && a.master.bountyKindDatas.Exists(kindData => { return kindData.code == targetEnemy.code; }));
+			return displayable_bounties.Exists(a => a.status == (int)BountyVO.STATUS.ORDERED && a.master.category == (int)targetKind && a.master.bountyKindDatas.Exists(kindData => { return kindData.code == targetEnemy.code; }));
 		}
 
 		public int current_event_area_code(int eventCode)

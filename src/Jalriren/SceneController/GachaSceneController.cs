@@ -93,7 +93,7 @@ namespace Jalriren.SceneController
 
                 var itemMaser = MasterVO.Instance.ItemMasterDic[gachaMaster.currency_item_code];
                 // チケットはアイテム-チケット種別かつ「持ち数に関わらず」表示する
-                if (itemMaser.kind != 3 && itemMaser.kind != 10) {
+                if (itemMaser.kind != (int)ItemMasterVO.ITEM_KIND.POWER && itemMaser.kind != (int)ItemMasterVO.ITEM_KIND.PAID_POWER) {
                     if (MasterVO.Instance.ItemMasterDic[gachaMaster.currency_item_code].have_num == 0)
                     {
                         continue;

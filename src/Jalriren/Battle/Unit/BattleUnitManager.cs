@@ -142,9 +142,9 @@ namespace Jalriren.Battle.Unit
 
 			// 敵ユニットに倒されたら持っていったものが落ちる系が対象
 			int drop_item_num = rewardVO.battleRewardItemVOs.
-				Where( vo => MasterVO.Instance.ItemMasterDic[vo.item_code].kind == 14 ||
-				             MasterVO.Instance.ItemMasterDic[vo.item_code].kind == 15 ||
-				             MasterVO.Instance.ItemMasterDic[vo.item_code].kind == 2 ).Sum( vo => vo.num );
+				Where( vo => MasterVO.Instance.ItemMasterDic[vo.item_code].kind == (int)ItemMasterVO.ITEM_KIND.LARGE_GOLD_COIN ||
+				             MasterVO.Instance.ItemMasterDic[vo.item_code].kind == (int)ItemMasterVO.ITEM_KIND.SMALL_GOLD_COIN ||
+				             MasterVO.Instance.ItemMasterDic[vo.item_code].kind == (int)ItemMasterVO.ITEM_KIND.SPEED_TICKET ).Sum( vo => vo.num );
 
 			int drop_money_num = rewardVO.money;
 

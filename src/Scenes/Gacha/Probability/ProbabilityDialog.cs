@@ -133,15 +133,15 @@ namespace Scenes.Gacha.Probability
 			GachaStepMasterVO gachaStepMasterVO = _gachaStepMasterVODic[_currentShowStep];
 			// Picks the first tab, in the order character, weapon, skill, that has items in this
 			// step; if none match, no toggle is set and the list stays empty.
-			if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == 20))
+			if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.SOUL))
 			{
 				_unitToggle.isOn = true;
 			}
-			else if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == 1))
+			else if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.WEAPON))
 			{
 				_weaponToggle.isOn = true;
 			}
-			else if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == 9))
+			else if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK))
 			{
 				_skillToggle.isOn = true;
 			}
@@ -152,7 +152,7 @@ namespace Scenes.Gacha.Probability
 			GachaStepMasterVO gachaStepMasterVO = _gachaStepMasterVODic[_currentShowStep];
 			// Keeps the player's tab when the new step still has items of that kind; otherwise
 			// falls back to the default tab.
-			if ((gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == 20) && _unitToggle.isOn) || (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == 1) && _weaponToggle.isOn) || (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == 9) && _skillToggle.isOn))
+			if ((gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.SOUL) && _unitToggle.isOn) || (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.WEAPON) && _weaponToggle.isOn) || (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK) && _skillToggle.isOn))
 			{
 				return;
 			}
@@ -162,7 +162,7 @@ namespace Scenes.Gacha.Probability
 		private void UpdateStep()
 		{
 			GachaStepMasterVO gachaStepMasterVO = _gachaStepMasterVODic[_currentShowStep];
-			if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == 20))
+			if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.SOUL))
 			{
 				_unitToggle.gameObject.SetActive(true);
 				_unitTotalProbabilityText.transform.parent.gameObject.SetActive(true);
@@ -173,7 +173,7 @@ namespace Scenes.Gacha.Probability
 				_unitToggle.gameObject.SetActive(false);
 				_unitTotalProbabilityText.transform.parent.gameObject.SetActive(false);
 			}
-			if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == 1))
+			if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.WEAPON))
 			{
 				_weaponToggle.gameObject.SetActive(true);
 				_weaponTotalProbabilityText.transform.parent.gameObject.SetActive(true);
@@ -184,7 +184,7 @@ namespace Scenes.Gacha.Probability
 				_weaponToggle.gameObject.SetActive(false);
 				_weaponTotalProbabilityText.transform.parent.gameObject.SetActive(false);
 			}
-			if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == 9))
+			if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK))
 			{
 				_skillToggle.gameObject.SetActive(true);
 				_skillTotalProbabilityText.transform.parent.gameObject.SetActive(true);
@@ -250,15 +250,15 @@ namespace Scenes.Gacha.Probability
 			if (_unitToggle.isOn)
 			{
 				_exChangeAreaGO.SetActive(true);
-				list = stepMaster.gacha_item_masters.Where((GachaItemMasterVO a) => a.itemMaster.kind == 20).ToList();
+				list = stepMaster.gacha_item_masters.Where((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.SOUL).ToList();
 			}
 			else if (_skillToggle.isOn)
 			{
-				list = stepMaster.gacha_item_masters.Where((GachaItemMasterVO a) => a.itemMaster.kind == 9).ToList();
+				list = stepMaster.gacha_item_masters.Where((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK).ToList();
 			}
 			else if (_weaponToggle.isOn)
 			{
-				list = stepMaster.gacha_item_masters.Where((GachaItemMasterVO a) => a.itemMaster.kind == 1).ToList();
+				list = stepMaster.gacha_item_masters.Where((GachaItemMasterVO a) => a.itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.WEAPON).ToList();
 			}
 			// Counts the visible total lines; each one pushes the scroll area down and shrinks it
 			// by 43 units.

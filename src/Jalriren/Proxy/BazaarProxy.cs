@@ -76,7 +76,7 @@ namespace Jalriren.Proxy {
       loader.PostJSON("/api/markets/" + marketItem.id + "/cancel.json", null, (json) => {
         // Item kind 1 is a weapon. The cancel response holds the returned weapon, and other items
         // come back by their listed count.
-        if (MasterVO.Instance.ItemMasterDic[marketItem.item_code].kind == 1) {
+        if (MasterVO.Instance.ItemMasterDic[marketItem.item_code].kind == (int)ItemMasterVO.ITEM_KIND.WEAPON) {
           WeaponVO weaponVO = new WeaponVO();
           json2vo(weaponVO, json);
           App.core.playerVO.weapons.Add(weaponVO);
@@ -94,7 +94,7 @@ namespace Jalriren.Proxy {
         // The currency is reduced by the price with margin for the count bought, not by the base
         // price.
         App.proxy.inventoryProxy.ReduceItem(marketItem.currencyMaster.code, marketItem.GetPriceWithMargin(count));
-        if (MasterVO.Instance.ItemMasterDic[marketItem.item_code].kind == 1) {
+        if (MasterVO.Instance.ItemMasterDic[marketItem.item_code].kind == (int)ItemMasterVO.ITEM_KIND.WEAPON) {
           WeaponVO weaponVO = new WeaponVO();
           json2vo(weaponVO, json);
           App.core.playerVO.weapons.Add(weaponVO);

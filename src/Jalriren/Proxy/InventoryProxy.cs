@@ -82,7 +82,7 @@ namespace Jalriren.Proxy
 					// fields.
 					App.core.playerVO.Normalize();
 				}
-				else if (itemVO.master.kind == 5) { // rank exp
+				else if (itemVO.master.kind == (int)ItemMasterVO.ITEM_KIND.PLAYER_EXP) { // rank exp
 					App.core.playerVO.rank_exp += itemVO.num;
 				}
 				else if (itemVO.master.kind == 60) { // ClanPoint
@@ -91,13 +91,13 @@ namespace Jalriren.Proxy
 				else if (itemVO.master.kind == 61) { // ContributionClanPoint
 					App.core.playerVO.clan_contribution_point += itemVO.num;
 				}
-				else if (itemVO.master.kind == 3) { // free spirit
+				else if (itemVO.master.kind == (int)ItemMasterVO.ITEM_KIND.POWER) { // free spirit
 					App.core.playerVO.power += itemVO.num;
 				}
-				else if (itemVO.master.kind == 10) { // paid spirit
+				else if (itemVO.master.kind == (int)ItemMasterVO.ITEM_KIND.PAID_POWER) { // paid spirit
 					App.core.playerVO.paid_power += itemVO.num;
 				}
-				else if (itemVO.master.kind == 4) { // ap: legacy moonstone
+				else if (itemVO.master.kind == (int)ItemMasterVO.ITEM_KIND.AP) { // ap: legacy moonstone
 					App.core.playerVO.ap += itemVO.num;
 					App.core.playerVO.Normalize();
 				}

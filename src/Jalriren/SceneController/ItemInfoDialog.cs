@@ -25,7 +25,7 @@ namespace Jalriren.SceneController
             ItemMasterVO itemMaster = MasterVO.Instance.ItemMasterDic[itemCode];
 
             // 傭兵武器、覚醒武器の場合は詳細情報が表示されるようにしておく
-            if (itemMaster.kind == 1)
+            if (itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.WEAPON)
             {
                 _itemInfoGO.SetActive(false);
                 _detailWeaponInfo.gameObject.SetActive(true);

@@ -53,11 +53,11 @@ namespace Scenes.GachaResult
             if (reward.item != null)
             {
                 // ユニットの場合
-                if (reward.item.master.kind == 20)
+                if (reward.item.master.kind == (int)ItemMasterVO.ITEM_KIND.SOUL)
                 {
                     SetUnit(MasterVO.Instance.UnitMasterDic[reward.item.master.kind_code.ToString()], true);
                 }
-                else if (reward.item.master.kind == 9)
+                else if (reward.item.master.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK)
                 {
                     _skillIcon.gameObject.SetActive(true);
                     _skillIcon.SetBy(MasterVO.Instance.ActiveAbilityMasterDic[int.Parse(reward.item.master.kind_code)]);

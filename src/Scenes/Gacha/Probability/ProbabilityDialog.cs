@@ -197,14 +197,14 @@ namespace Scenes.Gacha.Probability
 			}
 			// Items outside the three tab kinds get their own rates line, one entry per item
 			// instead of per rarity.
-			if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind != 9 && a.itemMaster.kind != 1 && a.itemMaster.kind != 20))
+			if (gachaStepMasterVO.gacha_item_masters.Exists((GachaItemMasterVO a) => a.itemMaster.kind != (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK && a.itemMaster.kind != (int)ItemMasterVO.ITEM_KIND.WEAPON && a.itemMaster.kind != (int)ItemMasterVO.ITEM_KIND.SOUL))
 			{
 				_itemTotalProbabilityText.transform.parent.gameObject.SetActive(true);
 				// Rates are shares of the whole step's weight, so the tab totals and other items
 				// together sum to about 100%.
 				int totalWeight = gachaStepMasterVO.gacha_item_masters.Sum((GachaItemMasterVO a) => a.weight);
 				string label = string.Empty;
-				gachaStepMasterVO.gacha_item_masters.Where((GachaItemMasterVO a) => a.itemMaster.kind != 9 && a.itemMaster.kind != 1 && a.itemMaster.kind != 20).ForEach(delegate(GachaItemMasterVO a)
+				gachaStepMasterVO.gacha_item_masters.Where((GachaItemMasterVO a) => a.itemMaster.kind != (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK && a.itemMaster.kind != (int)ItemMasterVO.ITEM_KIND.WEAPON && a.itemMaster.kind != (int)ItemMasterVO.ITEM_KIND.SOUL).ForEach(delegate(GachaItemMasterVO a)
 				{
 					// Example: weight 30 of a total 1000 shows as "3.0%".
 					string arg = ((float)a.weight / (float)totalWeight).ToString("0.0%");

@@ -54,7 +54,7 @@ namespace Scenes.Gacha.Probability
 			_detailButtonGO.SetActive(true);
 			SetIcon(data);
 			int rarity = 0;
-			if (itemMaster.kind == 9)
+			if (itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK)
 			{
 				rarity = itemMaster.activeAbilityMaster.rarity;
 			}

@@ -37,7 +37,7 @@ namespace Scenes.Unit.Enhancement
         public void Initialize(ItemMasterVO itemMaster, int requireNum, System.Action<string> onClickListItem)
         {
             // Kind 90 is titled as a gift; every other kind is titled as a material.
-            _titleText.text = itemMaster.kind == 90 ? "ギフト情報" : "素材情報";
+            _titleText.text = itemMaster.kind == (int)ItemMasterVO.ITEM_KIND.PRESENT ? "ギフト情報" : "素材情報";
             _itemIcon.InitializeBase(itemMaster.code);
             _itemNameText.text = itemMaster.name;
             _haveNum.text = itemMaster.have_num.ToString();

@@ -40,7 +40,7 @@ namespace Scenes.Unit.List.LearnedSkill
 
             // Kind 9 items that carry an ability are sorted learnable-by-unit first, then by
             // whether the unit already has an ability of the same group.
-            var items = App.core.items.Where(a => a.master.kind == 9 && a.master.activeAbilityMaster != null).OrderByDescending(a => unitVO.unitMaster.AbleToLearnSkill(a.master.activeAbilityMaster)).ThenByDescending(_ => unitVO.active_abilities.Exists(abilityVO => abilityVO.master.group_code == _.master.kind_code.ToString()));
+            var items = App.core.items.Where(a => a.master.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK && a.master.activeAbilityMaster != null).OrderByDescending(a => unitVO.unitMaster.AbleToLearnSkill(a.master.activeAbilityMaster)).ThenByDescending(_ => unitVO.active_abilities.Exists(abilityVO => abilityVO.master.group_code == _.master.kind_code.ToString()));
             List<ItemVO> targetItemVOs = new List<ItemVO>();
             bool first = true;
             // Each stack becomes num single-count items, so three copies show as three cells.

@@ -39,7 +39,7 @@ namespace Scenes.Unit.List.LearnedSkill
             _abilityVO = abilityVO;
             // Matches books of the same group, or books whose equipment_type contains "98" with
             // the same rarity as the ability.
-            var items = App.core.items.Where(a => a.master.kind == 9 && a.master.activeAbilityMaster != null && (a.master.activeAbilityMaster.group_code == abilityVO.master.group_code || (a.master.activeAbilityMaster.equipment_type.Contains(98.ToString()) && a.master.activeAbilityMaster.rarity == abilityVO.master.rarity)));
+            var items = App.core.items.Where(a => a.master.kind == (int)ItemMasterVO.ITEM_KIND.SKILL_BOOK && a.master.activeAbilityMaster != null && (a.master.activeAbilityMaster.group_code == abilityVO.master.group_code || (a.master.activeAbilityMaster.equipment_type.Contains(98.ToString()) && a.master.activeAbilityMaster.rarity == abilityVO.master.rarity)));
             List<ItemVO> targetItemVOs = new List<ItemVO>();
             items.ForEach(a =>
             {

@@ -548,7 +548,7 @@ namespace Jalriren.VO
 			{
 				// Ticket enhancement needs a soul grade color below 3 and a held item of kind 110
 				// that matches the unit's rarity.
-				return (int)this.soulGradeColor < 3 && MasterVO.Instance.item_masters.Find((ItemMasterVO a) =>
+				return this.soulGradeColor < EnhancementGradeMasterVO.SOUL_GRADE_COLOR.GOLD && MasterVO.Instance.item_masters.Find((ItemMasterVO a) =>
 				{
 					return a.kind == 110 && a.kind_code == this.unitMaster.rarity.ToString() && a.have_num > 0;
 				}) != null;
@@ -597,16 +597,16 @@ namespace Jalriren.VO
 			// Raises the level by at most one step per call. Extra exp carries over and may
 			// already cover the next level. The battle reward is added only after a battle, and it
 			// is also lost if the level cap blocks the level up.
-			int num = expDic[this.job_level].required_exp;
-			int num2 = 0;
+			int requiredExp = expDic[this.job_level].required_exp;
+			int battleExp = 0;
 			if (App.core.currentBattleVO != null && isAfterBattle)
 			{
-				num2 = App.core.currentBattleVO.battleResultVO.reward.exp;
+				battleExp = App.core.currentBattleVO.battleResultVO.reward.exp;
 			}
-			if (this.max_level > this.job_level && this.exp + num2 >= num)
+			if (this.max_level > this.job_level && this.exp + battleExp >= requiredExp)
 			{
 				this.job_level = this.job_level + 1;
-				this.exp = this.exp + num2 - num;
+				this.exp = this.exp + battleExp - requiredExp;
 				this.ResetStatusVO();
 			}
 		}

@@ -128,16 +128,16 @@ namespace Scenes.MageWars
 			_myPlayerInfo.Iniaitlize(App.core.playerVO);
 			// True when no guardian battle is in progress; only then can random opponents be
 			// browsed and the cooldown timer be shown.
-			bool flag = !App.core.playerVO.battling_guardian.hasBattlingPlayer;
-			_randomTab.gameObject.SetActive(flag);
-			_remainingTimeParentGO.SetActive(flag);
-			Debug.Log(flag);
+			bool noGuardianBattle = !App.core.playerVO.battling_guardian.hasBattlingPlayer;
+			_randomTab.gameObject.SetActive(noGuardianBattle);
+			_remainingTimeParentGO.SetActive(noGuardianBattle);
+			Debug.Log(noGuardianBattle);
 			// Exactly one of the random and under-attack tabs is visible at any time.
 			_underAttackTab.gameObject.SetActive(!_randomTab.gameObject.activeSelf);
 			RefleshForceList();
 			// If the battle ended while the under-attack tab was selected, the selection moves to
 			// the now-visible random tab.
-			if (_underAttackTab.isOn && flag)
+			if (_underAttackTab.isOn && noGuardianBattle)
 			{
 				_randomTab.isOn = true;
 			}
@@ -177,22 +177,22 @@ namespace Scenes.MageWars
 			{
 				dictionary.Add(ranking.satanael, new List<MageWarsForceRankingListItem> { _satanaelTab });
 			}
-			int num = 1;
+			int nextRank = 1;
 			foreach (KeyValuePair<int, List<MageWarsForceRankingListItem>> item in Enumerable.OrderByDescending(dictionary, (KeyValuePair<int, List<MageWarsForceRankingListItem>> a) => a.Key))
 			{
-				int num2 = num;
-				foreach (MageWarsForceRankingListItem item2 in item.Value)
+				int rank = nextRank;
+				foreach (MageWarsForceRankingListItem tab in item.Value)
 				{
 					// Moving each tab to the end in turn leaves them in descending score order
 					// under their parent.
-					item2.transform.SetAsLastSibling();
-					item2.SetData(num2, item.Key, delegate
+					tab.transform.SetAsLastSibling();
+					tab.SetData(rank, item.Key, delegate
 					{
 						ShortMessage.Show(item.Key.ToString());
 					});
 					// The counter advances once per tab rather than once per score, and this
 					// creates the gap after a tie.
-					num++;
+					nextRank++;
 				}
 			}
 		}

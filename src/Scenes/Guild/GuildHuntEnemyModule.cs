@@ -109,26 +109,26 @@ namespace Scenes.Guild
 			ClearListItems();
 			// The second OrderByDescending is stable, so entries with drop_type 2 come first and
 			// item_code descending order holds within each group.
-			List<DropItem> list = _huntingVO.masterVO.enemy_group_master.currentDropItemMasters.OrderByDescending((DropItem a) => a.item_code).OrderByDescending((DropItem __) => __.drop_type == 2).ToList();
-			List<DropItem> list2 = new List<DropItem>();
+			List<DropItem> sortedDrops = _huntingVO.masterVO.enemy_group_master.currentDropItemMasters.OrderByDescending((DropItem a) => a.item_code).OrderByDescending((DropItem __) => __.drop_type == 2).ToList();
+			List<DropItem> distinctDrops = new List<DropItem>();
 			// Keeps one entry per item_code, the first one in sort order. It is given the highest
 			// drop_ratio among its duplicates by writing into the shared master DropItem.
-			foreach (DropItem dropItem in list)
+			foreach (DropItem dropItem in sortedDrops)
 			{
-				DropItem dropItem2 = list2.FirstOrDefault((DropItem a) => a.item_code == dropItem.item_code);
-				if (dropItem2 != null)
+				DropItem keptDrop = distinctDrops.FirstOrDefault((DropItem a) => a.item_code == dropItem.item_code);
+				if (keptDrop != null)
 				{
-					dropItem2.drop_ratio = ((dropItem2.drop_ratio > dropItem.drop_ratio) ? dropItem2.drop_ratio : dropItem.drop_ratio);
+					keptDrop.drop_ratio = ((keptDrop.drop_ratio > dropItem.drop_ratio) ? keptDrop.drop_ratio : dropItem.drop_ratio);
 				}
 				else
 				{
-					list2.Add(dropItem);
+					distinctDrops.Add(dropItem);
 				}
 			}
-			foreach (DropItem dropItem3 in list2)
+			foreach (DropItem distinctDrop in distinctDrops)
 			{
 				DropListItem dropListItem = UnityEngine.Object.Instantiate<GameObject>(_huntDropListItemPrefab).GetComponent<DropListItem>();
-				dropListItem.Initialize(dropItem3, _alphaMaterial, _textAlphaMaterial);
+				dropListItem.Initialize(distinctDrop, _alphaMaterial, _textAlphaMaterial);
 				dropListItem.transform.SetParent(_enemyDropListGO.transform, false);
 				_dropListItemList.Add(dropListItem);
 			}
@@ -176,28 +176,28 @@ namespace Scenes.Guild
                 // Creating parts in ascending sortingOrder makes sibling order match sprite draw
                 // order, so later parts draw on top.
                 IOrderedEnumerable<SpriteRenderer> orderedEnumerable = componentsInChildren.OrderBy(sr => sr.sortingOrder);
-                foreach (SpriteRenderer item2 in orderedEnumerable)
+                foreach (SpriteRenderer partRenderer in orderedEnumerable)
                 {
                     // Empty renderers and the "Shadow" part are left out of the UI copy.
-                    if (item2.sprite == null || item2.name == "Shadow")
+                    if (partRenderer.sprite == null || partRenderer.name == "Shadow")
                     {
                         continue;
                     }
                     RectTransform rectTransform = UnityEngine.Object.Instantiate(_enemyPartsPrefab).transform as RectTransform;
                     rectTransform.SetParent(_enemyChipParent, false);
-                    rectTransform.localRotation = item2.transform.localRotation;
-                    rectTransform.GetComponent<Image>().sprite = item2.sprite;
-                    rectTransform.sizeDelta = new Vector2(item2.sprite.rect.width, item2.sprite.rect.height);
+                    rectTransform.localRotation = partRenderer.transform.localRotation;
+                    rectTransform.GetComponent<Image>().sprite = partRenderer.sprite;
+                    rectTransform.sizeDelta = new Vector2(partRenderer.sprite.rect.width, partRenderer.sprite.rect.height);
                     // Converts the sprite's pixel pivot to a normalised pivot, e.g. pivot 32 of a
                     // 64-pixel width gives 0.5.
-                    rectTransform.pivot = new Vector2(item2.sprite.pivot.x / item2.sprite.rect.width, item2.sprite.pivot.y / item2.sprite.rect.height);
+                    rectTransform.pivot = new Vector2(partRenderer.sprite.pivot.x / partRenderer.sprite.rect.width, partRenderer.sprite.pivot.y / partRenderer.sprite.rect.height);
                     // Scales world units to UI pixels at 100 per unit. Only one parent level below
                     // Base is added, so deeper nesting is not accumulated.
-                    rectTransform.anchoredPosition = item2.transform.localPosition * 100f;
-                    if (item2.transform.parent.gameObject.name != "Base")
+                    rectTransform.anchoredPosition = partRenderer.transform.localPosition * 100f;
+                    if (partRenderer.transform.parent.gameObject.name != "Base")
                     {
-                        Transform transform2 = item2.transform.parent;
-                        rectTransform.anchoredPosition += 100f * new Vector2(transform2.transform.localPosition.x, transform2.transform.localPosition.y);
+                        Transform parent = partRenderer.transform.parent;
+                        rectTransform.anchoredPosition += 100f * new Vector2(parent.localPosition.x, parent.localPosition.y);
                     }
                 }
                 CheckAndFixEnemyChipPos();

@@ -343,10 +343,10 @@ namespace Scenes.World
 
 		private void CreateDropItemList(List<EnemyGroupMasterVO> enemyGroupVOs)
 		{
-			List<int> list = enemyGroupVOs.Select(a => a.money).Where(a => a != 0).ToList<int>();
+			List<int> moneys = enemyGroupVOs.Select(a => a.money).Where(a => a != 0).ToList<int>();
 			ItemMasterVO itemMaster = MasterVO.Instance.item_masters.Find(a => a.kind == 6);
 			DropItemIcon goldItemIcon = null;
-			if (list.Count != 0)
+			if (moneys.Count != 0)
 			{
 				goldItemIcon = UnityEngine.Object.Instantiate<GameObject>(this._dropItemIconPrefab).GetComponent<DropItemIcon>();
 				goldItemIcon.transform.SetParent(this._dropItemListScrollRect.content, false);
@@ -361,13 +361,13 @@ namespace Scenes.World
 				});
 			}
 			// Drops with drop_type 2 come first, then drop_type 3, then the rest. Distinct only
-			// removes equal DropItem instances, so the list3 check below also drops entries that
+			// removes equal DropItem instances, so the distinctDrops check below also drops entries that
 			// match on ratio, item code and type.
-			List<DropItem> list2 = enemyGroupVOs.SelectMany(a => a.currentDropItemMasters).OrderByDescending((DropItem a) => a.drop_type == 2).ThenByDescending((DropItem a) => a.drop_type == 3).Distinct<DropItem>().ToList<DropItem>();
-			List<DropItem> list3 = new List<DropItem>();
-			foreach (DropItem dropItem in list2)
+			List<DropItem> dropItems = enemyGroupVOs.SelectMany(a => a.currentDropItemMasters).OrderByDescending((DropItem a) => a.drop_type == 2).ThenByDescending((DropItem a) => a.drop_type == 3).Distinct<DropItem>().ToList<DropItem>();
+			List<DropItem> distinctDrops = new List<DropItem>();
+			foreach (DropItem dropItem in dropItems)
 			{
-				if (list3.Find(a => a.drop_ratio == dropItem.drop_ratio && a.item_code == dropItem.item_code && a.drop_type == dropItem.drop_type) == null)
+				if (distinctDrops.Find(a => a.drop_ratio == dropItem.drop_ratio && a.item_code == dropItem.item_code && a.drop_type == dropItem.drop_type) == null)
 				{
 					DropItemIcon dropItemIcon = UnityEngine.Object.Instantiate<GameObject>(this._dropItemIconPrefab).GetComponent<DropItemIcon>();
 					dropItemIcon.transform.SetParent(this._dropItemListScrollRect.content, false);
@@ -378,7 +378,7 @@ namespace Scenes.World
 						SoundManager.Instance.PlaySharedSE(SharedSEContainer.KIND.DECIDE);
 						DialogManager.OpenItemDetailDialog(dropItem.item_code);
 					});
-					list3.Add(dropItem);
+					distinctDrops.Add(dropItem);
 					// The gold icon is created first. Each time a type 2 or 3 drop is placed, it
 					// is moved to the end, so it ends up after the last such drop. For example,
 					// with two type 2 drops and one plain drop, the order is type 2, type 2, gold,
@@ -391,7 +391,7 @@ namespace Scenes.World
 			}
 			// The "no items" text shows only when there is no money and no drop item, so an empty
 			// enemy group list also shows it.
-			this._nonItemTextGO.SetActive(list2.Count == 0 && list.Count == 0);
+			this._nonItemTextGO.SetActive(dropItems.Count == 0 && moneys.Count == 0);
 		}
 
 		private void SetSallyBallon(List<int> groups)

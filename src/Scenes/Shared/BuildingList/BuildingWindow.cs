@@ -153,17 +153,17 @@ namespace Scenes.Shared.BuildingList
 					});
 				}
 			};
-			foreach (Transform item in _objectCategoryTabsGO.transform)
+			foreach (Transform tab in _objectCategoryTabsGO.transform)
 			{
-				arg(item);
+				arg(tab);
 			}
-			foreach (Transform item2 in _ceilingCategoryTabsGO.transform)
+			foreach (Transform tab in _ceilingCategoryTabsGO.transform)
 			{
-				arg(item2);
+				arg(tab);
 			}
-			foreach (Transform item3 in _wallCategoryTabsGO.transform)
+			foreach (Transform tab in _wallCategoryTabsGO.transform)
 			{
-				arg(item3);
+				arg(tab);
 			}
 		}
 
@@ -205,10 +205,10 @@ namespace Scenes.Shared.BuildingList
 						{
 							for (int i = 0; i < a.num; i++)
 							{
-								T val3 = new T();
-								val3.itemCode = a.item_code;
-								val3.itemId = a.id;
-								list.Add(val3);
+								T itemData = new T();
+								itemData.itemCode = a.item_code;
+								itemData.itemId = a.id;
+								list.Add(itemData);
 							}
 						});
 					}

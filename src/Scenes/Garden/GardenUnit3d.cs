@@ -630,7 +630,7 @@ namespace Scenes.Garden
             roto.setOnBeginHandler(t =>
             {
                 // Pivot and anchors move to the centre so the 60 degree lean turns about the
-                // middle of the sprite; dlt later returns them to bottom centre.
+                // middle of the sprite; StartWalkBackFromSleep later returns them to bottom centre.
                 _gu2d.chipParent.pivot = _gu2d.chipParent.anchorMin = _gu2d.chipParent.anchorMax = Vector2.one * 0.5f;
                 _gu2d.GotoAndPlay("sleep", false);
             });
@@ -642,7 +642,7 @@ namespace Scenes.Garden
             });
 
             var tween1 = PosTo(2, _placeSpot3D.transform.position, null, null);
-            tween1.setOnBeginHandler(dlt);
+            tween1.setOnBeginHandler(StartWalkBackFromSleep);
 
             //△2000 で移動位置に到着するので0.25F余裕を取る
             _tween.appendDelay(0.25f);
@@ -946,7 +946,7 @@ namespace Scenes.Garden
         /// <summary>
         /// Start of the walk back from the sleep position: walk animation and bottom-centre pivot.
         /// </summary>
-        void dlt(AbstractGoTween t)
+        void StartWalkBackFromSleep(AbstractGoTween t)
         {
             _gu2d.GotoAndPlay("walk", true);
             _gu2d.chipParent.anchorMin = _gu2d.chipParent.anchorMax = _gu2d.chipParent.pivot = new Vector2(0.5f, 0);

@@ -84,8 +84,8 @@ namespace Scenes.Guild
 
 			// The policy comes from the public object's active state, not from _isPrivate: public
 			// sends 0, private sends PRIVATE.
-			GuildVO.POLICY polityIndex = _publicGO.activeSelf ? 0 : GuildVO.POLICY.PRIVATE;
-			App.proxy.guildProxy.CreateGuild(_inputField.text, (int)polityIndex, _guildIconKeyRingMaster.asset_bundle_keyring_icon_path,
+			GuildVO.POLICY policy = _publicGO.activeSelf ? GuildVO.POLICY.PUBLIC : GuildVO.POLICY.PRIVATE;
+			App.proxy.guildProxy.CreateGuild(_inputField.text, (int)policy, _guildIconKeyRingMaster.asset_bundle_keyring_icon_path,
 				(guildVO) =>
 				{
 					// All screens close before the result dialog, so the alliance screen opens on

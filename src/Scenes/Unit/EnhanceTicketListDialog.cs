@@ -43,7 +43,7 @@ namespace Scenes.Unit
           };
 
           // Greys out matching items while the soul grade is below gold.
-          listItem.isGrayOut = (int)_unitVO.soulGradeColor < (int)EnhancementGradeMasterVO.SOUL_GRADE_COLOR.GOLD && listItem.itemMaster.kind_code == _unitVO.rarity.ToString();
+          listItem.isGrayOut = _unitVO.soulGradeColor < EnhancementGradeMasterVO.SOUL_GRADE_COLOR.GOLD && listItem.itemMaster.kind_code == _unitVO.rarity.ToString();
 
           listItemData.Add(listItem);
 

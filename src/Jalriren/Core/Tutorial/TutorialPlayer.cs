@@ -142,10 +142,10 @@ namespace Jalriren.Core.Tutorial {
         App.proxy.tutorialProxy.Show((int)_kind, null);
       }
       SceneLoader.Instance.globalMenu.UpdateTutorialButtonActive(SceneLoader.Instance.currentSceneName);
+      DisposeOperation();
       if (_onEnd != null) {
         _onEnd();
       }
-      DisposeOperation();
     }
       
     public void OnClick() {

@@ -280,8 +280,9 @@ namespace Jalriren.SceneController
         private PartyData GetPresetUnitIds(PartyData partyData)
         {
             // Relies on a new PartyData already holding a list at each index that is set below;
-            // support units are not copied.
+            // support units are passed on as they are.
             PartyData resultData = new PartyData();
+            resultData.support_party_ids_list = partyData.support_party_ids_list;
 
             for (int i = 0; i < partyData.party_ids_list.Count; i++)
             {

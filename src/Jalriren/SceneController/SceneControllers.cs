@@ -311,8 +311,8 @@ namespace Jalriren.SceneController
 
 			Core.SoundManager.Instance.LoadBGM(this.bgmName, (Sound.SoundPlayer soundPlayer) =>
 			{
-				// A callback whose name no longer matches the latest request is dropped, yet it
-				// still clears _loadingBGM.
+				// A callback whose name no longer matches the latest request is dropped and leaves
+				// _loadingBGM to the pending one.
 				if ((_loadingBGM != null) && (bgmName == _loadingBGM))
 				{ // 待っている対象の読み込みが完了
 					// nameが一致してれば成功
@@ -321,9 +321,9 @@ namespace Jalriren.SceneController
 						_onLoadBGM();
 					}
 					soundPlayer.Play(bgmName);
+					// 終了したので待ちを解除
+					_loadingBGM = null;
 				}
-				// 終了したので待ちを解除
-				_loadingBGM = null;
 			});
 		}
 

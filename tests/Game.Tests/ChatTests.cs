@@ -49,6 +49,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AClanMessageOnThePlayersClanChannelReachesTheBalloon()
+		{
+			client.EnsureSignedIn();
+			Settings.Instance.showChatBalloon = true;
+			var balloon = App.Instance.FindDeep("ChatBalloon").FindDeep("Text").GetComponent<Text>();
+			App.proxy.fayeProxy.CloseChatCh();
+			App.core.playerVO.clan_code = "6911";
+			App.proxy.fayeProxy.OpenChatCh();
+			try
+			{
+				Assert.True(client.RunUntil(() => client.Servers.Subscribed.Contains("/chat/clan/6911")));
+				using (var server = new ChannelPublisher(client))
+				{
+					server.Publish("/chat/clan/6911", @"{""id"":211,""message_type"":4,""clan_code"":""6911"",""content"":""Clan raid now"",""player"":{""id"":2,""name"":""Rook"",""rank"":3}}");
+					Assert.True(client.RunUntil(() => balloon.text == "Rook：Clan raid now"), balloon.text);
+				}
+			}
+			finally
+			{
+				App.proxy.fayeProxy.CloseChatCh();
+				App.core.playerVO.clan_code = "";
+				App.proxy.fayeProxy.OpenChatCh();
+			}
+		}
+
+		[Fact]
 		public void TheChatButtonOpensTheWindowWithTheLoadedMessagesAndASecondTapClosesIt()
 		{
 			client.EnsureSignedIn();

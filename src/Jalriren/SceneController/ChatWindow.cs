@@ -543,9 +543,7 @@ namespace Jalriren.SceneController
 
 		private bool CheckClanMessageToMe(MessageVO messageVO)
 		{
-			// Clan messages are matched by comparing the message's group number, as text, with the
-			// player's clan_code.
-			if (messageVO.group.ToString() != App.core.playerVO.clan_code)
+			if (messageVO.clan_code != App.core.playerVO.clan_code)
 			{
 				return false;
 			}

@@ -188,6 +188,7 @@ namespace Jalriren.VO
         public int message_type;
         public int guild_id;
         public int group;
+        public string clan_code;
         public int receive_player_id;
         public string content;
         public string time;

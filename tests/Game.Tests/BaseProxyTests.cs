@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Jalriren.Proxy;
 using Jalriren.VO;
 using LitJson;
@@ -5,7 +6,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// BaseProxy.json2vo, which the proxies build their VOs from answers with.
+	/// BaseProxy.json2vo, which the proxies build their VOs from answers with, and the party unit
+	/// entries BaseProxy reads from answers.
 	[Collection("client")]
 	public class BaseProxyTests
 	{
@@ -27,6 +29,20 @@ namespace Game.Tests
 
 			BaseProxy.json2vo(vo, JsonMapper.ToObject("{\"unixTime\": 2.5}"));
 			Assert.Equal(2.5, vo.unixTime);
+		}
+
+		class PartyUnitReader : BaseProxy
+		{
+			public List<Dictionary<string, int>> Read(JsonData json) { return buildParyUnitsVOs(json); }
+		}
+
+		[Fact]
+		public void APartyUnitEntryWithoutAUnitIdGivesOnlyItsIndex()
+		{
+			var units = new PartyUnitReader().Read(JsonMapper.ToObject("[{\"unit_index\": 0}, {\"unit_id\": 3, \"unit_index\": 1}]"));
+
+			Assert.Equal(new Dictionary<string, int> { { "unit_index", 0 } }, units[0]);
+			Assert.Equal(new Dictionary<string, int> { { "unit_id", 3 }, { "unit_index", 1 } }, units[1]);
 		}
 	}
 }

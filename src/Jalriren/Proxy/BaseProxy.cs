@@ -331,7 +331,7 @@ namespace Jalriren.Proxy{
 				partyUnitVOs.Clear ();
 				for (var i = 0; i < json.Count; i++) {
 					var partyUnit = new Dictionary<string, int> ();
-					if (json [i] ["unit_id"] != null) {
+					if (json [i].Keys.Contains ("unit_id") && json [i] ["unit_id"] != null) {
 						partyUnit.Add ("unit_id", (int)json [i] ["unit_id"]);
 					}
 					partyUnit.Add ("unit_index", (int)json [i] ["unit_index"]);

@@ -150,5 +150,23 @@ namespace Game.Tests
 				App.core.currentRaidBattle = null;
 			}
 		}
+
+		[Fact]
+		public void ABattleEnteredWhileAnEarlierBattlesChannelsAreStillHeldOpensItsOwnChannels()
+		{
+			client.EnsureSignedIn();
+			var proxy = App.proxy.realtimeBattleProxy;
+			try
+			{
+				proxy.OpenBattleCh(new BattleVO { id = 8101 });
+				Assert.True(client.RunUntil(() => client.Servers.Subscribed.Contains("/battle/8101/info")));
+				proxy.OpenBattleCh(new BattleVO { id = 8102 });
+				Assert.True(client.RunUntil(() => client.Servers.Subscribed.Contains("/battle/8102/info")));
+			}
+			finally
+			{
+				proxy.CloseBattleCh();
+			}
+		}
 	}
 }

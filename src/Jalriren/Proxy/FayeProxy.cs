@@ -164,11 +164,10 @@ namespace Jalriren.Proxy
 		
 		private void CreateBattleClientFor(BattleVO battleVO)
 		{
-			// Entering a different battle while one is held disposes the old client and returns
-			// without making a new one, leaving _battleClient null for the calls that follow.
+			// Entering a different battle while one is held disposes the old client, so that a new
+			// one is made for the new battle below.
 			if (_battleVO != null && _battleVO.id != battleVO.id) {
 				DisposeBattleClient();
-				return;
 			}
 
 			_battleVO = battleVO;

@@ -55,10 +55,12 @@ namespace Faye
 
 		public void Dispose()
 		{
-			foreach (Envelope envelope in _envelopes.Values)
-				envelope.Dispose();
+			lock (_envelopes) {
+				foreach (Envelope envelope in _envelopes.Values)
+					envelope.Dispose();
 
-			_envelopes.Clear();
+				_envelopes.Clear();
+			}
 
 			_transport.Dispose();
 			_transport = null;
@@ -87,14 +89,17 @@ namespace Faye
 			string   messageId = message.id;
 			// Sending an id that is already tracked reuses its envelope and scheduler, so the
 			// attempt count carries over.
-			Envelope envelope  = _envelopes.ContainsKey(messageId)
-				? _envelopes[messageId]
-				: null;
+			Envelope envelope;
+			lock (_envelopes) {
+				envelope = _envelopes.ContainsKey(messageId)
+					? _envelopes[messageId]
+					: null;
 
-			if (envelope == null) {
-				var scheduler = new Scheduler(message, _retry, timeout);
-				envelope = new Envelope(message, scheduler);
-				_envelopes[messageId] = envelope;
+				if (envelope == null) {
+					var scheduler = new Scheduler(message, _retry, timeout);
+					envelope = new Envelope(message, scheduler);
+					_envelopes[messageId] = envelope;
+				}
 			}
 
 			SendEnvelope(envelope);
@@ -113,7 +118,7 @@ namespace Faye
 			if (!scheduler.IsDeliverable())
 			{
 				scheduler.Abort();
-				_envelopes.Remove(message.id);
+				lock (_envelopes) _envelopes.Remove(message.id);
 				return;
 			}
 
@@ -129,14 +134,19 @@ namespace Faye
 		public void HandleResponse(JsonData reply)
 		{
 			string   replyId = reply.Keys.Contains("id") ? (string)reply["id"] : String.Empty;
-			Envelope envelope = _envelopes.ContainsKey(replyId)
-				? _envelopes[replyId]
-				: null;
+			Envelope envelope;
+			// Replies come on the socket's thread while the main thread sends and retries, so the
+			// envelopes are looked up and changed under a lock.
+			lock (_envelopes) {
+				envelope = _envelopes.ContainsKey(replyId)
+					? _envelopes[replyId]
+					: null;
 
-			// Any reply with a tracked id ends tracking; a timer still running then finds no
-			// envelope in HandleError and does nothing.
-			if (envelope != null)
-				_envelopes.Remove(replyId);
+				// Any reply with a tracked id ends tracking; a timer still running then finds no
+				// envelope in HandleError and does nothing.
+				if (envelope != null)
+					_envelopes.Remove(replyId);
+			}
 
 
 			if (reply.Keys.Contains("successful") && envelope != null)
@@ -160,9 +170,12 @@ namespace Faye
 		public void HandleError(Message message, bool immediate = false)
 		{
 			string   messageId = message.id;
-			Envelope envelope = _envelopes.ContainsKey(messageId)
-				? _envelopes[messageId]
-				: null;
+			Envelope envelope;
+			lock (_envelopes) {
+				envelope = _envelopes.ContainsKey(messageId)
+					? _envelopes[messageId]
+					: null;
+			}
 
 			if (envelope == null) return;
 

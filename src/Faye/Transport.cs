@@ -46,6 +46,7 @@ namespace Faye
 		private WebSocket         _socket;
 		private List<Action>      _sendCallbacks;
 		private List<Message>     _pending;
+		private readonly object   _pendingLock = new object();
 		private IDisposable       _ping_timer;
 
 		public Transport(Dispatcher dispatcher, string endpoint)
@@ -111,8 +112,11 @@ namespace Faye
 		{
 			// A sent message stays pending until a reply with its id and a "successful" field
 			// arrives; these are the ones reported as failed when the socket closes.
-			_pending = _pending ?? new List<Message>();
-			_pending.Add(message);
+			// The socket's thread clears replied messages from the list, so it is changed under a lock.
+			lock (_pendingLock) {
+				_pending = _pending ?? new List<Message>();
+				_pending.Add(message);
+			}
 
 			Request request = new Request();
 
@@ -147,8 +151,11 @@ namespace Faye
 				this._state       = State.UNCONNECTED;
 				this.Close();
 
-				List<Message> pending = this._pending ?? new List<Message>();
-				this._pending = null;
+				List<Message> pending;
+				lock (this._pendingLock) {
+					pending = this._pending ?? new List<Message>();
+					this._pending = null;
+				}
 
 				// Pending messages are failed only if some socket has connected; if the first one
 				// never opens, this only logs, and the queued writes stay for the next socket.
@@ -201,10 +208,12 @@ namespace Faye
 
 						string id = val.Keys.Contains("id") ? (string)val["id"] : null;
 
-						Message pendingMessage = this._pending.Find(m=>m.id == id);
-						if (pendingMessage == null) continue;
+						lock (this._pendingLock) {
+							Message pendingMessage = this._pending.Find(m=>m.id == id);
+							if (pendingMessage == null) continue;
 
-						this._pending.Remove(pendingMessage);
+							this._pending.Remove(pendingMessage);
+						}
 					}
 
 					this.Receive(jsonResult);

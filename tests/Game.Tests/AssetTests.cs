@@ -85,6 +85,27 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void ABundleAskedForTwiceWhileDownloadingStaysLoadedUntilBothRequestsAreUnloaded()
+		{
+			client.EnsureSignedIn();
+			var manifestDownload = AssetBundleManager.DownloadManifest();
+			Assert.True(client.RunUntil(() => manifestDownload.IsDone()));
+			AssetBundleManager.ResetAssetBundleLoader();
+			var name = AssetBundlePaths.face_icon_path + "c_101";
+
+			var first = AssetBundleManager.LoadAssetAsync(name);
+			var second = AssetBundleManager.LoadAssetAsync(name);
+			Assert.True(client.RunUntil(() => first.IsDone() && second.IsDone()));
+			AssetBundleManager.UnloadAssetBundle(name);
+
+			// The second request still holds the bundle, so asking again downloads nothing.
+			var third = AssetBundleManager.LoadAssetAsync(name);
+			Assert.False(AssetBundleManager.IsDownloading(name));
+			Assert.True(client.RunUntil(() => third.IsDone()));
+			AssetBundleManager.ResetAssetBundleLoader();
+		}
+
 		/// What the return to the title after a load's error dialog undoes: the loads waited on, the
 		/// loader's state, the flag that stops further loads, and the dialog.
 		internal static void UndoLoadError()

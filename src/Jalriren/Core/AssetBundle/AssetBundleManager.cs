@@ -451,6 +451,8 @@ namespace Jalriren.Core.AssetBundle
 			static List<AssetBundleLoadOperation> m_InProgressOperations = new List<AssetBundleLoadOperation>();
 			static Dictionary<string, string[]> m_Dependencies = new Dictionary<string, string[]>();
 			static Dictionary<string, WWW> m_RetryDownloadingWWWs = new Dictionary<string, WWW>();
+			// References asked for while a bundle is still downloading; added to its count once it is loaded.
+			static Dictionary<string, int> m_WaitingReferencedCounts = new Dictionary<string, int>();
 
 			public static Dictionary<string, string> DownloadingErrors {
 				get {
@@ -576,7 +578,8 @@ namespace Jalriren.Core.AssetBundle
 
 			/// <summary>
 			/// Dependencies are recorded and requested only when this call starts a new download. A
-			/// request for a bundle that is already loaded adds a reference to that bundle alone.
+			/// request for a bundle that is already loaded or still downloading adds a reference to
+			/// that bundle alone.
 			/// </summary>
 			static void LoadAssetBundleWithDependenciesIfPossible(string assetBundleName, uint crc)
 			{
@@ -640,8 +643,12 @@ namespace Jalriren.Core.AssetBundle
 					return true;
 				}
 
-				if (m_DownloadingWWWs.ContainsKey(assetBundleName) || m_RetryDownloadingWWWs.ContainsKey(assetBundleName))
+				if (m_DownloadingWWWs.ContainsKey(assetBundleName) || m_RetryDownloadingWWWs.ContainsKey(assetBundleName)) {
+					int waiting;
+					m_WaitingReferencedCounts.TryGetValue(assetBundleName, out waiting);
+					m_WaitingReferencedCounts[assetBundleName] = waiting + 1;
 					return true;
+				}
 
 				WWW download = LoadFromCacheOrDownload(assetBundleName);
 				m_DownloadingWWWs.Add (assetBundleName, download);
@@ -738,6 +745,7 @@ namespace Jalriren.Core.AssetBundle
 						m_DownloadingWWWs.Remove(retryBundleName);
 					if (m_LoadedAssetBundles.Keys.Contains(retryBundleName))
 						m_LoadedAssetBundles.Remove(retryBundleName);
+					m_WaitingReferencedCounts.Remove(retryBundleName);
 
 					//再度ダウンロードにかける
 					retryOperations.Add(AssetBundleManager.LoadAssetAsync(retryBundleName));
@@ -795,6 +803,9 @@ namespace Jalriren.Core.AssetBundle
 							continue;
 						}
 						m_LoadedAssetBundles.Add(pair.Key, new LoadedAssetBundle(assetBundle));
+						int waiting;
+						if (m_WaitingReferencedCounts.TryGetValue(pair.Key, out waiting)) m_LoadedAssetBundles[pair.Key].m_ReferencedCount += waiting;
+						m_WaitingReferencedCounts.Remove(pair.Key);
 						completeErrorKeys.Add(pair.Key);
 					}
 				}
@@ -815,6 +826,9 @@ namespace Jalriren.Core.AssetBundle
 							Debug.LogError("RETRY : download.assetBundle is null!");
 						}
 						m_LoadedAssetBundles.Add(pair.Key, new LoadedAssetBundle(assetBundle));
+						int waiting;
+						if (m_WaitingReferencedCounts.TryGetValue(pair.Key, out waiting)) m_LoadedAssetBundles[pair.Key].m_ReferencedCount += waiting;
+						m_WaitingReferencedCounts.Remove(pair.Key);
 						completeRetryWWWKeys.Add(pair.Key);
 					}
 				}
@@ -874,13 +888,14 @@ namespace Jalriren.Core.AssetBundle
 				m_DownloadingErrors.Clear();
 				m_InProgressOperations.Clear();
 				m_Dependencies.Clear();
+				m_WaitingReferencedCounts.Clear();
 			}
 		}
 	}
 
 	/// <summary>
-	/// The count starts at 1 for the request that triggered the download and reaches 0 only through
-	/// matching unloads.
+	/// The count starts at 1 for the request that triggered the download, plus 1 for each request
+	/// made while it downloaded, and reaches 0 only through matching unloads.
 	/// </summary>
 	public class LoadedAssetBundle
 	{

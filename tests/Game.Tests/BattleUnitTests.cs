@@ -1,12 +1,15 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Jalriren.Battle;
 using Jalriren.Battle.BattleInfo;
+using Jalriren.Battle.UI;
 using Jalriren.Battle.Unit;
 using Jalriren.Core;
 using Jalriren.Util;
 using Jalriren.VO;
 using LitJson;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using BuffKinds = Jalriren.VO.ActiveAbilityEffectMasterVO.BuffKinds;
 
@@ -133,6 +136,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AStanceNameShownSoonAfterASkillNameStaysOnScreenUntilHidden()
+		{
+			var timeScale = Time.timeScale;
+			var go = new GameObject("BattleSkillWord");
+			var word = go.AddComponent<BattleSkillWord>();
+			SetField(word, "_skillNameText", go.AddComponent<Text>());
+			try
+			{
+				Time.timeScale = 10f;
+				word.Show("Slash");
+				word.Show("Iron Stance", true);
+				var shownAt = Time.time;
+				client.RunUntil(() => Time.time > shownAt + 3f);
+				Assert.True(go.activeSelf);
+			}
+			finally
+			{
+				Time.timeScale = timeScale;
+				Object.Destroy(go);
+			}
+		}
+
+		[Fact]
 		public void AtbGaugeFollowsTheServersTurnTimeIsFullWhenDueEmptyWhenStunnedAndNoneWithoutTurns()
 		{
 			client.EnsureSignedIn();
@@ -170,6 +196,12 @@ namespace Game.Tests
 				App.core.currentSoloBattle = null;
 				App.core.currentBattleVO = battleVO;
 			}
+		}
+
+		/// Fills a [SerializeField] reference as the scene would.
+		static void SetField(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }

@@ -16,11 +16,11 @@ namespace Jalriren.Battle.UI {
 		public void Show(string a_text, bool a_stance = false) {
 			_skillNameText.text = a_text;
 			gameObject.SetActive(true);
+			// The previous delayed hide is cancelled so it cannot hide a newer name early.
+			DisposeOperation();
 			// A stance name stays on screen until Hide is called; other names hide after 2
 			// seconds.
 			if(a_stance == false) {
-				// The previous delayed hide is cancelled so it cannot hide a newer name early.
-				DisposeOperation();
 				_currentSubscription = Utils.DelayCall(2f, () => {
 					gameObject.SetActive(false);
 				});

@@ -92,6 +92,52 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ResistBuffsOfTwoMagicAttributesShareOneRowOfTheBuffWindowThatNamesBoth()
+		{
+			WithUnit((unit, battle) => {
+				T Part<T>(GameObject parent) where T : Component
+				{
+					var go = new GameObject(typeof(T).Name);
+					go.transform.SetParent(parent.transform, false);
+					return go.AddComponent<T>();
+				}
+				var icons = new GameObject("BuffIconAsset");
+				icons.AddComponent<Scenes.ExpeditionMenu.Battle.BuffIconAsset>();
+				var row = new GameObject("BuffEffectItem");
+				var item = row.AddComponent<BuffEffectItem>();
+				SetField(item, "_buffIcon", Part<RawImage>(row));
+				SetField(item, "_buffNameText", Part<Text>(row));
+				var description = Part<Text>(row);
+				description.name = "Description";
+				SetField(item, "_descriptionText", description);
+				var manager = battle.uiManager.buffEffectManager;
+				var window = manager.gameObject;
+				SetField(manager, "_buffWindow", Part<RectTransform>(window).gameObject);
+				SetField(manager, "_hidePanelGO", Part<RectTransform>(window).gameObject);
+				SetField(manager, "_noBuffText", Part<RectTransform>(window).gameObject);
+				SetField(manager, "_animator", Part<Animator>(window));
+				SetField(manager, "_nameText", Part<Text>(window));
+				var rows = Part<RectTransform>(window);
+				SetField(manager, "_buffItemParent", rows);
+				SetField(manager, "_buffItemPrefab", row);
+				try
+				{
+					manager.OpenBuffWindow(unit);
+					unit.BuffNotify(Buff(BuffKinds.Resist, 10, true));
+					unit.BuffNotify(Buff(BuffKinds.Resist, 11, true));
+					var shown = Assert.Single(rows.GetComponentsInChildren<BuffEffectItem>());
+					Assert.Equal("水、炎耐性が一定時間下降する。", shown.transform.Find("Description").GetComponent<Text>().text);
+				}
+				finally
+				{
+					Object.Destroy(icons);
+					Object.Destroy(row);
+					Scenes.ExpeditionMenu.Battle.BuffIconAsset._instance = null;
+				}
+			});
+		}
+
+		[Fact]
 		public void DamageShowsOnTheNextFrameHealingAtOnceOlderSnapshotsAreDroppedAndDeathWaitsForPendingHits()
 		{
 			WithUnit((unit, battle) => {

@@ -222,6 +222,7 @@ namespace Jalriren.Battle.UI
                 // overwritten.
                 if (sameBuff != null && foundIndex > -1 && foundIndex < (i - sameBuffCount))
                 {
+                    sameBuff.AddDescription(buff);
                     sameBuffCount++;
                     continue;
                 }

@@ -182,6 +182,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFaceInitializedWithNoUnitIsClearedAndShowsNoUnit()
+		{
+			var go = new GameObject("Face");
+			var face = go.AddComponent<Face>();
+			var hpGauge = go.AddComponent<Image>();
+			hpGauge.fillAmount = 0.5f;
+			SetField(face, "hpGauge", hpGauge);
+			SetField(face, "mpGauge", hpGauge);
+			SetField(face, "hpText", go.AddComponent<Scenes.Shared.ImageNum>());
+			SetField(face, "mpText", go.AddComponent<Scenes.Shared.ImageNum>());
+			try
+			{
+				face.Initialize(null);
+				Assert.Null(face.unitInfo);
+				Assert.Equal(0f, hpGauge.fillAmount);
+			}
+			finally
+			{
+				Object.Destroy(go);
+			}
+		}
+
+		[Fact]
 		public void AStanceNameShownSoonAfterASkillNameStaysOnScreenUntilHidden()
 		{
 			var timeScale = Time.timeScale;

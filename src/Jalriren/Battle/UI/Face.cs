@@ -49,11 +49,10 @@ namespace Jalriren.Battle.UI
 		{
 			ClearSlot();
 
-            // Runs before the null check, so a_unitInfo must not be null here.
-            SetActionIcons(a_unitInfo);
-
 			if(a_unitInfo == null)
 				return;
+
+            SetActionIcons(a_unitInfo);
 			
             unitInfo = a_unitInfo;
 			_buffFrame = new BattleBuffFrame(buffIconParentGO, 3, false);

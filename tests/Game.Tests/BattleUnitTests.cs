@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Jalriren.Battle;
 using Jalriren.Battle.BattleInfo;
@@ -163,6 +164,34 @@ namespace Game.Tests
 				unit.SetAttackWaitCount(false);
 				unit.onEnterFrame();
 				Assert.Equal("BATTLE_DEAD", unit.modeName);
+			});
+		}
+
+		[Fact]
+		public void AUnitWhoseWinMotionEndsAtOnceFinishesItsWin()
+		{
+			WithUnit((unit, battle) => {
+				var enemyVO = new EnemyUnitVO { code = App.core.enemyUnitMasterDic.Keys.First(), chip_path = "enemy_chip", pos = 1 };
+				var chip = new GameObject("enemy chip");
+				BattleAssets.Instance.SetAsset(enemyVO.chip_path, chip);
+				var enemyGO = new GameObject("EnemyBattleUnit");
+				enemyGO.SetActive(false);
+				enemyGO.transform.SetParent(battle.unitManager.transform, false);
+				var enemy = enemyGO.AddComponent<EnemyBattleUnit>();
+				enemy.shaked = new GameObject("shaked");
+				enemy.shaked.transform.SetParent(enemyGO.transform, false);
+				enemy.Initialize(enemyVO);
+				try
+				{
+					enemy.onEnterFrame();
+					enemy.Won();
+					enemy.onEnterFrame();
+					Assert.True(enemy.IsFinish());
+				}
+				finally
+				{
+					Object.Destroy(chip);
+				}
 			});
 		}
 

@@ -1042,11 +1042,10 @@ namespace Jalriren.Battle.Unit
                     break;
 
                 case MODE.BATTLE_WIN:
-                    // The base WinMotion calls onFinish at once, so FINISH is set first and then
-                    // replaced by BATTLE_WIN_WAIT on the next line; the unit stays in
-                    // BATTLE_WIN_WAIT unless an override finishes later.
-                    this.WinMotion(() => this.SetMode(MODE.FINISH));
+                    // BATTLE_WIN_WAIT is set first, so an onFinish called at once (as by the base
+                    // WinMotion) leaves the unit in FINISH.
                     this.SetMode(MODE.BATTLE_WIN_WAIT);
+                    this.WinMotion(() => this.SetMode(MODE.FINISH));
                     break;
 
                 case MODE.BATTLE_WIN_WAIT:

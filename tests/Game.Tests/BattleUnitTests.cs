@@ -16,8 +16,9 @@ using BuffKinds = Jalriren.VO.ActiveAbilityEffectMasterVO.BuffKinds;
 
 namespace Game.Tests
 {
-	/// The battle units' rules: buffs, damage and death (BattleUnitBase through a
-	/// PlayerBattleUnit set up with its chip), and the ATB gauge that orders the turns.
+	/// The battle units' rules: buffs, damage, death and the win (BattleUnitBase through a
+	/// PlayerBattleUnit set up with its chip), the ATB gauge that orders the turns, and the battle
+	/// UI parts that show them: the skill name, the buff window and the faces.
 	[Collection("client")]
 	public class BattleUnitTests
 	{

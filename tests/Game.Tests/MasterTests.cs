@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Jalriren.Core;
 using Jalriren.VO;
@@ -31,6 +32,14 @@ namespace Game.Tests
 			Assert.Equal(new[] { "b101", "be0001" }, book.Select(a => a.code));
 			Assert.Equal(new[] { (int)AchievementVO.STATUS.ACHIEVED, (int)AchievementVO.STATUS.UNACHIEVED }, book.Select(a => a.status));
 			Assert.Equal(new[] { 1, 3 }, book.Select(a => a.current_kind_amount));
+		}
+
+		[Fact]
+		public void ADeliveryQuestAfterABattleQuestHasNoFirstContactEnemies()
+		{
+			client.EnsureSignedIn();
+			var delivery = new QuestMasterVO { code = "d1", target_kind = (int)QuestMasterVO.TARGET_KIND.DELIVERY, target_codes = new List<string> { "d1" }, required_quest_codes = new List<string> { "11011" } };
+			Assert.Null(delivery.sarchFirstContactEnemies);
 		}
 	}
 }

@@ -146,6 +146,7 @@ namespace Jalriren.VO
 				// on every call.
 				if (_sarchFirstContactEnemies != null) return _sarchFirstContactEnemies;
 				List<EnemyUnitMasterVO> newEnemies = enemyUnitMasters;
+				if (newEnemies == null) return null;
 				List<EnemyUnitMasterVO> beforeQuestEnemys = sarchBeforeContactedEnemies;
 				List<EnemyUnitMasterVO> result = newEnemies.Where (newEnemy => !beforeQuestEnemys.Exists (beforeEnemy => beforeEnemy.code == newEnemy.code)).Distinct().ToList ();
 				if (result.Count == 0) return null;

@@ -41,5 +41,16 @@ namespace Game.Tests
 			var delivery = new QuestMasterVO { code = "d1", target_kind = (int)QuestMasterVO.TARGET_KIND.DELIVERY, target_codes = new List<string> { "d1" }, required_quest_codes = new List<string> { "11011" } };
 			Assert.Null(delivery.sarchFirstContactEnemies);
 		}
+
+		[Fact]
+		public void ADeliveryQuestHasNoSpecialDropsAndNoEnemiesToCount()
+		{
+			client.EnsureSignedIn();
+			var delivery = new QuestMasterVO { code = "d1", target_kind = (int)QuestMasterVO.TARGET_KIND.DELIVERY, target_codes = new List<string> { "d1" } };
+			Assert.False(delivery.isHaveSpecialQuest);
+			Assert.False(delivery.isHaveUnitSpecialQuest);
+			Assert.False(delivery.isHaveWeaponSpecialQuest);
+			Assert.Equal(0, delivery.GetEnemyNum("e0001"));
+		}
 	}
 }

@@ -111,19 +111,19 @@ namespace Jalriren.VO
 		// 特殊クエスト？
 		public bool isHaveSpecialQuest
 		{
-			get { return enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => (a.drop_type == (int)DropItem.DropType.UNIT_SPECIAL) || (a.drop_type == (int)DropItem.DropType.WEAPON_SPECIAL)) != 0; }
+			get { return enemyGroupMasters != null && enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => (a.drop_type == (int)DropItem.DropType.UNIT_SPECIAL) || (a.drop_type == (int)DropItem.DropType.WEAPON_SPECIAL)) != 0; }
 		}
 		
 		// ユニット特殊クエスト？
 		public bool isHaveUnitSpecialQuest
 		{
-			get { return enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => a.drop_type == (int)DropItem.DropType.UNIT_SPECIAL) != 0; }
+			get { return enemyGroupMasters != null && enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => a.drop_type == (int)DropItem.DropType.UNIT_SPECIAL) != 0; }
 		}
 		
 		// 武器特殊クエスト？
 		public bool isHaveWeaponSpecialQuest
 		{
-			get { return enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => (a.drop_type == (int)DropItem.DropType.WEAPON_SPECIAL)) != 0; }
+			get { return enemyGroupMasters != null && enemyGroupMasters.SelectMany(a => a.currentDropItemMasters).Count(a => (a.drop_type == (int)DropItem.DropType.WEAPON_SPECIAL)) != 0; }
 		}
 		
 		/// <summary>
@@ -203,7 +203,7 @@ namespace Jalriren.VO
 		
 		public int GetEnemyNum(string enemyCode) {
 			if (!_enemyNumDic.ContainsKey (enemyCode)) {
-				_enemyNumDic.Add (enemyCode, enemyGroupMasters.SelectMany(a => a.enemyUnitMasterVOs).Count(a => a.code == enemyCode));
+				_enemyNumDic.Add (enemyCode, enemyGroupMasters == null ? 0 : enemyGroupMasters.SelectMany(a => a.enemyUnitMasterVOs).Count(a => a.code == enemyCode));
 			}
 			return _enemyNumDic [enemyCode];
 		}

@@ -1,15 +1,20 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Jalriren.Core;
 using Jalriren.SceneController;
 using Jalriren.VO;
+using Scenes.Shared.BuildingList;
+using Scenes.Shared.Icon;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// A quest started through QuestPlayer.PlayQuest (opening story, then BattleProxy.Start), its
 	/// battle through BattleProxy.Status/Finish and the result applied as the battle scene applies it
-	/// (UpdateAfterBattleResult); the speed ticket's rewards and unit exp.
+	/// (UpdateAfterBattleResult); the speed ticket's rewards and unit exp; the reward icon of a quest.
 	[Collection("client")]
 	public class QuestBattleTests
 	{
@@ -145,6 +150,37 @@ namespace Game.Tests
 			{
 				player.rank = rank;
 			}
+		}
+
+		[Fact]
+		public void AClaimedGardenObjectRewardIconIsGrayedOut()
+		{
+			client.EnsureSignedIn();
+			var iconGO = new GameObject("RewardItemIcon");
+			iconGO.AddComponent<RectTransform>();
+			var icon = iconGO.AddComponent<RewardItemIcon>();
+			var building = new GameObject("BuildingIcon").AddComponent<BuildingIcon>();
+			var chip = new GameObject("chip").AddComponent<Image>();
+			var chipF = new GameObject("chip_f").AddComponent<Image>();
+			SetField(building, "_chipImage", chip);
+			SetField(building, "_chipFImage", chipF);
+			SetField(icon, "_buildingIcon", building);
+			SetField(icon, "_checkGO", new GameObject("Check"));
+			SetField(icon, "_numText", new GameObject("Num").AddComponent<Text>());
+
+			icon.Initialize("17001", 128, true);
+			Assert.Equal(Color.gray, chip.color);
+			Assert.Equal(Color.gray, chipF.color);
+			Object.Destroy(iconGO);
+			Object.Destroy(building.gameObject);
+		}
+
+		/// Fills a [SerializeField] reference, declared on the type or a base type, as the scene would.
+		static void SetField(object target, string field, object value)
+		{
+			var t = target.GetType();
+			while (t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null) t = t.BaseType;
+			t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).SetValue(target, value);
 		}
 	}
 }

@@ -85,6 +85,12 @@ namespace Scenes.Shared.BuildingList
             });
         }
 
+        public void SetColor(Color color)
+        {
+            _chipImage.color = color;
+            _chipFImage.color = color;
+        }
+
         void DisposetSubscription()
         {
             if (_loadSubscription != null)

@@ -44,6 +44,7 @@ namespace Scenes.Shared.Icon
 			{
 			case ItemMasterVO.ITEM_KIND.GARDEN_OBJECT:
 				_buildingIcon.SetIcon(itemMasterVO);
+				_itemIconRawImage = null;
 				break;
 			case ItemMasterVO.ITEM_KIND.SKILL_BOOK:
 				var item = Jalriren.VO.MasterVO.Instance.ItemMasterDic[itemCode];
@@ -61,12 +62,15 @@ namespace Scenes.Shared.Icon
 		}
 
 		/// <summary>
-		/// Before Initialize has shown a skill book or plain item, _itemIconRawImage is null and
-		/// this call throws. Garden objects do not set it either.
+		/// Tints the skill book or plain item image, or the building icon when no such image is
+		/// set (a garden object).
 		/// </summary>
 		public void SetColor(Color color)
 		{
-			_itemIconRawImage.color = color;
+			if (_itemIconRawImage == null)
+				_buildingIcon.SetColor(color);
+			else
+				_itemIconRawImage.color = color;
 		}
 	}
 }

@@ -13,7 +13,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// Units (UnitProxy, EnhancementProxy, EvoloveProxy, AvatarProxy) and the unit list's sort
-	/// and filter (SortStatus, FilterStatus).
+	/// and filter (SortStatus, FilterStatus); the numbers of its skill info (ImageNum).
 	[Collection("client")]
 	public class UnitTests
 	{
@@ -174,6 +174,29 @@ namespace Game.Tests
 			ClientFixture.ReadBack<FilterStatus>();
 			Assert.Equal(new[] { lancer }, filter.GetFilteredList(units, true));
 			Object.Destroy(balloonGO);
+		}
+
+		[Fact]
+		public void ASkillTimeInTheMpFontIsLaidOutWithTheDefaultSecondsSign()
+		{
+			client.EnsureSignedIn();
+			var numGO = new GameObject("ImageNum");
+			numGO.AddComponent<RectTransform>();
+			var imageNum = numGO.AddComponent<Scenes.Shared.ImageNum>();
+			SetField(imageNum, "_font", Scenes.Shared.ImageNum.FONT.MP);
+			var mpNums = App.uiAssets.mpNums;
+			App.uiAssets.mpNums = new Sprite[10];
+			try
+			{
+				imageNum.CreateNumWithSecond(5);
+				// The seconds sign at its default width of 20, then the 5 of the MP font at 14.
+				Assert.Equal(34f, numGO.GetRectTransform().sizeDelta.x);
+			}
+			finally
+			{
+				App.uiAssets.mpNums = mpNums;
+				Object.Destroy(numGO);
+			}
 		}
 
 		/// Fills a [SerializeField] reference as the scene would.

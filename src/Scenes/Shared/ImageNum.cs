@@ -260,15 +260,15 @@ namespace Scenes.Shared
         }
 
         /// <summary>
-        /// Dot and seconds widths are defined for the default font only. The other fonts index
-        /// their width tables with num.
+        /// Dot and seconds are drawn with the default font's sprites in every font, so they take
+        /// the default font's sizes. Digits index the font's width table with num.
         /// </summary>
         private Vector2 GetSizeDelta(int num)
         {
             Vector2 fontWidth = Vector2.zero;
             Vector2 fontHeight = Vector2.zero;
 
-            switch (_font)
+            switch (num == KindNum_Dot || num == KindNum_Second ? FONT.DEFAULT : _font)
             {
                 case FONT.DEFAULT:
                     switch (num)

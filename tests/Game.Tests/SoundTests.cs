@@ -94,5 +94,32 @@ namespace Game.Tests
 				SoundManager.Instance.StopSE();
 			}
 		}
+
+		[Fact]
+		public void ATrackThatTakesTheSourceOfAFadingTrackKeepsPlayingWhenThatFadeEnds()
+		{
+			client.EnsureSignedIn();
+			var bgm = SoundManager.Instance.bgmPlayer;
+			foreach (var name in new[] { "bgm_a", "bgm_b", "bgm_c" })
+			{
+				var data = new GameObject(name).AddComponent<BGMData>();
+				data.SetAudioClip((AudioClip)Resources.Load(name, typeof(AudioClip)));
+				bgm.AddSoundData(data);
+			}
+			try
+			{
+				// Both sources are busy, one with a track fading out, when the third track starts.
+				bgm.Play("bgm_a");
+				bgm.FadeOut("bgm_a", 0.2f);
+				bgm.Play("bgm_b");
+				bgm.Play("bgm_c");
+				RunFor(0.5);
+				Assert.Contains(bgm.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "bgm_c");
+			}
+			finally
+			{
+				bgm.StopAll();
+			}
+		}
 	}
 }

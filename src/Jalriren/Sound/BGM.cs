@@ -32,7 +32,7 @@ namespace Jalriren.Sound
 		}
 		
 		/// <summary>
-		/// With no idle source, the first source is taken over.
+		/// With no idle source, the first source is taken over and the track holding it is stopped.
 		/// </summary>
 		protected override void FindSourceAndPlay(float fromSec=0f)
 		{
@@ -44,7 +44,13 @@ namespace Jalriren.Sound
 				if ( emptySource != null )
 					PlayOnAudioSource(emptySource, fromSec);
 				else
-					PlayOnAudioSource(audioSourceList.First(), fromSec);
+				{
+					var firstSource = audioSourceList.First();
+					var bgmPlaying = playingSoundList.Cast<BGM>().FirstOrDefault(bgm => bgm.source == firstSource);
+					if ( bgmPlaying != null )
+						bgmPlaying.Stop();
+					PlayOnAudioSource(firstSource, fromSec);
+				}
 			}
 		}
 

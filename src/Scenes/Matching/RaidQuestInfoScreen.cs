@@ -183,8 +183,8 @@ namespace Scenes.Matching
                 moneyDropItemIcon = Instantiate(_dropItemIconPrefab).GetComponent<DropItemIcon>();
                 moneyDropItemIcon.transform.SetParent(isOrganizer ? _organizerDropItemListScrollRect.content : _entrantDropItemListScrollRect.content, false);
                 moneyDropItemIcon.GetRectTransform().anchoredPosition = Vector2.zero;
-                // Gold is shown with a fixed quantity display of 1000, whatever the value of
-                // enemyGroupVO.money is.
+                // 1000 is the drop rate, shown as certain; the quantity 1 shows no count, so the
+                // amount of enemyGroupVO.money is not shown.
                 moneyDropItemIcon.Initialize(itemMaster.code, 1, 1000, DROP_ITEM_ICON_SIZE, false);
                 moneyDropItemIcon.gameObject.AddComponent<MyButton>().onClick.AddListener(delegate
                 {

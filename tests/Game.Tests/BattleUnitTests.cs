@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Jalriren.Battle;
 using Jalriren.Battle.BattleInfo;
 using Jalriren.Battle.UI;
@@ -107,21 +106,21 @@ namespace Game.Tests
 				icons.AddComponent<Scenes.ExpeditionMenu.Battle.BuffIconAsset>();
 				var row = new GameObject("BuffEffectItem");
 				var item = row.AddComponent<BuffEffectItem>();
-				SetField(item, "_buffIcon", Part<RawImage>(row));
-				SetField(item, "_buffNameText", Part<Text>(row));
+				SceneParts.SetField(item, "_buffIcon", Part<RawImage>(row));
+				SceneParts.SetField(item, "_buffNameText", Part<Text>(row));
 				var description = Part<Text>(row);
 				description.name = "Description";
-				SetField(item, "_descriptionText", description);
+				SceneParts.SetField(item, "_descriptionText", description);
 				var manager = battle.uiManager.buffEffectManager;
 				var window = manager.gameObject;
-				SetField(manager, "_buffWindow", Part<RectTransform>(window).gameObject);
-				SetField(manager, "_hidePanelGO", Part<RectTransform>(window).gameObject);
-				SetField(manager, "_noBuffText", Part<RectTransform>(window).gameObject);
-				SetField(manager, "_animator", Part<Animator>(window));
-				SetField(manager, "_nameText", Part<Text>(window));
+				SceneParts.SetField(manager, "_buffWindow", Part<RectTransform>(window).gameObject);
+				SceneParts.SetField(manager, "_hidePanelGO", Part<RectTransform>(window).gameObject);
+				SceneParts.SetField(manager, "_noBuffText", Part<RectTransform>(window).gameObject);
+				SceneParts.SetField(manager, "_animator", Part<Animator>(window));
+				SceneParts.SetField(manager, "_nameText", Part<Text>(window));
 				var rows = Part<RectTransform>(window);
-				SetField(manager, "_buffItemParent", rows);
-				SetField(manager, "_buffItemPrefab", row);
+				SceneParts.SetField(manager, "_buffItemParent", rows);
+				SceneParts.SetField(manager, "_buffItemPrefab", row);
 				try
 				{
 					manager.OpenBuffWindow(unit);
@@ -218,10 +217,10 @@ namespace Game.Tests
 			var face = go.AddComponent<Face>();
 			var hpGauge = go.AddComponent<Image>();
 			hpGauge.fillAmount = 0.5f;
-			SetField(face, "hpGauge", hpGauge);
-			SetField(face, "mpGauge", hpGauge);
-			SetField(face, "hpText", go.AddComponent<Scenes.Shared.ImageNum>());
-			SetField(face, "mpText", go.AddComponent<Scenes.Shared.ImageNum>());
+			SceneParts.SetField(face, "hpGauge", hpGauge);
+			SceneParts.SetField(face, "mpGauge", hpGauge);
+			SceneParts.SetField(face, "hpText", go.AddComponent<Scenes.Shared.ImageNum>());
+			SceneParts.SetField(face, "mpText", go.AddComponent<Scenes.Shared.ImageNum>());
 			try
 			{
 				face.Initialize(null);
@@ -240,7 +239,7 @@ namespace Game.Tests
 			var timeScale = Time.timeScale;
 			var go = new GameObject("BattleSkillWord");
 			var word = go.AddComponent<BattleSkillWord>();
-			SetField(word, "_skillNameText", go.AddComponent<Text>());
+			SceneParts.SetField(word, "_skillNameText", go.AddComponent<Text>());
 			try
 			{
 				Time.timeScale = 10f;
@@ -295,12 +294,6 @@ namespace Game.Tests
 				App.core.currentSoloBattle = null;
 				App.core.currentBattleVO = battleVO;
 			}
-		}
-
-		/// Fills a [SerializeField] reference as the scene would.
-		static void SetField(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }

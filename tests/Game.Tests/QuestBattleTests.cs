@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Jalriren.Core;
 using Jalriren.SceneController;
 using Jalriren.VO;
@@ -162,25 +161,17 @@ namespace Game.Tests
 			var building = new GameObject("BuildingIcon").AddComponent<BuildingIcon>();
 			var chip = new GameObject("chip").AddComponent<Image>();
 			var chipF = new GameObject("chip_f").AddComponent<Image>();
-			SetField(building, "_chipImage", chip);
-			SetField(building, "_chipFImage", chipF);
-			SetField(icon, "_buildingIcon", building);
-			SetField(icon, "_checkGO", new GameObject("Check"));
-			SetField(icon, "_numText", new GameObject("Num").AddComponent<Text>());
+			SceneParts.SetField(building, "_chipImage", chip);
+			SceneParts.SetField(building, "_chipFImage", chipF);
+			SceneParts.SetField(icon, "_buildingIcon", building);
+			SceneParts.SetField(icon, "_checkGO", new GameObject("Check"));
+			SceneParts.SetField(icon, "_numText", new GameObject("Num").AddComponent<Text>());
 
 			icon.Initialize("17001", 128, true);
 			Assert.Equal(Color.gray, chip.color);
 			Assert.Equal(Color.gray, chipF.color);
 			Object.Destroy(iconGO);
 			Object.Destroy(building.gameObject);
-		}
-
-		/// Fills a [SerializeField] reference, declared on the type or a base type, as the scene would.
-		static void SetField(object target, string field, object value)
-		{
-			var t = target.GetType();
-			while (t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null) t = t.BaseType;
-			t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).SetValue(target, value);
 		}
 	}
 }

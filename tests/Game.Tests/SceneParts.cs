@@ -9,7 +9,8 @@ using UnityEngine.UI;
 namespace Game.Tests
 {
 	/// Reads and taps what the Initialize scene of host/ builds for the error, shop, market and
-	/// payment paths: the DialogManager's dialogs and the ShortMessage toast.
+	/// payment paths: the DialogManager's dialogs and the ShortMessage toast; and fills the
+	/// [SerializeField] references of the parts a test builds itself.
 	static class SceneParts
 	{
 		/// The confirm dialogs under the DialogManager (opening, open or closing), oldest first.
@@ -66,5 +67,8 @@ namespace Game.Tests
 		}
 
 		static T Get<T>(object target, string field) { return (T)Field(target, field).GetValue(target); }
+
+		/// Fills a [SerializeField] reference, declared on the type or a base type, as the scene would.
+		public static void SetField(object target, string field, object value) { Field(target, field).SetValue(target, value); }
 	}
 }

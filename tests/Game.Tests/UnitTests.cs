@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Jalriren.Core;
 using Jalriren.Proxy;
 using Jalriren.VO;
@@ -146,9 +145,9 @@ namespace Game.Tests
 			var balloonGO = new GameObject("UnitSortBalloon");
 			var sort = balloonGO.AddComponent<UnitSortBalloon>();
 			var favourites = new GameObject("FavoriteToggle").AddComponent<Toggle>();
-			SetField(sort, "_favoriteToggle", favourites);
-			SetField(sort, "_ascendingGO", new GameObject("Ascending"));
-			SetField(sort, "_decendingGO", new GameObject("Descending"));
+			SceneParts.SetField(sort, "_favoriteToggle", favourites);
+			SceneParts.SetField(sort, "_ascendingGO", new GameObject("Ascending"));
+			SceneParts.SetField(sort, "_decendingGO", new GameObject("Descending"));
 			var filter = balloonGO.AddComponent<UnitFilterBalloon>();
 
 			SortStatus.Instance.unit_sort_type = (int)UnitSortBalloon.TYPE.COST;
@@ -183,7 +182,7 @@ namespace Game.Tests
 			var numGO = new GameObject("ImageNum");
 			numGO.AddComponent<RectTransform>();
 			var imageNum = numGO.AddComponent<Scenes.Shared.ImageNum>();
-			SetField(imageNum, "_font", Scenes.Shared.ImageNum.FONT.MP);
+			SceneParts.SetField(imageNum, "_font", Scenes.Shared.ImageNum.FONT.MP);
 			var mpNums = App.uiAssets.mpNums;
 			App.uiAssets.mpNums = new Sprite[10];
 			try
@@ -197,12 +196,6 @@ namespace Game.Tests
 				App.uiAssets.mpNums = mpNums;
 				Object.Destroy(numGO);
 			}
-		}
-
-		/// Fills a [SerializeField] reference as the scene would.
-		static void SetField(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }

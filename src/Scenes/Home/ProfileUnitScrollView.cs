@@ -24,11 +24,11 @@ namespace Scenes.Home
                 var selectedUnitItemData = new ProfileUnitItemData();
                 var unitVO = unitVOs[i];
                 selectedUnitItemData.unitVO = unitVO;
-                // Compares against the unit that was favourite when the list opened, not the
-                // latest click.
+                // Compares against the latest click, which every item's onClick stores in
+                // selectedUnitVO, so the cursor follows the chosen unit.
                 selectedUnitItemData.isSelected = () => selectedUnitVO != null && unitVO.unit_code == selectedUnitVO.unit_code;
                 selectedUnitItemData.unitRelationship = MasterVO.Instance.UnitRelationshipMasterDic[unitVO.unit_code];
-                selectedUnitItemData.onClick = () => onClickItem(selectedUnitItemData);
+                selectedUnitItemData.onClick = () => { selectedUnitVO = unitVO; onClickItem(selectedUnitItemData); };
 
                 tableData.Add(selectedUnitItemData);
             }
